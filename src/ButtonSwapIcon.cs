@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component used only for identity comparison.
+/// </summary>
+public class ButtonSwapIcon : MonoBehaviour {
+}

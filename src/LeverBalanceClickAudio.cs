@@ -1,0 +1,31 @@
+using UnityEngine;
+
+[RequireComponent(typeof(AudioSource))]
+[RequireComponent(typeof(RespectGameSFXVolume))]
+public class LeverBalanceClickAudio : MonoBehaviour
+{
+    [SerializeField] AnimationCurve m_pitchCurve;
+    [SerializeField] AnimationCurve m_volumeCurve;
+
+    float m_prevRotation;
+    RespectGameSFXVolume m_rgsfxVol;
+
+    // Use this for initialization
+    void Start()
+    {
+        m_prevRotation = transform.eulerAngles.z;
+        m_rgsfxVol = GetComponent<RespectGameSFXVolume>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        float rotation = transform.eulerAngles.z;
+        float deltaRotation = rotation - m_prevRotation;
+
+        audio.pitch = m_pitchCurve.Evaluate(deltaRotation);
+        m_rgsfxVol.m_volumeMultiplier = m_volumeCurve.Evaluate(deltaRotation);
+
+        m_prevRotation = rotation;
+    }
+}
