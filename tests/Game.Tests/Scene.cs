@@ -1,0 +1,76 @@
+// Shared helpers for the tests: a fresh scene built through the engine stand-in, frames, and the pointer.
+using System.IO;
+using UnityEngine;
+
+public static class Scene
+{
+	/// Destroys the last scene, points the profiles at a fresh folder and adds an orthographic camera at
+	/// (0, 0, -10): world (x, y) is screen (x + 512, y + 384).
+	public static void New()
+	{
+		Engine.Reset();
+		string path = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+		GameObject camera = new GameObject("Camera", typeof(Camera));
+		camera.transform.position = new Vector3(0, 0, -10);
+	}
+
+	/// A fresh scene whose first object runs HybridInput, as the game's scenes do.
+	public static void NewWithInput()
+	{
+		New();
+		new GameObject("HybridInput", typeof(HybridInput));
+	}
+
+	public static void Step(int frames = 1, float deltaTime = 0.1f)
+	{
+		for (int i = 0; i < frames; ++i)
+			Engine.Step(deltaTime);
+	}
+
+	public static void Press(Vector3 world)
+	{
+		Engine.Pointer(world.x + 512, world.y + 384, true);
+		Step();
+	}
+
+	public static void Move(Vector3 world)
+	{
+		Engine.Pointer(world.x + 512, world.y + 384, true);
+		Step();
+	}
+
+	public static void Release(Vector3 world)
+	{
+		Engine.Pointer(world.x + 512, world.y + 384, false);
+		Step();
+	}
+
+	public static void Click(Vector3 world)
+	{
+		Press(world);
+		Release(world);
+	}
+
+	public static GameObject Box(string name, Vector3 position, Vector3 size)
+	{
+		GameObject box = new GameObject(name, typeof(BoxCollider));
+		box.transform.position = position;
+		box.GetComponent<BoxCollider>().size = size;
+		return box;
+	}
+
+	public static AnimationClip Clip(string name, float length)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		return clip;
+	}
+
+	public static AudioClip Audio(string name, float length)
+	{
+		return AudioClip.Create(name, (int)(length * 1000), 1, 1000, false);
+	}
+}
