@@ -69,6 +69,30 @@ public static class Scene
 		return clip;
 	}
 
+	/// Sets a field as the editor would, serialized private ones included (searching the base types too).
+	public static void Set(object target, string field, object value)
+	{
+		Field(target, field).SetValue(target, value);
+	}
+
+	public static T Get<T>(object target, string field)
+	{
+		return (T)Field(target, field).GetValue(target);
+	}
+
+	static System.Reflection.FieldInfo Field(object target, string field)
+	{
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static
+			| System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+		{
+			System.Reflection.FieldInfo info = type.GetField(field, flags);
+			if (info != null)
+				return info;
+		}
+		throw new System.MissingFieldException(target.GetType().Name, field);
+	}
+
 	public static AudioClip Audio(string name, float length)
 	{
 		return AudioClip.Create(name, (int)(length * 1000), 1, 1000, false);

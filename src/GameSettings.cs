@@ -1,0 +1,10 @@
+// The game's settings (the volumes AudioManager keeps in PlayerPrefs).
+using UnityEngine;
+
+public static class GameSettings
+{
+	public static void SaveSettings()
+	{
+		PlayerPrefs.Save();
+	}
+}

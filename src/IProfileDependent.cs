@@ -1,0 +1,5 @@
+// Something that must start over when the current profile is started afresh.
+public interface IProfileDependent
+{
+	void ProfileReset();
+}

@@ -1,0 +1,104 @@
+// Stand-in for the Unity engine (not rebuilt here): asset bundles, their download (WWW) and the
+// cache. A "download" reads a local file over a few frames.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AssetBundle : Object
+	{
+	}
+
+	public class WWW
+	{
+		// Frames a load takes.
+		private const int kFrames = 3;
+
+		private static List<WWW> s_pending = new List<WWW>();
+
+		private string m_url;
+		private int m_version;
+		private int m_frames;
+		private bool m_isDone;
+		private string m_error;
+		private AssetBundle m_assetBundle;
+
+		private WWW(string url, int version) {
+			m_url = url;
+			m_version = version;
+		}
+
+		// Loads the bundle in the file that a file:// URL or a plain path names.
+		public static WWW LoadFromCacheOrDownload(string url, int version) {
+			WWW www = new WWW(url, version);
+			s_pending.Add(www);
+			return www;
+		}
+
+		public bool isDone {
+			get { return m_isDone; }
+		}
+
+		// Null unless the load failed.
+		public string error {
+			get { return m_error; }
+		}
+
+		public float progress {
+			get { return (float)m_frames / kFrames; }
+		}
+
+		public AssetBundle assetBundle {
+			get { return m_assetBundle; }
+		}
+
+		// Called at the start of each frame: each pending load moves on a frame, and one that has
+		// had its frames reads its file.
+		internal static void EngineAdvanceAll() {
+			for (int i = s_pending.Count - 1; i >= 0; i--) {
+				WWW www = s_pending[i];
+				www.m_frames++;
+				if (www.m_frames >= kFrames) {
+					s_pending.RemoveAt(i);
+					www.Finish();
+				}
+			}
+		}
+
+		private void Finish() {
+			string path = m_url.StartsWith("file://") ? m_url.Substring("file://".Length) : m_url;
+			if (System.IO.File.Exists(path)) {
+				System.IO.File.ReadAllBytes(path);
+				m_assetBundle = new AssetBundle();
+				m_assetBundle.name = System.IO.Path.GetFileName(path);
+				Caching.EngineAdd(m_url, m_version);
+			} else {
+				m_error = "Couldn't open file " + path;
+			}
+			m_isDone = true;
+		}
+	}
+
+	public static class Caching
+	{
+		// The URL and version of every successful load, kept across Engine.Reset.
+		private static HashSet<string> s_cached = new HashSet<string>();
+
+		public static bool IsVersionCached(string url, int version) {
+			return s_cached.Contains(Key(url, version));
+		}
+
+		// Forgets every cached load.
+		public static bool CleanCache() {
+			s_cached.Clear();
+			return true;
+		}
+
+		internal static void EngineAdd(string url, int version) {
+			s_cached.Add(Key(url, version));
+		}
+
+		private static string Key(string url, int version) {
+			return version + " " + url;
+		}
+	}
+}

@@ -1,0 +1,289 @@
+// Tests of state variables, meta states, profiles and options (issue 3).
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StateTests
+{
+	public class CountAction : Action
+	{
+		public int m_runs;
+
+		public override string ActionName
+		{
+			get { return "Count"; }
+		}
+
+		protected override IEnumerator _StartAction(ActionProcessor processor)
+		{
+			m_runs++;
+			yield break;
+		}
+	}
+
+	class Dependent : IProfileDependent
+	{
+		public int m_resets;
+
+		public void ProfileReset()
+		{
+			m_resets++;
+		}
+	}
+
+	static T Var<T>(string name) where T : StateVariable
+	{
+		T variable = ScriptableObject.CreateInstance<T>();
+		variable.name = "StateTests." + name;
+		return variable;
+	}
+
+	static Book NewBook(params StateBool[] vars)
+	{
+		GameObject obj = new GameObject("Book");
+		Book book = obj.AddComponent<Book>();
+		book.m_scrollbar = obj.AddComponent<Scrollbar>();
+		book.m_journalListLength = 0;
+		book.m_journalPageData = new JournalPageData[vars.Length];
+		for (int i = 0; i < vars.Length; i++)
+		{
+			book.m_journalPageData[i] = new JournalPageData();
+			book.m_journalPageData[i].m_var = vars[i];
+		}
+		return book;
+	}
+
+	static MetaState NewMetaState(int states)
+	{
+		MetaState meta = new GameObject("Meta").AddComponent<MetaState>();
+		meta.m_stateNames = new string[states];
+		return meta;
+	}
+
+	static T Child<T>(MetaState meta)
+	{
+		GameObject obj = new GameObject(typeof(T).Name);
+		obj.transform.parent = meta.transform;
+		return obj.AddComponent<T>();
+	}
+
+	static int[] Ages(Book book)
+	{
+		int[] ages = new int[book.m_journalPageData.Length];
+		for (int i = 0; i < ages.Length; i++)
+			ages[i] = book.m_journalPageData[i].Age;
+		return ages;
+	}
+
+	[Fact]
+	public void BookAgesEntriesOnRealChangesOnly()
+	{
+		Scene.New();
+		StateBool a = Var<StateBool>("ages.a"), b = Var<StateBool>("ages.b");
+		Book book = NewBook(a, b, null);
+		Scene.Step();
+		StateManager.Subscribe(a, book);
+		Assert.Equal(new int[] { -1, -1, 1 }, Ages(book));
+
+		a.Value = true;
+		a.Value = true;
+		Assert.Equal(new int[] { 0, -1, 2 }, Ages(book));
+		b.Value = true;
+		Assert.Equal(new int[] { 1, 0, 3 }, Ages(book));
+
+		StateManager.Unsubscribe(b, book);
+		b.Value = false;
+		Assert.Equal(new int[] { 1, 0, 3 }, Ages(book));
+	}
+
+	[Fact]
+	public void ProfileSavedAndLoadedInAFreshRunKeepsValuesAndAges()
+	{
+		Scene.New();
+		StateBool found = Var<StateBool>("run.found");
+		Var<StateInt>("run.count").Value = 3;
+		Var<StateString>("run.place").Value = "Hall";
+		Book book = NewBook(found, null);
+		Scene.Step();
+		found.Value = true;
+		int[] ages = Ages(book);
+		ProfileManager.CurrentProfile.Save();
+		string saved = ProfileManager.CurrentProfile.Folder;
+
+		Scene.New();
+		string folder = ProfileManager.CurrentProfile.Folder;
+		Directory.CreateDirectory(folder);
+		foreach (string file in Directory.GetFiles(saved))
+			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+		found = Var<StateBool>("run.found");
+		StateInt count = Var<StateInt>("run.count");
+		StateString place = Var<StateString>("run.place");
+		book = NewBook(found, null);
+		Scene.Step();
+		Assert.Equal(new int[] { -1, 1 }, Ages(book));
+
+		Assert.False(ProfileManager.CurrentProfile.Corrupted);
+		Assert.True(found.Value);
+		Assert.Equal(3, count.Value);
+		Assert.Equal("Hall", place.Value);
+		Assert.Equal(ages, Ages(book));
+	}
+
+	[Fact]
+	public void CorruptedProfileIsMarkedAndRepairedByThePlayButton()
+	{
+		Scene.New();
+		string folder = Path.Combine(Application.persistentDataPath, "Profile");
+		Directory.CreateDirectory(folder);
+		File.WriteAllLines(Path.Combine(folder, "states"), new string[] { "StateTests.bad.found=True" });
+		File.WriteAllLines(Path.Combine(folder, "journal"), new string[] { "not a number" });
+		StateBool found = Var<StateBool>("bad.found");
+		NewBook(found);
+		Dependent dependent = new Dependent();
+		ProfileManager.RegisterDependent(dependent);
+
+		GameObject menu = new GameObject("Menu", typeof(SystemGUI));
+		SystemGUIMenuSignup signup = new SystemGUIMenuSignup();
+		signup.menu = menu.AddComponent<SystemGUIMenu>();
+		Scene.Set(signup.menu, "m_modes", new string[] { "title" });
+		PlayDifficultyButton play = menu.AddComponent<PlayDifficultyButton>();
+		Scene.Set(play, "m_menu", signup);
+		Scene.Set(play, "m_profileLocationVar", Var<StateString>("bad.location"));
+		SystemGUI.SetStateStack("title");
+		Scene.Step();
+
+		Assert.True(ProfileManager.CurrentProfile.Corrupted);
+		Assert.True(found.Value);
+		Assert.Equal("Button:Play", Engine.Controls[0]);
+		Engine.Press(0);
+		Scene.Step();
+		SystemGUI.SetStateStack();
+
+		Assert.False(ProfileManager.CurrentProfile.Corrupted);
+		Assert.False(File.Exists(Path.Combine(folder, "journal")));
+		Assert.False(found.Value);
+		Assert.Equal(1, dependent.m_resets);
+	}
+
+	[Fact]
+	public void VarBGMKeepsItsRequestWhileTheStateWantsMusic()
+	{
+		Scene.New();
+		MetaState meta = NewMetaState(3);
+		meta.m_stateVar = Var<StateInt>("music.state");
+		VarBGM bgm = Child<VarBGM>(meta);
+		bgm.m_bgm = Scene.Audio("music", 10f);
+		bgm.SyncToMetaState();
+		bgm.m_info[1].val = bgm.m_info[2].val = true;
+		Scene.Step();
+		Assert.Null(Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));
+
+		meta.State = 1;
+		AudioRequest request = Scene.Get<AudioRequest>(bgm, "m_outstandingRequest");
+		Assert.NotNull(request);
+		meta.m_stateVar.Value = 2;
+		Assert.Same(request, Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));
+		meta.State = 0;
+		Assert.Null(Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));
+	}
+
+	[Fact]
+	public void EntranceActionLauncherStartsTheFirstDefinitionThatApplies()
+	{
+		Scene.New();
+		bool[,] flags = { { false, false }, { true, true }, { true, false }, { true, false } };
+		System.Type type = typeof(EntranceActionLauncher).GetNestedType("EntraceActionLauncherDefn", System.Reflection.BindingFlags.NonPublic);
+		System.Array definitions = System.Array.CreateInstance(type, 4);
+		CountAction[] actions = new CountAction[4];
+		for (int i = 0; i < 4; i++)
+		{
+			object definition = System.Activator.CreateInstance(type, true);
+			GameObject queue = new GameObject("Queue" + i, typeof(ActionQueue));
+			actions[i] = queue.AddComponent<CountAction>();
+			Scene.Set(definition, "m_actionQueue", queue.GetComponent<ActionQueue>());
+			Scene.Set(definition, "m_trigger", Var<StateBool>("entrance.trigger" + i));
+			Scene.Set(definition, "m_preventer", Var<StateBool>("entrance.preventer" + i));
+			Scene.Get<StateBool>(definition, "m_trigger").Value = flags[i, 0];
+			Scene.Get<StateBool>(definition, "m_preventer").Value = flags[i, 1];
+			definitions.SetValue(definition, i);
+		}
+		Scene.Set(new GameObject("Entrance").AddComponent<EntranceActionLauncher>(), "m_definitions", definitions);
+		Scene.Step(3);
+
+		Assert.Equal(new int[] { 0, 0, 1, 0 }, new int[] { actions[0].m_runs, actions[1].m_runs, actions[2].m_runs, actions[3].m_runs });
+	}
+
+	[Fact]
+	public void PowerLauncherAndParticlesFollowTheirStateFlags()
+	{
+		Scene.New();
+		Power power = ScriptableObject.CreateInstance<Power>();
+		power.m_enabledVar = Var<StateBool>("power.enabled");
+		power.m_enabledVar.Value = true;
+		MetaState meta = NewMetaState(2);
+		PowerLauncher launcher = Child<PowerLauncher>(meta);
+		launcher.m_power = power;
+		launcher.SyncToMetaState();
+		launcher.m_info[1].val = true;
+		PeriodicParticles particles = Child<PeriodicParticles>(meta);
+		ParticleEmitter emitter = particles.gameObject.AddComponent<ParticleEmitter>();
+		emitter.emit = false;
+		particles.m_sfx = new AudioClip[0];
+		particles.m_minDelay = particles.m_maxDelay = 1f;
+		particles.m_missedDelay = 0.5f;
+		particles.SyncToMetaState();
+		Assert.True(particles.m_info[0].val && particles.m_info[1].val);
+		particles.m_info[0].val = false;
+		PowerButton button = new GameObject("Button").AddComponent<PowerButton>();
+		button.m_power = power;
+		new GameObject("Powers").AddComponent<PowerManager>().m_powerButtons = new PowerButton[] { button };
+		Scene.Step(20);
+		Assert.False(PowerManager.AnyPowerUsable);
+		Assert.Equal(0, emitter.particleCount);
+
+		meta.State = 1;
+		Scene.Step(6);
+		Assert.True(button.UserExists && PowerManager.AnyPowerUsable);
+		Assert.True(emitter.particleCount > 0);
+		meta.State = 0;
+		Scene.Step();
+		Assert.False(button.UserExists);
+	}
+
+	[Fact]
+	public void DifficultyMenuPutsItsSetOnTheProfileLayer()
+	{
+		Scene.New();
+		OptionBool expert = ScriptableObject.CreateInstance<OptionBool>();
+		OptionBool unlocked = ScriptableObject.CreateInstance<OptionBool>();
+		OptionSet casualSet = ScriptableObject.CreateInstance<OptionSet>();
+		casualSet.m_options = new OptionBool[] { expert };
+		casualSet.m_values = new bool[] { false };
+		OptionSet expertSet = ScriptableObject.CreateInstance<OptionSet>();
+		expertSet.m_options = new OptionBool[] { expert };
+		expertSet.m_values = new bool[] { true };
+		SettingsDifficultyMenu menu = new GameObject("Menu", typeof(SystemGUI)).AddComponent<SettingsDifficultyMenu>();
+		Scene.Set(menu, "m_isExpertOption", expert);
+		Scene.Set(menu, "m_casualSet", casualSet);
+		Scene.Set(menu, "m_expertSet", expertSet);
+		Scene.Set(menu, "m_voiceVolumeFeedback", new AudioClip[0]);
+		Scene.Set(menu, "m_SFXVolumeFeedback", new AudioClip[0]);
+		SystemGUI.SetStateStack("options");
+		Scene.Step();
+		int expertToggle = Engine.Controls.LastIndexOf("Toggle:");
+
+		Engine.Press(expertToggle);
+		Scene.Step(2);
+		Assert.True(expert.Value);
+		Assert.False(unlocked.Value);
+		Engine.Press(expertToggle - 1);
+		Scene.Step(2);
+		Assert.False(expert.Value);
+		SystemGUI.SetStateStack();
+
+		expert.m_default = true;
+		OptionManager.Add(ScriptableObject.CreateInstance<OptionSet>(), OptionLayer.Profile, true);
+		Assert.True(expert.Value);
+	}
+}
