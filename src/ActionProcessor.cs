@@ -72,6 +72,7 @@ public class ActionProcessor : MonoBehaviour, ISkippable
 		for (int i = m_current + 1; i < m_feed.Length; ++i)
 			m_feed[i].Skip(this);
 		End();
+		Destroy(gameObject);
 	}
 
 	protected IEnumerator Run()
@@ -103,6 +104,16 @@ public class ActionProcessor : MonoBehaviour, ISkippable
 				yield break;
 		}
 		End();
+		Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// A run whose object goes with its scene ends there.
+	/// </summary>
+	protected void OnDestroy()
+	{
+		if (!m_finished)
+			End();
 	}
 
 	protected void End()
@@ -113,6 +124,5 @@ public class ActionProcessor : MonoBehaviour, ISkippable
 		if (m_lockout)
 			SkippableLockout.Subtract();
 		SaveAndDropProfileLock();
-		Destroy(gameObject);
 	}
 }

@@ -80,7 +80,7 @@ public class Hand : MonoBehaviour, IProfileDependent, IStateListener
 
     public static void PlayAnimation(string name)
 	{
-		m_instance.animation.Play(name);
+		m_instance.m_arm.Play(name);
 	}
 
     public void OnStateChange()

@@ -151,6 +151,13 @@ public class LeverBalancePuzzle : Puzzle
 
 	protected override void Update()
 	{
+		if (CanBeActive)
+		{
+			if (!Active)
+				Active = true;
+		}
+		else
+			Active = false;
 		base.Update();
 
 		float t = GetAnimationTimeFromBalance(NetBalance);

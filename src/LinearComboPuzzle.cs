@@ -23,4 +23,16 @@ public class LinearComboPuzzle : Puzzle
 			foreach (LinearComboDial lcd in m_dials)
 				lcd.Randomize();
 	}
+
+	protected override void Update()
+	{
+		if (CanBeActive)
+		{
+			if (!Active)
+				Active = true;
+		}
+		else
+			Active = false;
+		base.Update();
+	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		private bool m_enabled;
 		private float m_weight;
 		private float m_time;
-		private float m_speed = 1f;
 		// A Blend in progress: the weight moves to m_fadeTarget at m_fadeRate a second.
 		private float m_fadeTarget;
 		private float m_fadeRate;
@@ -39,17 +38,12 @@ namespace UnityEngine
 			m_enabled = original.m_enabled;
 			m_weight = original.m_weight;
 			m_time = original.m_time;
-			m_speed = original.m_speed;
 			m_fadeTarget = original.m_fadeTarget;
 			m_fadeRate = original.m_fadeRate;
 		}
 
 		public string name {
 			get { return m_name; }
-		}
-
-		public AnimationClip clip {
-			get { return m_clip; }
 		}
 
 		public bool enabled {
@@ -68,11 +62,6 @@ namespace UnityEngine
 		public float time {
 			get { return m_time; }
 			set { m_time = value; }
-		}
-
-		public float speed {
-			get { return m_speed; }
-			set { m_speed = value; }
 		}
 
 		public float length {
@@ -107,7 +96,7 @@ namespace UnityEngine
 				}
 			}
 			if (m_enabled) {
-				m_time = Mathf.Min(m_time + deltaTime * m_speed, length);
+				m_time = Mathf.Min(m_time + deltaTime, length);
 			}
 		}
 	}

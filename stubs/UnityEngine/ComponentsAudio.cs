@@ -56,11 +56,6 @@ namespace UnityEngine
 			get { return m_playing; }
 		}
 
-		public float time {
-			get { return m_time; }
-			set { m_time = value; }
-		}
-
 		// Starts the clip from the beginning; without a clip nothing plays.
 		public void Play() {
 			m_time = 0f;

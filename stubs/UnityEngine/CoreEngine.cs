@@ -312,9 +312,17 @@ namespace UnityEngine
 			}
 		}
 
+		// A coroutine that waits on the one that ended goes on at once, in the same frame, as in Unity.
 		private static void EngineEndCoroutine(Coroutine coroutine) {
 			coroutine.m_done = true;
 			s_coroutines.Remove(coroutine);
+			Coroutine[] coroutines = s_coroutines.ToArray();
+			for (int i = 0; i < coroutines.Length; i++) {
+				Coroutine waiting = coroutines[i];
+				if (!waiting.m_done && (object)waiting.m_wait == (object)coroutine && !waiting.m_owner.m_engineDestroyed && waiting.m_owner.m_gameObject.EngineActive) {
+					EngineAdvanceCoroutine(waiting);
+				}
+			}
 		}
 
 		// Stops the coroutines of one script, or of every script of the object when script is null.

@@ -93,6 +93,18 @@ public static class Scene
 		throw new System.MissingFieldException(target.GetType().Name, field);
 	}
 
+	/// A picture of that size in pixels on a fresh atlas.
+	public static SpriteUV Uv(float width, float height)
+	{
+		Atlas atlas = ScriptableObject.CreateInstance<Atlas>();
+		atlas.texture = new Texture2D(256, 256);
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = atlas;
+		uv.uvRect = new Rect(0, 0, width / 256, height / 256);
+		uv.size = new Vector2(width, height);
+		return uv;
+	}
+
 	public static AudioClip Audio(string name, float length)
 	{
 		return AudioClip.Create(name, (int)(length * 1000), 1, 1000, false);

@@ -112,7 +112,7 @@ public class StateTests
 		string saved = ProfileManager.CurrentProfile.Folder;
 
 		Scene.New();
-		string folder = ProfileManager.CurrentProfile.Folder;
+		string folder = Path.Combine(Application.persistentDataPath, "Profile");
 		Directory.CreateDirectory(folder);
 		foreach (string file in Directory.GetFiles(saved))
 			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
@@ -201,11 +201,12 @@ public class StateTests
 			object definition = System.Activator.CreateInstance(type, true);
 			GameObject queue = new GameObject("Queue" + i, typeof(ActionQueue));
 			actions[i] = queue.AddComponent<CountAction>();
+			StateBool trigger = Var<StateBool>("entrance.trigger" + i), preventer = Var<StateBool>("entrance.preventer" + i);
+			trigger.Value = flags[i, 0];
+			preventer.Value = flags[i, 1];
 			Scene.Set(definition, "m_actionQueue", queue.GetComponent<ActionQueue>());
-			Scene.Set(definition, "m_trigger", Var<StateBool>("entrance.trigger" + i));
-			Scene.Set(definition, "m_preventer", Var<StateBool>("entrance.preventer" + i));
-			Scene.Get<StateBool>(definition, "m_trigger").Value = flags[i, 0];
-			Scene.Get<StateBool>(definition, "m_preventer").Value = flags[i, 1];
+			Scene.Set(definition, "m_trigger", trigger);
+			Scene.Set(definition, "m_preventer", preventer);
 			definitions.SetValue(definition, i);
 		}
 		Scene.Set(new GameObject("Entrance").AddComponent<EntranceActionLauncher>(), "m_definitions", definitions);
@@ -271,13 +272,15 @@ public class StateTests
 		Scene.Set(menu, "m_SFXVolumeFeedback", new AudioClip[0]);
 		SystemGUI.SetStateStack("options");
 		Scene.Step();
-		int expertToggle = Engine.Controls.LastIndexOf("Toggle:");
+		System.Collections.Generic.List<string> controls = new System.Collections.Generic.List<string>(Engine.Controls);
+		int expertToggle = controls.LastIndexOf("Toggle:");
+		int casualToggle = controls.LastIndexOf("Toggle:", expertToggle - 1);
 
 		Engine.Press(expertToggle);
 		Scene.Step(2);
 		Assert.True(expert.Value);
 		Assert.False(unlocked.Value);
-		Engine.Press(expertToggle - 1);
+		Engine.Press(casualToggle);
 		Scene.Step(2);
 		Assert.False(expert.Value);
 		SystemGUI.SetStateStack();

@@ -1,0 +1,288 @@
+// Tests for issue 4: action queues and child runs, the profile lock, skipping and the skippable lockout.
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ActionTests
+{
+	// A step that needs the profile lock, as a critical one does: it plays for a second.
+	class CriticalStep : Action
+	{
+		public override string ActionName
+		{
+			get { return "Critical"; }
+		}
+
+		public override ProfileLockRequirement LockRequirement
+		{
+			get { return ProfileLockRequirement.Consumes; }
+		}
+
+		protected override IEnumerator _StartAction(ActionProcessor processor)
+		{
+			yield return new WaitForSeconds(1f);
+		}
+	}
+
+	// A fresh scene with no lockout left over by a run that an earlier scene cut off.
+	static void NewScene(bool input)
+	{
+		if (input)
+			Scene.NewWithInput();
+		else
+			Scene.New();
+		typeof(SkippableLockout).GetField("s_count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+	}
+
+	static SpriteUV Uv()
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
+		uv.atlas.texture = new Texture2D(64, 64);
+		uv.size = new Vector2(10, 10);
+		return uv;
+	}
+
+	static Sprite NewSprite(string name)
+	{
+		return new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
+	}
+
+	static GameObject Queue(string name)
+	{
+		return new GameObject(name, typeof(ActionQueue));
+	}
+
+	static void SetUv(GameObject queue, Sprite target, SpriteUV uv, float time, bool waits)
+	{
+		SetSpriteUVAction action = queue.AddComponent<SetSpriteUVAction>();
+		action.m_target = target;
+		action.m_uv = uv;
+		action.m_time = time;
+		action.m_waits = waits;
+	}
+
+	static LaunchActionAction Launch(GameObject queue, GameObject launched, bool waits)
+	{
+		LaunchActionAction launch = queue.AddComponent<LaunchActionAction>();
+		launch.m_actionQueueToLaunch = launched.GetComponent<ActionQueue>();
+		launch.m_waits = waits;
+		return launch;
+	}
+
+	static void Start(GameObject queue)
+	{
+		queue.GetComponent<ActionQueue>().StartActionQueue();
+	}
+
+	static int SavedFiles()
+	{
+		return Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories).Length;
+	}
+
+	[Fact]
+	public void QueuePlaysItsActionsInTurnWaitingOnThoseThatWait()
+	{
+		NewScene(false);
+		Lightning lightning = NewSprite("Lightning").gameObject.AddComponent<Lightning>();
+		lightning.m_thunderSFX = new AudioClip[0];
+		Sprite sign = NewSprite("Sign");
+		SpriteUV dim = Uv(), lit = Uv();
+		Power power = ScriptableObject.CreateInstance<Power>();
+		power.m_onUnlockAnimation = Scene.Clip("Unlock", 1f);
+		// The hand and the book play their part asleep: only their statics and animation are used.
+		GameObject hand = new GameObject("Hand", typeof(Animation));
+		hand.active = false;
+		Animation arm = hand.GetComponent<Animation>();
+		arm.AddClip(power.m_onUnlockAnimation, "Unlock");
+		hand.AddComponent<Hand>().m_arm = arm;
+		Scene.Set(hand.GetComponent<Hand>(), "m_instance", hand.GetComponent<Hand>());
+		GameObject book = new GameObject("Book", typeof(Scrollbar));
+		book.active = false;
+		Book bookScript = book.AddComponent<Book>();
+		bookScript.m_scrollbar = book.GetComponent<Scrollbar>();
+		bookScript.m_journalItems = book;
+		bookScript.m_journalListLength = 0;
+		bookScript.m_journalPageData = new JournalPageData[] { new JournalPageData(), new JournalPageData() };
+		bookScript.m_journalPageData[0].Age = 5;
+		bookScript.m_journalPageData[1].Age = 1;
+		bookScript.m_journalPageData[1].m_prefab = new GameObject("Newest Page");
+		bookScript.m_journalPageData[1].m_prefab.active = false;
+		bookScript.m_pageTurnSound = new AudioClip[0];
+		Scene.Set(bookScript, "m_instance", bookScript);
+		Scene.Set(bookScript, "m_bookVisibility", false);
+
+		GameObject queue = Queue("Sequence");
+		LightningControlAction storm = queue.AddComponent<LightningControlAction>();
+		storm.m_lightning = lightning;
+		storm.m_flashImmediate = true;
+		SetUv(queue, sign, dim, 0f, true);
+		SetUv(queue, sign, lit, 0.5f, true);
+		queue.AddComponent<PowerUnlockAnimationAction>().m_power = power;
+		queue.AddComponent<OpenBookAction>();
+		Scene.Step();
+
+		Start(queue);
+		Assert.False(lightning.m_autoFlash);
+		Assert.True(lightning.renderer.enabled);
+		Scene.Step(2);
+		Assert.Same(lit, sign.GetSpriteUV());
+		Assert.False(arm["Unlock"].enabled);
+		Scene.Step(7);
+		Assert.True(arm["Unlock"].enabled);
+		Assert.False(Book.Open);
+		Scene.Step(11);
+		Assert.True(Book.Open);
+		Assert.Equal("Newest Page(Clone)", book.transform.GetComponentsInChildren<Transform>()[1].name);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RunWaitsOnAnActionAndOnTheChildItLaunchesOnlyWhenTheyWait(bool waits)
+	{
+		NewScene(false);
+		Sprite first = NewSprite("First"), second = NewSprite("Second"), last = NewSprite("Last");
+		SpriteUV uv = Uv();
+		GameObject child = Queue("Child");
+		SetUv(child, second, uv, 0.5f, true);
+		GameObject parent = Queue("Parent");
+		SetUv(parent, first, uv, 0.5f, waits);
+		Launch(parent, child, waits);
+		SetUv(parent, last, uv, 0f, true);
+
+		Start(parent);
+		if (!waits)
+		{
+			Assert.Same(uv, second.GetSpriteUV());
+			Assert.Same(uv, last.GetSpriteUV());
+			return;
+		}
+		Assert.Null(second.GetSpriteUV());
+		Scene.Step(7);
+		Assert.Same(uv, second.GetSpriteUV());
+		Assert.Null(last.GetSpriteUV());
+		Scene.Step(7);
+		Assert.Same(uv, last.GetSpriteUV());
+	}
+
+	[Fact]
+	public void ProfileLockIsHeldWhileARunNeedsItAndTheChildItPassesToSavesAndDropsIt()
+	{
+		NewScene(false);
+		GameObject child = Queue("Critical");
+		child.AddComponent<CriticalStep>();
+		GameObject parent = Queue("Parent");
+		Launch(parent, child, false);
+		SetUv(parent, NewSprite("Slow"), Uv(), 2f, true);
+
+		Start(parent);
+		Assert.True(ProfileLock.Locked);
+		Scene.Step(5);
+		Assert.True(ProfileLock.Locked);
+		Assert.Equal(0, SavedFiles());
+		// The child ends with the lock at 1 s while the parent plays on: it was handed down, not shared.
+		Scene.Step(7);
+		Assert.False(ProfileLock.Locked);
+		Assert.NotEqual(0, SavedFiles());
+	}
+
+	[Fact]
+	public void LockCheckFlagsALaunchAfterTheLockIsConsumedAndEndsOnAQueueThatLaunchesItself()
+	{
+		NewScene(false);
+		GameObject critical = Queue("Critical");
+		critical.AddComponent<CriticalStep>();
+		LaunchActionAction launch = Launch(Queue("Launcher"), critical, true);
+
+		Assert.Equal(ProfileLockRequirement.Consumes, launch.LockRequirement);
+		Assert.Equal(ProfileLockRequirement.Consumes, launch.CheckProfileLockRequirement(ProfileLockRequirement.None, new HashSet<ActionQueue>()));
+		Assert.False(launch.ErrorDetected);
+		launch.CheckProfileLockRequirement(ProfileLockRequirement.Consumes, new HashSet<ActionQueue>());
+		Assert.True(launch.ErrorDetected);
+
+		GameObject loop = Queue("Loop");
+		Launch(loop, loop, true);
+		Assert.False(loop.GetComponent<ActionQueue>().RequiresProfileLock);
+	}
+
+	[Theory]
+	[InlineData(null, false, "Normal")]
+	[InlineData(null, true, "Alternate")]
+	[InlineData("Override", true, "Override")]
+	public void ReturnFromCreditsClearsItsLockAndLoadsItsSceneThroughWhite(string overrideScene, bool altOn, string expected)
+	{
+		NewScene(false);
+		GameObject queue = Queue("Credits End");
+		ReturnFromCreditsAction back = queue.AddComponent<ReturnFromCreditsAction>();
+		back.m_normalScene = "Normal";
+		back.m_altScene = "Alternate";
+		back.m_altOption = ScriptableObject.CreateInstance<OptionBool>();
+		back.m_altOption.m_default = altOn;
+		ReturnFromCreditsAction.OverrideScene = overrideScene;
+
+		Start(queue);
+		Assert.False(ProfileLock.Locked);
+		Assert.Null(ReturnFromCreditsAction.OverrideScene);
+		Scene.Step(2);
+		Assert.True(FullscreenFader.Visible);
+		Scene.Step(6);
+		Assert.Equal(expected, Application.loadedLevelName);
+		Assert.Equal(0, SavedFiles());
+	}
+
+	[Fact]
+	public void SkipButtonShowsForASkippableRunAndPressingItSkipsTheRestAndHidesIt()
+	{
+		NewScene(true);
+		GameObject button = Scene.Box("Skip", new Vector3(400, -300, 0), new Vector3(50, 50, 1));
+		Renderer shown = button.AddComponent<MeshRenderer>();
+		button.AddComponent<SkipButton>();
+		Sprite sign = NewSprite("Sign");
+		GameObject queue = Queue("Ending");
+		queue.GetComponent<ActionQueue>().m_skippable = true;
+		SetUv(queue, sign, Uv(), 5f, true);
+		queue.AddComponent<ReturnFromCreditsAction>().m_normalScene = "Title";
+		ReturnFromCreditsAction.OverrideScene = null;
+		Scene.Step();
+		Assert.False(shown.enabled);
+
+		Start(queue);
+		Assert.True(shown.enabled);
+		Assert.True(ProfileLock.Locked);
+		Scene.Click(button.transform.position);
+		Assert.False(shown.enabled);
+		// The fade playing snaps to its end; the return not yet started clears its lock and loads.
+		Assert.Equal(1f, sign.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
+		Assert.False(ProfileLock.Locked);
+		Scene.Step(6);
+		Assert.Equal("Title", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void LockoutBalancesAddsAndSubtractsAndItsWatchersHearItStartAndEnd()
+	{
+		NewScene(false);
+		GameObject powers = new GameObject("Powers");
+		powers.active = false;
+		PowerManager manager = powers.AddComponent<PowerManager>();
+		Scene.Set(manager, "m_anyPowerUsable", true);
+		GameObject glow = new GameObject("Glow", typeof(ParticleEmitter));
+		ParticleEmitter emitter = glow.GetComponent<ParticleEmitter>();
+		Scene.Set(glow.AddComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
+		Scene.Step();
+		Assert.True(emitter.emit);
+
+		SkippableLockout.Add();
+		SkippableLockout.Add();
+		Assert.False(emitter.emit);
+		SkippableLockout.Subtract();
+		Assert.True(SkippableLockout.Active);
+		SkippableLockout.Subtract();
+		Assert.False(SkippableLockout.Active);
+		Assert.True(emitter.emit);
+		Scene.Set(manager, "m_anyPowerUsable", false);
+	}
+}

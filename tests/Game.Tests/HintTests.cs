@@ -1,0 +1,266 @@
+// Tests for issue 10: the hint/skip meter and button, the help button, the hint popup, challenges and the task line.
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class HintTests
+{
+	static readonly Vector3 kHintPos = new Vector3(400, -300, 0);
+	static readonly Vector3 kHelpPos = new Vector3(300, -300, 0);
+
+	// A fresh scene with input, and the statics these parts keep put back.
+	static void Fresh()
+	{
+		Scene.NewWithInput();
+		typeof(SkippableLockout).GetField("s_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		HintStatus.RegisteredHintUser = null;
+		HintStatus.SkipTimeMultiplier = 1f;
+		PuzzleHelp.RegisteredPuzzle = null;
+		HintDisplay.CurrentChallenge = null;
+		SystemGUI.SetStateStack();
+	}
+
+	static T Asset<T>(string name) where T : ScriptableObject
+	{
+		T asset = ScriptableObject.CreateInstance<T>();
+		asset.name = "HintTests." + name;
+		return asset;
+	}
+
+	static TaggedText Text(string key)
+	{
+		TaggedText text = Asset<TaggedText>(key);
+		text.text = key;
+		return text;
+	}
+
+	static SpriteSequence Icons(int count)
+	{
+		Atlas atlas = Asset<Atlas>("Atlas");
+		atlas.texture = new Texture2D(64, 64);
+		SpriteSequence icons = Asset<SpriteSequence>("Icons");
+		icons.sprites = new SpriteUV[count];
+		for (int i = 0; i < count; i++)
+		{
+			icons.sprites[i] = Asset<SpriteUV>("Icon" + i);
+			icons.sprites[i].atlas = atlas;
+			icons.sprites[i].size = new Vector2(32, 32);
+		}
+		return icons;
+	}
+
+	static bool SfxPlaying(AudioClip clip)
+	{
+		List<AudioSource> sources = (List<AudioSource>)typeof(AudioManager).GetField("s_sfxSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return sources.Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
+	}
+
+	static HintButton NewHintButton(SpriteSequence icons, Local3dText label, ParticleEmitter sparks, AudioClip ready)
+	{
+		GameObject obj = Scene.Box("Hint", kHintPos, new Vector3(50, 50, 1));
+		obj.AddComponent<MeshRenderer>();
+		HintButton button = obj.AddComponent<HintButton>();
+		Scene.Set(button, "m_icon", new GameObject("Icon", typeof(Sprite)).GetComponent<Sprite>());
+		Scene.Set(button, "m_iconSequence", icons);
+		Scene.Set(button, "m_label", label);
+		Scene.Set(button, "m_borderLabels", new Local3dText[0]);
+		Scene.Set(button, "m_hintText", Text("Hint"));
+		Scene.Set(button, "m_skipText", Text("Skip"));
+		Scene.Set(button, "m_skipChargingText", Text("Charging"));
+		Scene.Set(button, "m_emitter", new ParticleEmitter[] { sparks });
+		Scene.Set(button, "m_readySFX", ready);
+		return button;
+	}
+
+	static HintButton NewHintButton()
+	{
+		return NewHintButton(Icons(2), new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>(), new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>(), null);
+	}
+
+	static ButtonCodePuzzle NewPuzzle()
+	{
+		ButtonCodePuzzle puzzle = new GameObject("Puzzle", typeof(ButtonCodePuzzle)).GetComponent<ButtonCodePuzzle>();
+		Scene.Set(puzzle, "m_buttons", new ButtonCodeButton[0]);
+		Scene.Set(puzzle, "m_correctSequence", new int[] { 1 });
+		return puzzle;
+	}
+
+	static ChallengeNode Node(string task, string hint)
+	{
+		ChallengeNode node = Asset<ChallengeNode>(task);
+		node.m_taskKey = task;
+		node.m_hintKey = hint;
+		node.m_doneVar = Asset<StateBool>(task + " done");
+		return node;
+	}
+
+	static ChallengeGraph NewGraph(params ChallengeNode[] nodes)
+	{
+		ChallengeGraph graph = new GameObject("Challenges", typeof(ChallengeGraph)).GetComponent<ChallengeGraph>();
+		graph.m_nodes = nodes;
+		return graph;
+	}
+
+	[Fact]
+	public void TheActivePuzzleFillsTheHintButtonWhichSkipsItOnlyWhenFull()
+	{
+		Fresh();
+		SpriteSequence icons = Icons(5);
+		AudioClip ready = Scene.Audio("Ready", 2f);
+
+		GameObject obj = new GameObject("Assembly", typeof(MetaState));
+		obj.GetComponent<MetaState>().State = (int)MetaState.States.InProgress;
+		AssemblyPuzzle puzzle = obj.AddComponent<AssemblyPuzzle>();
+		AssemblyReaction reaction = new AssemblyReaction();
+		reaction.m_requirements = new StateBool[0];
+		reaction.m_effect = Asset<StateBool>("Assembled");
+		puzzle.m_reactions = new AssemblyReaction[] { reaction };
+		puzzle.m_parts = new AssemblyPart[0];
+		Local3dText label = new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>();
+		ParticleEmitter sparks = new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
+		sparks.emit = false;
+		HintButton button = NewHintButton(icons, label, sparks, ready);
+
+		Scene.Step();
+		Assert.Same(puzzle, HintStatus.RegisteredHintUser);
+		Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
+
+		// Half the skip time: the middle icon and the charging text; a press does nothing.
+		Scene.Step(1, HintStatus.kSkipTime / 2);
+		Sprite icon = Scene.Get<Sprite>(button, "m_icon");
+		Assert.Same(icons.sprites[2], icon.GetSpriteUV());
+		Assert.Equal("Charging", label.m_text.text);
+		Scene.Click(kHintPos);
+		Assert.False(reaction.m_effect.Value);
+		Assert.False(SkippableLockout.Active);
+
+		// Full: the skip text, the ready sound and one burst of sparks; a press skips the puzzle.
+		Scene.Step(1, HintStatus.kSkipTime / 2 - 0.4f);
+		Scene.Step(1, 0.2f);
+		Assert.Same(icons.sprites[4], icon.GetSpriteUV());
+		Assert.Equal("Skip", label.m_text.text);
+		Assert.True(SfxPlaying(ready));
+		Scene.Step(2);
+		Assert.Equal(10, sparks.particleCount);
+		Scene.Click(kHintPos);
+		Assert.True(reaction.m_effect.Value);
+		Assert.True(SkippableLockout.Active);
+		Scene.Step(20);
+		Assert.False(SkippableLockout.Active);
+	}
+
+	[Fact]
+	public void TheMeterIsActiveTimeOverTheSkipTimeAndGivesTheMode()
+	{
+		Fresh();
+		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
+
+		ButtonCodePuzzle puzzle = NewPuzzle();
+		HintStatus.SkipTimeMultiplier = 2f;
+		Scene.Step(1, HintStatus.kSkipTime / 2);
+		Assert.Equal(0.25f, HintStatus.Fullness, 3);
+		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
+
+		Scene.Step(1, HintStatus.kSkipTime * 2);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Equal(HintMode.SKIP, HintStatus.DetectCurrentMode());
+
+		puzzle.Active = false;
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
+	}
+
+	[Fact]
+	public void TheHelpButtonShowsTheActivePuzzlesHelp()
+	{
+		Fresh();
+		Scene.Box("Help", kHelpPos, new Vector3(50, 50, 1)).AddComponent<PuzzleHelp>();
+		Scene.Step();
+		Scene.Click(kHelpPos);
+		Scene.Step();
+		Assert.Empty(Engine.Controls);
+
+		ButtonCodePuzzle puzzle = NewPuzzle();
+		puzzle.m_helpPopup = Asset<PopupMessage>("Help");
+		puzzle.m_helpPopup.key = "Press the moons in order";
+		Scene.Step();
+		Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
+		Scene.Click(kHelpPos);
+		Scene.Step();
+		Assert.Contains("Label:Press the moons in order", Engine.Controls);
+	}
+
+	[Fact]
+	public void WithNoPuzzleTheFullHintButtonShowsTheCurrentChallengesHint()
+	{
+		Fresh();
+		NewHintButton();
+		ChallengeNode find = Node("Find the key", "Look under the mat");
+		NewGraph(find, Node("Open the door", "Use the key"));
+		Scene.Step();
+		Assert.Equal(1f, HintStatus.Fullness);
+
+		Scene.Click(kHintPos);
+		Scene.Step();
+		Assert.Contains("Label:Look under the mat", Engine.Controls);
+	}
+
+	[Fact]
+	public void WithNoChallengeTheHintButtonLogsAnErrorAndShowsNothing()
+	{
+		Fresh();
+		NewHintButton();
+		Scene.Step();
+		TextWriter console = System.Console.Error;
+		StringWriter log = new StringWriter();
+		System.Console.SetError(log);
+		try
+		{
+			Scene.Click(kHintPos);
+			Scene.Step();
+		}
+		finally
+		{
+			System.Console.SetError(console);
+		}
+		Assert.Contains("Can't show null hint!", log.ToString());
+		Assert.DoesNotContain("Button:OK", Engine.Controls);
+	}
+
+	[Fact]
+	public void TheTaskLineFadesInEachNewTaskAndIsBlankWhileTheGUIIsHidden()
+	{
+		Fresh();
+		ChallengeNode find = Node("Find the key", "Look under the mat");
+		ChallengeNode open = Node("Open the door", "Use the key");
+		NewGraph(find, open);
+		GameObject obj = new GameObject("Task", typeof(MeshRenderer), typeof(TextMesh));
+		TaskDisplay task = obj.AddComponent<TaskDisplay>();
+		task.m_text = obj.GetComponent<TextMesh>();
+		task.m_fadeTime = 1f;
+
+		Scene.Step();
+		Assert.Equal("Find the key", task.m_text.text);
+		Assert.Same(find, Hand.CurrentChallenge);
+		Assert.Same(find, HintDisplay.CurrentChallenge);
+		Scene.Step(5);
+		Assert.InRange(task.renderer.material.color.a, 0.3f, 0.7f);
+		Scene.Step(6);
+		Assert.Equal(Color.white, task.renderer.material.color);
+
+		find.m_doneVar.Value = true;
+		Assert.Same(open, Hand.CurrentChallenge);
+		Assert.Same(open, HintDisplay.CurrentChallenge);
+		Scene.Step();
+		Assert.Equal("Open the door", task.m_text.text);
+		Assert.True(task.renderer.material.color.a < 0.3f);
+
+		SystemGUI.PushState("pause");
+		Scene.Step();
+		Assert.Equal(string.Empty, task.m_text.text);
+		SystemGUI.SetStateStack();
+	}
+}

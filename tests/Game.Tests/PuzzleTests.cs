@@ -1,0 +1,420 @@
+// Tests of the first half of the puzzles (issue 8): assembly, button code, button swap, concentric rings
+// and connect the dots, each played through the pointer to its completion.
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class PuzzleTests
+{
+	// The one action of a test queue: counts its runs.
+	public class Ran : Action
+	{
+		public int m_runs;
+
+		public override string ActionName
+		{
+			get { return "Ran"; }
+		}
+
+		protected override IEnumerator _StartAction(ActionProcessor processor)
+		{
+			m_runs++;
+			yield break;
+		}
+	}
+
+	static readonly Vector3 kHelp = new Vector3(0, 300, 0);
+	static readonly Vector3 kSize = new Vector3(50, 50, 1);
+	static ParticleEmitter s_fanfare;
+
+	// A scene with input, the help button and a fanfare whose effect shows that it played.
+	static void NewScene()
+	{
+		Scene.NewWithInput();
+		Scene.Box("Help", kHelp, kSize).AddComponent<PuzzleHelp>();
+		CompletionFanfare fanfare = new GameObject("Fanfare").AddComponent<CompletionFanfare>();
+		fanfare.m_duration = 0.2f;
+		s_fanfare = fanfare.m_effect = fanfare.gameObject.AddComponent<ParticleEmitter>();
+		s_fanfare.emit = false;
+	}
+
+	static Ran Queue(string name)
+	{
+		return new GameObject(name, typeof(ActionQueue)).AddComponent<Ran>();
+	}
+
+	// A puzzle with its MetaState (kept in the variable when there is one) and its completion queue.
+	static T Make<T>(StateInt state, out Ran done) where T : PuzzleBase
+	{
+		GameObject obj = new GameObject(typeof(T).Name);
+		obj.AddComponent<MetaState>().m_stateVar = state;
+		done = Queue("Completed");
+		T puzzle = obj.AddComponent<T>();
+		puzzle.m_actionQueueOnCompleted = done.GetComponent<ActionQueue>();
+		return puzzle;
+	}
+
+	static StateInt InProgress()
+	{
+		StateInt state = ScriptableObject.CreateInstance<StateInt>();
+		state.Value = 1;
+		return state;
+	}
+
+	static StateBool Var(bool value)
+	{
+		StateBool variable = ScriptableObject.CreateInstance<StateBool>();
+		variable.Value = value;
+		return variable;
+	}
+
+	static SpriteUV Uv()
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
+		uv.size = new Vector2(10, 10);
+		return uv;
+	}
+
+	static PopupMessage Popup(string key)
+	{
+		PopupMessage message = ScriptableObject.CreateInstance<PopupMessage>();
+		message.key = key;
+		return message;
+	}
+
+	// Clicks help and steps once more, so that a display made on the click has drawn.
+	static void Help()
+	{
+		Scene.Click(kHelp);
+		Scene.Step();
+	}
+
+	// Steps until the completion queue runs: by then the fanfare has played and the puzzle is inactive.
+	static void AssertCompletes(PuzzleBase puzzle, Ran done)
+	{
+		for (int i = 0; i < 50 && done.m_runs == 0; i++)
+			Scene.Step();
+		Assert.Equal(1, done.m_runs);
+		Assert.True(s_fanfare.particleCount > 0);
+		Assert.False(puzzle.Active);
+	}
+
+	static AssemblyPart Part(string name, float x, bool canLift)
+	{
+		AssemblyPart part = Scene.Box(name, new Vector3(x, 0, 0), kSize).AddComponent<AssemblyPart>();
+		part.m_canLift = canLift;
+		part.m_states = new PartState[0];
+		return part;
+	}
+
+	static AssemblyReaction Reaction(AssemblyPart activated, AssemblyPart held, StateBool effect, string hint, params StateBool[] requirements)
+	{
+		AssemblyReaction reaction = new AssemblyReaction();
+		reaction.m_activatedPart = activated;
+		reaction.m_heldPart = held;
+		reaction.m_effect = effect;
+		reaction.m_requirements = requirements;
+		reaction.m_hint = ScriptableObject.CreateInstance<SubtitledAudio>();
+		reaction.m_hint.clip = Scene.Audio(hint, 1f);
+		reaction.m_hint.text = hint;
+		return reaction;
+	}
+
+	static PartState State(SpriteUV appearance, bool disabled, params StateBool[] requirements)
+	{
+		PartState state = new PartState();
+		state.m_appearance = appearance;
+		state.m_disabled = disabled;
+		state.m_requirements = requirements;
+		return state;
+	}
+
+	[Fact]
+	public void AssemblyLiftsCombinesHintsAndCompletes()
+	{
+		NewScene();
+		Ran done;
+		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
+		AssemblyPart key = Part("Key", -200, true), keyhole = Part("Lock", 0, false), door = Part("Door", 200, false);
+		key.m_dragOffset = new Vector2(10, 0);
+		door.gameObject.AddComponent<Sprite>();
+		SpriteUV shut = Uv(), open = Uv();
+		StateBool unlocked = Var(false), opened = Var(false);
+		door.m_states = new PartState[] { State(shut, false), State(open, true, opened) };
+		puzzle.m_parts = new AssemblyPart[] { key, keyhole, door };
+		AssemblyReaction unlock = Reaction(keyhole, key, unlocked, "Try the key");
+		Ran unlocking = Queue("Unlock");
+		unlock.m_actionLaunch = unlocking.GetComponent<ActionQueue>();
+		puzzle.m_reactions = new AssemblyReaction[] { unlock, Reaction(door, null, opened, "Open the door", unlocked) };
+		Scene.Step();
+		Assert.True(puzzle.Active);
+		Assert.Equal(shut, door.GetComponent<Sprite>().GetSpriteUV());
+
+		// Help hints, but not over a hint still playing (it would play on for another second).
+		Help();
+		Assert.Contains("Label:Try the key", Engine.Controls);
+		Scene.Step(5);
+		Help();
+		Scene.Step(3);
+		Assert.DoesNotContain("Label:Try the key", Engine.Controls);
+
+		// A lifted part follows the pointer; dropped on nothing it hints and returns.
+		Scene.Press(key.transform.position);
+		Scene.Move(new Vector3(-100, 100, 0));
+		Assert.Equal(new Vector3(-90, 100, -900), key.transform.position);
+		Scene.Release(new Vector3(-100, 100, 0));
+		Assert.Contains("Label:Try the key", Engine.Controls);
+		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
+
+		// A wrong combination hints and returns the part.
+		Scene.Step(11);
+		Scene.Press(key.transform.position);
+		Scene.Release(door.transform.position);
+		Assert.Contains("Label:Try the key", Engine.Controls);
+		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
+		Assert.False(unlocked.Value);
+
+		Scene.Press(key.transform.position);
+		Scene.Release(keyhole.transform.position);
+		Assert.True(unlocked.Value);
+		Assert.Equal(1, unlocking.m_runs);
+		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
+		Assert.Equal(0, done.m_runs);
+
+		Scene.Click(door.transform.position);
+		AssertCompletes(puzzle, done);
+		Assert.Equal(open, door.GetComponent<Sprite>().GetSpriteUV());
+		Assert.False(Layer.IsInputLayer(door.gameObject));
+	}
+
+	[Fact]
+	public void AssemblySkipSetsEveryEffectAndCompletes()
+	{
+		NewScene();
+		Ran done;
+		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
+		puzzle.m_parts = new AssemblyPart[0];
+		puzzle.m_reactions = new AssemblyReaction[] { Reaction(null, null, Var(false), "a"), Reaction(null, null, Var(true), "b") };
+		Scene.Step(1, HintStatus.kSkipTime + 1f);
+		HintStatus.PressedHintButton();
+		AssertCompletes(puzzle, done);
+		Assert.True(puzzle.m_reactions[0].m_effect.Value);
+	}
+
+	[Fact]
+	public void ButtonCodeRightSequenceCompletesWrongPressStartsAgain()
+	{
+		NewScene();
+		Ran done;
+		ButtonCodePuzzle puzzle = Make<ButtonCodePuzzle>(null, out done);
+		ButtonCodeButton[] buttons = new ButtonCodeButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			buttons[i] = Scene.Box("Button" + i, new Vector3(100 * i, 0, 0), kSize).AddComponent<ButtonCodeButton>();
+			Scene.Set(buttons[i], "m_input", i);
+		}
+		Scene.Set(puzzle, "m_buttons", buttons);
+		Scene.Set(puzzle, "m_correctSequence", new int[] { 2, 0, 1 });
+		Scene.Step();
+		Assert.True(puzzle.Active);
+
+		// 2 0 [0: wrong, back to 0] 1 2 0 [2: wrong but first, so at 1] 0 1
+		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 })
+			Scene.Click(buttons[input].transform.position);
+		Assert.Equal(0, done.m_runs);
+		Scene.Click(buttons[1].transform.position);
+		AssertCompletes(puzzle, done);
+	}
+
+	static ButtonSwapButton SwapButton(int first, int second)
+	{
+		GameObject obj = Scene.Box("Swap" + first, new Vector3(100 * first, -100, 0), kSize);
+		ButtonSwapButton button = obj.AddComponent<ButtonSwapButton>();
+		Animation animation = obj.AddComponent<Animation>();
+		animation.clip = Scene.Clip("Swap", 0.3f);
+		Scene.Set(button, "m_animation", animation);
+		Scene.Set(button, "m_firstPosition", first);
+		Scene.Set(button, "m_secondPosition", second);
+		Scene.Set(button, "m_firstHolder", new GameObject("Holder").transform);
+		Scene.Set(button, "m_secondHolder", new GameObject("Holder").transform);
+		return button;
+	}
+
+	[Fact]
+	public void ButtonSwapSwapsIconsAndCompletesOnce()
+	{
+		NewScene();
+		Ran done;
+		ButtonSwapPuzzle puzzle = Make<ButtonSwapPuzzle>(InProgress(), out done);
+		ButtonSwapIcon[] icons = new ButtonSwapIcon[3];
+		for (int i = 0; i < 3; i++)
+			icons[i] = new GameObject("Icon" + i).AddComponent<ButtonSwapIcon>();
+		puzzle.m_icons = (ButtonSwapIcon[])icons.Clone();
+		puzzle.m_targetOrder = new ButtonSwapIcon[] { icons[2], icons[0], icons[1] };
+		puzzle.m_buttons = new ButtonSwapButton[] { SwapButton(0, 1), SwapButton(1, 2) };
+		puzzle.m_helpPopup = Popup("Swap them");
+		StateBool clue = Var(false);
+		Scene.Set(puzzle, "m_noCluePopup", Popup("Find the clue"));
+		Scene.Set(puzzle, "m_hasClueVar", clue);
+		ProfileLock profileLock = new ProfileLock();
+		Scene.Step();
+		Assert.False(puzzle.Active);
+		profileLock.Clear();
+		Scene.Step();
+		Assert.True(puzzle.Active);
+
+		Help();
+		Assert.Contains("Label:Find the clue", Engine.Controls);
+		clue.Value = true;
+		Help();
+		Assert.Contains("Label:Swap them", Engine.Controls);
+
+		Vector3 first = puzzle.m_buttons[0].transform.position, second = puzzle.m_buttons[1].transform.position;
+		Scene.Click(second);
+		Assert.Equal(icons[1], puzzle.Icons[1]);
+		Scene.Step(3);
+		Assert.Equal(new ButtonSwapIcon[] { icons[0], icons[2], icons[1] }, puzzle.Icons);
+		Assert.Equal(0, done.m_runs);
+		Scene.Click(first);
+		AssertCompletes(puzzle, done);
+
+		// Swapping away and back to the target order does not complete it again.
+		Scene.Click(first);
+		Scene.Step(3);
+		Scene.Click(first);
+		Scene.Step(5);
+		Assert.Equal(puzzle.m_targetOrder, puzzle.Icons);
+		Assert.Equal(1, done.m_runs);
+	}
+
+	static InventoryItem Item()
+	{
+		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+		item.m_icon = Uv();
+		item.m_enablers = new StateBool[] { Var(true) };
+		return item;
+	}
+
+	// A bare inventory bar: slot i (1 and 2 on screen, at x -200 and -100) shows item i - 1.
+	static void Inventory(params InventoryItem[] items)
+	{
+		InventoryDisplay display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
+		display.m_itemList = ScriptableObject.CreateInstance<InventoryItemList>();
+		display.m_itemList.m_inventoryItems = items;
+		display.m_itemSlots = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			display.m_itemSlots[i] = Scene.Box("Slot" + i, new Vector3(100 * i - 300, -300, 0), kSize);
+			display.m_itemSlots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
+		}
+		InventoryDisplayItem prefab = new GameObject("Item", typeof(Sprite)).AddComponent<InventoryDisplayItem>();
+		prefab.m_icon = prefab.GetComponent<Sprite>();
+		prefab.m_numeratorSprite = prefab.m_denominatorSprite = prefab.m_separatorSprite = prefab.m_icon;
+		prefab.gameObject.active = false;
+		display.m_itemDisplayPrefab = prefab;
+		display.m_inventoryItemCursorFollower = new GameObject("Cursor").AddComponent<CursorFollower>();
+		display.m_inventoryScrollLeft = display.m_inventoryScrollRight = new GameObject("Scroll", typeof(Sprite)).AddComponent<InventoryScrollButton>();
+		display.m_inventoryScrollLeft.m_sprite = display.m_inventoryScrollLeft.GetComponent<Sprite>();
+	}
+
+	static ConcentricMeddle Ring(StateInt state, float x, int start)
+	{
+		GameObject obj = Scene.Box("Ring", new Vector3(x, 0, 0), kSize);
+		obj.AddComponent<MetaState>().m_stateVar = state;
+		ConcentricMeddle ring = obj.AddComponent<ConcentricMeddle>();
+		ring.m_numStates = 4;
+		ring.m_startState = start;
+		ring.m_meddlesWith = new ConcentricMeddle[0];
+		return ring;
+	}
+
+	[Fact]
+	public void ConcentricRingsTurnWrapTakeTheItemAndComplete()
+	{
+		NewScene();
+		StateInt state = InProgress();
+		Ran done;
+		ConcentricMeddlePuzzle puzzle = Make<ConcentricMeddlePuzzle>(state, out done);
+		ConcentricMeddle inner = Ring(state, -100, 0), outer = Ring(state, 100, 1);
+		inner.m_meddlesWith = new ConcentricMeddle[] { outer };
+		puzzle.m_meddles = new ConcentricMeddle[] { inner, outer };
+		puzzle.m_requiredItem = Item();
+		Ran placed = Queue("Placed");
+		puzzle.m_itemPlacedActionQueue = placed.GetComponent<ActionQueue>();
+		puzzle.m_itemCatcher = Scene.Box("Catcher", new Vector3(0, 100, 0), kSize).AddComponent<ItemCatcher>();
+		Inventory(Item(), puzzle.m_requiredItem);
+		Scene.Step();
+		Assert.True(puzzle.Active);
+
+		// Another item is refused; the required one starts the catcher's queue.
+		Scene.Click(new Vector3(-200, -300, 0));
+		Scene.Click(puzzle.m_itemCatcher.transform.position);
+		Assert.Equal(0, placed.m_runs);
+		Scene.Click(new Vector3(-100, -300, 0));
+		Scene.Click(puzzle.m_itemCatcher.transform.position);
+		Assert.Equal(1, placed.m_runs);
+
+		// Inner turns outer too; outer wraps from 3 to 0; at equal offsets (1, 1) both turn to goal.
+		Scene.Click(inner.transform.position);
+		Scene.Click(outer.transform.position);
+		Scene.Click(outer.transform.position);
+		Assert.Equal(1, inner.State);
+		Assert.Equal(0, outer.State);
+		Assert.Equal(0, done.m_runs);
+		Scene.Click(outer.transform.position);
+		AssertCompletes(puzzle, done);
+		Assert.Equal(0, inner.State);
+		Assert.Equal(0, outer.State);
+
+		state.Value = 2;
+		Scene.Step();
+		Scene.Click(inner.transform.position);
+		Assert.Equal(0, inner.State);
+	}
+
+	[Fact]
+	public void ConnectDotsDrawsLinesToTheLiveDotAndCompletes()
+	{
+		NewScene();
+		Ran done;
+		ConnectDotsPuzzle puzzle = Make<ConnectDotsPuzzle>(null, out done);
+		ConnectDotsDot[] dots = new ConnectDotsDot[3];
+		for (int i = 0; i < 3; i++)
+			dots[i] = Scene.Box("Dot" + i, new Vector3(100 * i - 100, 0, 0), kSize).AddComponent<ConnectDotsDot>();
+		puzzle.m_dots = dots;
+		puzzle.m_connectSpeed = 500;
+		puzzle.m_tileWidth = 25;
+		puzzle.m_hideLinesAfterSeconds = 0.5f;
+		ConnectDotsHelper helper = puzzle.m_helper = new GameObject("Helper", typeof(Sprite)).AddComponent<ConnectDotsHelper>();
+		helper.m_uv = Uv();
+		helper.m_speed = 1000;
+		Scene.Step();
+		Assert.False(puzzle.Active);
+		puzzle.GetComponent<MetaState>().State = 1;
+		Assert.True(puzzle.Active);
+		Assert.Equal(dots[0].transform.position, helper.transform.position);
+
+		// Only the live dot takes a click; the helper leads to the next dot for two clicks, then fades.
+		Scene.Click(dots[2].transform.position);
+		Scene.Click(dots[0].transform.position);
+		Scene.Step();
+		Assert.Equal(dots[1].transform.position, helper.transform.position);
+		Assert.Equal(helper.m_uv, helper.GetComponent<Sprite>().GetSpriteUV());
+		Scene.Click(dots[1].transform.position);
+		Scene.Step(5);
+		Assert.Equal(dots[2].transform.position, helper.transform.position);
+		Assert.Null(helper.GetComponent<Sprite>().GetSpriteUV());
+		LineRenderer[] lines = puzzle.GetComponentsInChildren<LineRenderer>();
+		Assert.Single(lines);
+		Assert.Equal(dots[0].transform.position, lines[0].GetPosition(0));
+		Assert.Equal(dots[1].transform.position, lines[0].GetPosition(1));
+		Assert.Equal(0, done.m_runs);
+
+		Scene.Click(dots[2].transform.position);
+		AssertCompletes(puzzle, done);
+		Assert.Equal(2, puzzle.GetComponentsInChildren<LineRenderer>().Length);
+		Scene.Step(6);
+		Assert.Empty(puzzle.GetComponentsInChildren<LineRenderer>());
+	}
+}
