@@ -60,7 +60,8 @@ public class HybridInput : MonoBehaviour
 		// Listeners that died with their scene are dropped.
 		for (int i = s_listeners.Count - 1; i >= 0; --i)
 		{
-			if (!(s_listeners[i] as Object))
+			Object listener = s_listeners[i] as Object;
+			if ((object)listener != null && !listener)
 				s_listeners.RemoveAt(i);
 		}
 

@@ -12,7 +12,7 @@ public static class OptionManager
 	public static void Add(OptionSet set, OptionLayer layer, bool replace)
 	{
 		Dictionary<OptionBool, bool> values = s_layers[(int)layer];
-		if (values == null)
+		if (values == null || replace)
 		{
 			values = new Dictionary<OptionBool, bool>();
 			s_layers[(int)layer] = values;

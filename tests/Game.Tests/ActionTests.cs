@@ -127,7 +127,9 @@ public class ActionTests
 		Start(queue);
 		Assert.False(lightning.m_autoFlash);
 		Assert.True(lightning.renderer.enabled);
-		Scene.Step(2);
+		Scene.Step();
+		Assert.Same(dim, sign.GetSpriteUV());
+		Scene.Step();
 		Assert.Same(lit, sign.GetSpriteUV());
 		Assert.False(arm["Unlock"].enabled);
 		Scene.Step(7);

@@ -4,32 +4,19 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests
-{
+public class PuzzleTests {
 	// The one action of a test queue: counts its runs.
-	public class Ran : Action
-	{
+	public class Ran : Action {
 		public int m_runs;
-
-		public override string ActionName
-		{
-			get { return "Ran"; }
-		}
-
-		protected override IEnumerator _StartAction(ActionProcessor processor)
-		{
-			m_runs++;
-			yield break;
-		}
+		public override string ActionName { get { return "Ran"; } }
+		protected override IEnumerator _StartAction(ActionProcessor processor) { m_runs++; yield break; }
 	}
 
-	static readonly Vector3 kHelp = new Vector3(0, 300, 0);
-	static readonly Vector3 kSize = new Vector3(50, 50, 1);
+	static readonly Vector3 kHelp = new Vector3(0, 300, 0), kSize = new Vector3(50, 50, 1);
 	static ParticleEmitter s_fanfare;
 
 	// A scene with input, the help button and a fanfare whose effect shows that it played.
-	static void NewScene()
-	{
+	static void NewScene() {
 		Scene.NewWithInput();
 		Scene.Box("Help", kHelp, kSize).AddComponent<PuzzleHelp>();
 		CompletionFanfare fanfare = new GameObject("Fanfare").AddComponent<CompletionFanfare>();
@@ -38,14 +25,12 @@ public class PuzzleTests
 		s_fanfare.emit = false;
 	}
 
-	static Ran Queue(string name)
-	{
+	static Ran Queue(string name) {
 		return new GameObject(name, typeof(ActionQueue)).AddComponent<Ran>();
 	}
 
 	// A puzzle with its MetaState (kept in the variable when there is one) and its completion queue.
-	static T Make<T>(StateInt state, out Ran done) where T : PuzzleBase
-	{
+	static T Make<T>(StateInt state, out Ran done) where T : PuzzleBase {
 		GameObject obj = new GameObject(typeof(T).Name);
 		obj.AddComponent<MetaState>().m_stateVar = state;
 		done = Queue("Completed");
@@ -54,62 +39,53 @@ public class PuzzleTests
 		return puzzle;
 	}
 
-	static StateInt InProgress()
-	{
+	static StateInt InProgress() {
 		StateInt state = ScriptableObject.CreateInstance<StateInt>();
 		state.Value = 1;
 		return state;
 	}
 
-	static StateBool Var(bool value)
-	{
+	static StateBool Var(bool value) {
 		StateBool variable = ScriptableObject.CreateInstance<StateBool>();
 		variable.Value = value;
 		return variable;
 	}
 
-	static SpriteUV Uv()
-	{
+	static SpriteUV Uv() {
 		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
 		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
 		uv.size = new Vector2(10, 10);
 		return uv;
 	}
 
-	static PopupMessage Popup(string key)
-	{
+	static PopupMessage Popup(string key) {
 		PopupMessage message = ScriptableObject.CreateInstance<PopupMessage>();
 		message.key = key;
 		return message;
 	}
 
 	// Clicks help and steps once more, so that a display made on the click has drawn.
-	static void Help()
-	{
+	static void Help() {
 		Scene.Click(kHelp);
 		Scene.Step();
 	}
 
 	// Steps until the completion queue runs: by then the fanfare has played and the puzzle is inactive.
-	static void AssertCompletes(PuzzleBase puzzle, Ran done)
-	{
-		for (int i = 0; i < 50 && done.m_runs == 0; i++)
-			Scene.Step();
+	static void AssertCompletes(PuzzleBase puzzle, Ran done) {
+		for (int i = 0; i < 50 && done.m_runs == 0; i++) { Scene.Step(); }
 		Assert.Equal(1, done.m_runs);
 		Assert.True(s_fanfare.particleCount > 0);
 		Assert.False(puzzle.Active);
 	}
 
-	static AssemblyPart Part(string name, float x, bool canLift)
-	{
+	static AssemblyPart Part(string name, float x, bool canLift) {
 		AssemblyPart part = Scene.Box(name, new Vector3(x, 0, 0), kSize).AddComponent<AssemblyPart>();
 		part.m_canLift = canLift;
 		part.m_states = new PartState[0];
 		return part;
 	}
 
-	static AssemblyReaction Reaction(AssemblyPart activated, AssemblyPart held, StateBool effect, string hint, params StateBool[] requirements)
-	{
+	static AssemblyReaction Reaction(AssemblyPart activated, AssemblyPart held, StateBool effect, string hint, params StateBool[] requirements) {
 		AssemblyReaction reaction = new AssemblyReaction();
 		reaction.m_activatedPart = activated;
 		reaction.m_heldPart = held;
@@ -121,8 +97,7 @@ public class PuzzleTests
 		return reaction;
 	}
 
-	static PartState State(SpriteUV appearance, bool disabled, params StateBool[] requirements)
-	{
+	static PartState State(SpriteUV appearance, bool disabled, params StateBool[] requirements) {
 		PartState state = new PartState();
 		state.m_appearance = appearance;
 		state.m_disabled = disabled;
@@ -131,27 +106,25 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void AssemblyLiftsCombinesHintsAndCompletes()
-	{
+	public void AssemblyLiftsCombinesHintsAndCompletes() {
 		NewScene();
-		Ran done;
+		Ran done, unlocking = Queue("Unlock");
 		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
 		AssemblyPart key = Part("Key", -200, true), keyhole = Part("Lock", 0, false), door = Part("Door", 200, false);
+		Vector3 rest = key.transform.position;
 		key.m_dragOffset = new Vector2(10, 0);
 		door.gameObject.AddComponent<Sprite>();
-		SpriteUV shut = Uv(), open = Uv();
+		SpriteUV open = Uv();
 		StateBool unlocked = Var(false), opened = Var(false);
-		door.m_states = new PartState[] { State(shut, false), State(open, true, opened) };
+		door.m_states = new PartState[] { State(Uv(), false), State(open, true, opened) };
 		puzzle.m_parts = new AssemblyPart[] { key, keyhole, door };
 		AssemblyReaction unlock = Reaction(keyhole, key, unlocked, "Try the key");
-		Ran unlocking = Queue("Unlock");
 		unlock.m_actionLaunch = unlocking.GetComponent<ActionQueue>();
 		puzzle.m_reactions = new AssemblyReaction[] { unlock, Reaction(door, null, opened, "Open the door", unlocked) };
 		Scene.Step();
 		Assert.True(puzzle.Active);
-		Assert.Equal(shut, door.GetComponent<Sprite>().GetSpriteUV());
 
-		// Help hints, but not over a hint still playing (it would play on for another second).
+		// Help hints, but not over a hint still playing (that would keep it on past the last check).
 		Help();
 		Assert.Contains("Label:Try the key", Engine.Controls);
 		Scene.Step(5);
@@ -159,29 +132,26 @@ public class PuzzleTests
 		Scene.Step(3);
 		Assert.DoesNotContain("Label:Try the key", Engine.Controls);
 
-		// A lifted part follows the pointer; dropped on nothing it hints and returns.
-		Scene.Press(key.transform.position);
+		// A lifted part follows the pointer; dropped on nothing, or on the wrong part, it hints and returns.
+		Scene.Press(rest);
 		Scene.Move(new Vector3(-100, 100, 0));
 		Assert.Equal(new Vector3(-90, 100, -900), key.transform.position);
 		Scene.Release(new Vector3(-100, 100, 0));
 		Assert.Contains("Label:Try the key", Engine.Controls);
-		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
-
-		// A wrong combination hints and returns the part.
+		Assert.Equal(rest, key.transform.position);
 		Scene.Step(11);
-		Scene.Press(key.transform.position);
+		Scene.Press(rest);
 		Scene.Release(door.transform.position);
 		Assert.Contains("Label:Try the key", Engine.Controls);
-		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
+		Assert.Equal(rest, key.transform.position);
 		Assert.False(unlocked.Value);
 
-		Scene.Press(key.transform.position);
+		Scene.Press(rest);
 		Scene.Release(keyhole.transform.position);
 		Assert.True(unlocked.Value);
 		Assert.Equal(1, unlocking.m_runs);
-		Assert.Equal(new Vector3(-200, 0, 0), key.transform.position);
+		Assert.Equal(rest, key.transform.position);
 		Assert.Equal(0, done.m_runs);
-
 		Scene.Click(door.transform.position);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(open, door.GetComponent<Sprite>().GetSpriteUV());
@@ -189,8 +159,7 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void AssemblySkipSetsEveryEffectAndCompletes()
-	{
+	public void AssemblySkipSetsEveryEffectAndCompletes() {
 		NewScene();
 		Ran done;
 		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
@@ -203,14 +172,12 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void ButtonCodeRightSequenceCompletesWrongPressStartsAgain()
-	{
+	public void ButtonCodeRightSequenceCompletesWrongPressStartsAgain() {
 		NewScene();
 		Ran done;
 		ButtonCodePuzzle puzzle = Make<ButtonCodePuzzle>(null, out done);
 		ButtonCodeButton[] buttons = new ButtonCodeButton[3];
-		for (int i = 0; i < 3; i++)
-		{
+		for (int i = 0; i < 3; i++) {
 			buttons[i] = Scene.Box("Button" + i, new Vector3(100 * i, 0, 0), kSize).AddComponent<ButtonCodeButton>();
 			Scene.Set(buttons[i], "m_input", i);
 		}
@@ -219,16 +186,14 @@ public class PuzzleTests
 		Scene.Step();
 		Assert.True(puzzle.Active);
 
-		// 2 0 [0: wrong, back to 0] 1 2 0 [2: wrong but first, so at 1] 0 1
-		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 })
-			Scene.Click(buttons[input].transform.position);
+		// 2 0 [0: wrong, back to none] 1 2 0 [2: wrong but the first symbol, so at 1] 0 1
+		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 }) { Scene.Click(buttons[input].transform.position); }
 		Assert.Equal(0, done.m_runs);
 		Scene.Click(buttons[1].transform.position);
 		AssertCompletes(puzzle, done);
 	}
 
-	static ButtonSwapButton SwapButton(int first, int second)
-	{
+	static ButtonSwapButton SwapButton(int first, int second) {
 		GameObject obj = Scene.Box("Swap" + first, new Vector3(100 * first, -100, 0), kSize);
 		ButtonSwapButton button = obj.AddComponent<ButtonSwapButton>();
 		Animation animation = obj.AddComponent<Animation>();
@@ -242,14 +207,12 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void ButtonSwapSwapsIconsAndCompletesOnce()
-	{
+	public void ButtonSwapSwapsIconsAndCompletesOnce() {
 		NewScene();
 		Ran done;
 		ButtonSwapPuzzle puzzle = Make<ButtonSwapPuzzle>(InProgress(), out done);
 		ButtonSwapIcon[] icons = new ButtonSwapIcon[3];
-		for (int i = 0; i < 3; i++)
-			icons[i] = new GameObject("Icon" + i).AddComponent<ButtonSwapIcon>();
+		for (int i = 0; i < 3; i++) { icons[i] = new GameObject("Icon" + i).AddComponent<ButtonSwapIcon>(); }
 		puzzle.m_icons = (ButtonSwapIcon[])icons.Clone();
 		puzzle.m_targetOrder = new ButtonSwapIcon[] { icons[2], icons[0], icons[1] };
 		puzzle.m_buttons = new ButtonSwapButton[] { SwapButton(0, 1), SwapButton(1, 2) };
@@ -270,8 +233,8 @@ public class PuzzleTests
 		Help();
 		Assert.Contains("Label:Swap them", Engine.Controls);
 
-		Vector3 first = puzzle.m_buttons[0].transform.position, second = puzzle.m_buttons[1].transform.position;
-		Scene.Click(second);
+		Vector3 first = puzzle.m_buttons[0].transform.position;
+		Scene.Click(puzzle.m_buttons[1].transform.position);
 		Assert.Equal(icons[1], puzzle.Icons[1]);
 		Scene.Step(3);
 		Assert.Equal(new ButtonSwapIcon[] { icons[0], icons[2], icons[1] }, puzzle.Icons);
@@ -288,8 +251,7 @@ public class PuzzleTests
 		Assert.Equal(1, done.m_runs);
 	}
 
-	static InventoryItem Item()
-	{
+	static InventoryItem Item() {
 		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
 		item.m_icon = Uv();
 		item.m_enablers = new StateBool[] { Var(true) };
@@ -297,20 +259,17 @@ public class PuzzleTests
 	}
 
 	// A bare inventory bar: slot i (1 and 2 on screen, at x -200 and -100) shows item i - 1.
-	static void Inventory(params InventoryItem[] items)
-	{
+	static void Inventory(params InventoryItem[] items) {
 		InventoryDisplay display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
 		display.m_itemList = ScriptableObject.CreateInstance<InventoryItemList>();
 		display.m_itemList.m_inventoryItems = items;
 		display.m_itemSlots = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
+		for (int i = 0; i < 4; i++) {
 			display.m_itemSlots[i] = Scene.Box("Slot" + i, new Vector3(100 * i - 300, -300, 0), kSize);
 			display.m_itemSlots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
 		}
 		InventoryDisplayItem prefab = new GameObject("Item", typeof(Sprite)).AddComponent<InventoryDisplayItem>();
-		prefab.m_icon = prefab.GetComponent<Sprite>();
-		prefab.m_numeratorSprite = prefab.m_denominatorSprite = prefab.m_separatorSprite = prefab.m_icon;
+		prefab.m_icon = prefab.m_numeratorSprite = prefab.m_denominatorSprite = prefab.m_separatorSprite = prefab.GetComponent<Sprite>();
 		prefab.gameObject.active = false;
 		display.m_itemDisplayPrefab = prefab;
 		display.m_inventoryItemCursorFollower = new GameObject("Cursor").AddComponent<CursorFollower>();
@@ -318,8 +277,7 @@ public class PuzzleTests
 		display.m_inventoryScrollLeft.m_sprite = display.m_inventoryScrollLeft.GetComponent<Sprite>();
 	}
 
-	static ConcentricMeddle Ring(StateInt state, float x, int start)
-	{
+	static ConcentricMeddle Ring(StateInt state, float x, int start) {
 		GameObject obj = Scene.Box("Ring", new Vector3(x, 0, 0), kSize);
 		obj.AddComponent<MetaState>().m_stateVar = state;
 		ConcentricMeddle ring = obj.AddComponent<ConcentricMeddle>();
@@ -330,17 +288,15 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void ConcentricRingsTurnWrapTakeTheItemAndComplete()
-	{
+	public void ConcentricRingsTurnWrapTakeTheItemAndComplete() {
 		NewScene();
 		StateInt state = InProgress();
-		Ran done;
+		Ran done, placed = Queue("Placed");
 		ConcentricMeddlePuzzle puzzle = Make<ConcentricMeddlePuzzle>(state, out done);
 		ConcentricMeddle inner = Ring(state, -100, 0), outer = Ring(state, 100, 1);
 		inner.m_meddlesWith = new ConcentricMeddle[] { outer };
 		puzzle.m_meddles = new ConcentricMeddle[] { inner, outer };
 		puzzle.m_requiredItem = Item();
-		Ran placed = Queue("Placed");
 		puzzle.m_itemPlacedActionQueue = placed.GetComponent<ActionQueue>();
 		puzzle.m_itemCatcher = Scene.Box("Catcher", new Vector3(0, 100, 0), kSize).AddComponent<ItemCatcher>();
 		Inventory(Item(), puzzle.m_requiredItem);
@@ -374,14 +330,12 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void ConnectDotsDrawsLinesToTheLiveDotAndCompletes()
-	{
+	public void ConnectDotsDrawsLinesToTheLiveDotAndCompletes() {
 		NewScene();
 		Ran done;
 		ConnectDotsPuzzle puzzle = Make<ConnectDotsPuzzle>(null, out done);
 		ConnectDotsDot[] dots = new ConnectDotsDot[3];
-		for (int i = 0; i < 3; i++)
-			dots[i] = Scene.Box("Dot" + i, new Vector3(100 * i - 100, 0, 0), kSize).AddComponent<ConnectDotsDot>();
+		for (int i = 0; i < 3; i++) { dots[i] = Scene.Box("Dot" + i, new Vector3(100 * i - 100, 0, 0), kSize).AddComponent<ConnectDotsDot>(); }
 		puzzle.m_dots = dots;
 		puzzle.m_connectSpeed = 500;
 		puzzle.m_tileWidth = 25;

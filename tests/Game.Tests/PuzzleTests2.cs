@@ -287,7 +287,7 @@ public class PuzzleTests2
 		help.key = "LeverHelp";
 		unready.key = "LeverUnready";
 		puzzle.m_helpPopup = help;
-		object[] fields = { "m_animation", anim, "m_readyClip", Scene.Clip("ready", 1), "m_unreadyClip", anim.clip,
+		object[] fields = { "m_animation", anim, "m_unreadyPopup", unready, "m_readyClip", Scene.Clip("ready", 1), "m_unreadyClip", anim.clip,
 			"m_leftVesselStateBool", left, "m_rightVesselStateBool", right, "m_leftVesselMass", 1f, "m_rightVesselMass", 1f,
 			"m_leverRangeMin", -4f, "m_leverRangeMax", 4f, "m_changeRate", 0.001f, "m_massMoveSFX", new AudioClip[0] };
 		for (int i = 0; i < fields.Length; i += 2)
@@ -299,13 +299,11 @@ public class PuzzleTests2
 		// Help asks for the vessels while one is empty; the lever's time stands for the balance (3 of -4..4).
 		Scene.Click(new Vector3(0, 100, 0));
 		Scene.Step();
-		PopupMessageDisplay.ShowMessage(help, null);
-		Scene.Step(2);
-		Assert.True(false, string.Join("|", Engine.Controls) + PuzzleHelp.RegisteredPuzzle + HybridInput.LastHovered);
 		Assert.Contains("Label:LeverUnready", Engine.Controls);
 		Assert.Equal(0.875f, Scene.Get<float>(puzzle, "m_displayedBalance"), 3);
 		right.Value = true;
 		Scene.Click(new Vector3(0, 100, 0));
+		Scene.Step();
 		Assert.Contains("Label:LeverHelp", Engine.Controls);
 
 		// Dropping a mass by another hook swaps the two; the balance is then zero with both vessels filled.
@@ -322,5 +320,94 @@ public class PuzzleTests2
 		Drag(new Vector3(30, -5, 0), new Vector3(-25, -5, 0));
 		Assert.Equal(new Vector3(30, -5, 0), light.transform.position);
 		Assert.Equal(heavy, leftHook.Mass);
+	}
+
+	[Fact]
+	public void LinearCombo_ButtonsStepTheDialAndTheActivatorSpinsOrCompletes()
+	{
+		Scene.NewWithInput();
+		LinearComboDial dial = new GameObject("Dial").AddComponent<LinearComboDial>();
+		dial.m_symbolCount = 4;
+		dial.m_goalSymbol = 1;
+		LinearComboPuzzle puzzle = new GameObject("Lock").AddComponent<LinearComboPuzzle>();
+		puzzle.m_dials = new LinearComboDial[] { dial };
+		puzzle.m_activationBool = Var<StateBool>("lock");
+		puzzle.m_activationBool.Value = true;
+		DoneAction done = Finale(puzzle);
+		LinearComboDialButton up = Put<LinearComboDialButton>("Up", 0, 0);
+		up.m_dial = dial;
+		up.m_adjustment = 1;
+		Put<LinearComboActivator>("Go", 40, 0).m_puzzle = puzzle;
+		Scene.Step();
+		Assert.True(puzzle.Active);
+
+		// Off its goal, the activator spins the dial for a while to a random symbol, snapped in place.
+		Scene.Click(new Vector3(40, 0, 0));
+		Assert.True(SkippableLockout.Active);
+		Scene.Step(20);
+		Assert.False(SkippableLockout.Active);
+		Assert.Equal(dial.m_symbol * 0.25f, dial.GetComponent<UVScroller>().BgOffset.y % 1f, 3);
+		Assert.Equal(0, done.m_runs);
+
+		// Each press moves the dial one symbol on; at its goal the activator completes.
+		for (int i = 0; dial.m_symbol != 1 && i < 4; i++)
+		{
+			int before = dial.m_symbol;
+			Scene.Click(Vector3.zero);
+			Scene.Step(3);
+			Assert.Equal((before + 1) % 4, dial.m_symbol);
+		}
+		Scene.Click(new Vector3(40, 0, 0));
+		AssertDone(done);
+	}
+
+	static SafeRing Ring(float x, StateInt position, params bool[] lenses)
+	{
+		SafeRing ring = Put<SafeRing>("Ring", x, 0);
+		ring.Lenses = lenses;
+		ring.PositionVar = position;
+		ring.RingMoveTime = 0.3f;
+		ring.LightOn = new Sprite[2];
+		for (int i = 0; i < 2; i++)
+		{
+			ring.LightOn[i] = new GameObject("Light").AddComponent<Sprite>();
+			ring.LightOn[i].m_spriteUV = Scene.Uv(4, 4);
+		}
+		return ring;
+	}
+
+	[Fact]
+	public void SafeRings_TurnedRingsLetLightsThroughOpenLensesToCompletion()
+	{
+		Scene.NewWithInput();
+		StateInt pos0 = Var<StateInt>("ring0"), pos1 = Var<StateInt>("ring1");
+		pos1.Value = 2;
+		SafeRing r0 = Ring(0, pos0, false, true, true, false), r1 = Ring(40, pos1, true, false, false, true);
+		SafeRingPuzzle puzzle = new GameObject("Safe").AddComponent<SafeRingPuzzle>();
+		puzzle.gameObject.AddComponent<MetaState>().State = 1;
+		puzzle.LightPositions = new int[] { 0, 1 };
+		puzzle.Rings = new SafeRing[] { r0, r1 };
+		DoneAction done = Finale(puzzle);
+		Scene.Step();
+		Assert.Null(r0.LightOn[1].GetSpriteUV());
+
+		// The outer ring turns one lens on; light 1 then shines through both rings, light 0 stops at ring 0.
+		Scene.Click(new Vector3(40, 0, 0));
+		Scene.Step(5);
+		Assert.Equal(3, pos1.Value);
+		Assert.Equal(270f, r1.transform.eulerAngles.z, 3);
+		Assert.NotNull(r0.LightOn[1].GetSpriteUV());
+		Assert.NotNull(r1.LightOn[1].GetSpriteUV());
+		Assert.Null(r0.LightOn[0].GetSpriteUV());
+		Assert.Equal(0, done.m_runs);
+
+		// Turning the inner ring shuts the lights from it outward; once turned every light is through.
+		Scene.Press(Vector3.zero);
+		Assert.Null(r1.LightOn[1].GetSpriteUV());
+		Scene.Release(Vector3.zero);
+		Scene.Step(5);
+		Assert.Equal(1, pos0.Value);
+		Assert.NotNull(r1.LightOn[0].GetSpriteUV());
+		AssertDone(done);
 	}
 }

@@ -1,0 +1,206 @@
+// Tests for issue 5: the pointer's messages to objects, the interloper and listeners, dragging, and the HUD's
+// visibility.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class InputTests
+{
+	// Writes down every message the input sends it, in the forms the game's receivers are written in.
+	class Receiver : MonoBehaviour
+	{
+		public static List<string> s_log = new List<string>();
+
+		void OnInputDown(Vector2 position) { s_log.Add(name + " down " + position.x); }
+		void OnInputDrag(Vector2 position) { s_log.Add(name + " drag " + position.x); }
+		void OnInputUp() { s_log.Add(name + " up"); }
+		void OnDragEnded() { s_log.Add(name + " ended"); }
+		void OnButtonPressed() { s_log.Add(name + " pressed"); }
+	}
+
+	// Stands where InventoryDisplay does: interloper while an item is selected, and listener.
+	class Inventory : MonoBehaviour, IInputInterloper, IInputListener
+	{
+		public bool m_consume;
+
+		public bool InputDown(Vector2 position, GameObject hit) { Receiver.s_log.Add("interloper down " + hit.name); return m_consume; }
+		public bool InputDrag(Vector2 position, GameObject hit) { return m_consume; }
+		public bool InputUp(Vector2 position, GameObject hit) { Receiver.s_log.Add("interloper up " + hit.name); return m_consume; }
+		void IInputListener.InputDown(Vector2 position, GameObject hit) { Receiver.s_log.Add("listener down " + hit.name); }
+		void IInputListener.InputDrag(Vector2 position, GameObject hit) { }
+		void IInputListener.InputUp(Vector2 position, GameObject hit) { Receiver.s_log.Add("listener up " + hit.name); }
+	}
+
+	static void NewScene()
+	{
+		Scene.NewWithInput();
+		Receiver.s_log.Clear();
+		HybridInput.RegisterInterloper(null);
+		SystemGUI.SetStateStack();
+		typeof(SkippableLockout).GetField("s_count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+	}
+
+	static GameObject Box(string name, Vector3 position)
+	{
+		GameObject box = Scene.Box(name, position, new Vector3(40, 40, 1));
+		box.AddComponent<Receiver>();
+		return box;
+	}
+
+	static SpriteUV Uv()
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
+		uv.atlas.texture = new Texture2D(64, 64);
+		uv.size = new Vector2(40, 40);
+		return uv;
+	}
+
+	[Fact]
+	public void PressSendsDownHoldingSendsDragToThePressedObjectAndReleaseGoesToTheObjectUnderThePointer()
+	{
+		NewScene();
+		Box("Part", new Vector3(-100, 0, 0));
+		Box("Socket", new Vector3(100, 0, 0));
+
+		Scene.Press(new Vector3(-100, 0, 0));
+		Scene.Move(new Vector3(100, 0, 0));
+		Scene.Release(new Vector3(100, 0, 0));
+		Assert.Equal(new string[] { "Part down -100", "Part drag 100", "Socket up" }, Receiver.s_log);
+	}
+
+	[Fact]
+	public void NearestObjectTakesTheInputAndLayerTwoIsPassedThrough()
+	{
+		NewScene();
+		Box("Back", new Vector3(0, 0, 5));
+		GameObject front = Box("Front", new Vector3(0, 0, 1));
+		Box("Glass", Vector3.zero).layer = 2;
+
+		Scene.Click(Vector3.zero);
+		Assert.Equal(new string[] { "Front down 0", "Front up" }, Receiver.s_log);
+		Assert.Same(front, HybridInput.LastHovered);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void InterloperSeesTheInputFirstAndMayConsumeItAndListenersHearItAfterTheObject(bool consume)
+	{
+		NewScene();
+		Box("Slot", Vector3.zero);
+		Inventory inventory = new GameObject("Inventory", typeof(Inventory)).GetComponent<Inventory>();
+		inventory.m_consume = consume;
+		HybridInput.RegisterInterloper(inventory);
+		HybridInput.AddListener(inventory);
+
+		Scene.Click(Vector3.zero);
+		HybridInput.RegisterInterloper(null);
+		if (consume)
+			Assert.Equal(new string[] { "interloper down Slot", "interloper up Slot" }, Receiver.s_log);
+		else
+			Assert.Equal(new string[] { "interloper down Slot", "Slot down 0", "listener down Slot", "interloper up Slot", "Slot up", "listener up Slot" }, Receiver.s_log);
+	}
+
+	[Fact]
+	public void DraggableFollowsThePointerKeepingItsOffsetAndZAndSaysWhenTheDragEnds()
+	{
+		NewScene();
+		GameObject piece = Box("Piece", new Vector3(10, 0, 5));
+		piece.AddComponent<Draggable>();
+
+		Scene.Press(Vector3.zero);
+		Scene.Move(new Vector3(100, 50, 0));
+		Assert.Equal(new Vector3(110, 50, 5), piece.transform.position);
+		Scene.Release(new Vector3(100, 50, 0));
+		Assert.Equal("Piece ended", Receiver.s_log[Receiver.s_log.Count - 1]);
+		Engine.Pointer(512, 384, false);
+		Scene.Step();
+		Assert.Equal(new Vector3(110, 50, 5), piece.transform.position);
+	}
+
+	[Fact]
+	public void FadingButtonFadesWithTheGuiAndIsPressedOnlyWhileInteractive()
+	{
+		NewScene();
+		GameObject button = Box("Hint", Vector3.zero);
+		Renderer shown = button.AddComponent<MeshRenderer>();
+		shown.material.color = Color.white;
+		button.AddComponent<FadingButton3D>();
+		Scene.Step(4);
+		Assert.Equal(Color.white, shown.material.color);
+		Scene.Click(Vector3.zero);
+		Assert.Contains("Hint pressed", Receiver.s_log);
+
+		SystemGUI.PushState("options");
+		Scene.Step(4);
+		Assert.Equal(Color.clear, shown.material.color);
+		Assert.Equal(2, button.layer);
+		SystemGUI.SetStateStack();
+		SkippableLockout.Add();
+		Scene.Step(4);
+		Assert.Equal(Color.white, shown.material.color);
+		Receiver.s_log.Clear();
+		Scene.Click(Vector3.zero);
+		Assert.Empty(Receiver.s_log);
+		SkippableLockout.Subtract();
+	}
+
+	[Fact]
+	public void HudHidesWhileTheSystemGuiIsOpenOrASubtitlePlaysAndTheBadgeShowsForItsVariable()
+	{
+		NewScene();
+		Renderer hud = new GameObject("Hud", typeof(MeshRenderer), typeof(HideDuringSubtitles)).GetComponent<Renderer>();
+		StateBool done = ScriptableObject.CreateInstance<StateBool>();
+		CEBadge badge = new GameObject("Badge", typeof(CEBadge)).GetComponent<CEBadge>();
+		Scene.Set(badge, "m_variable", done);
+		Scene.Set(badge, "m_hiddenOffset", new Vector3(0, 100, 0));
+		Scene.Step();
+		Assert.True(hud.enabled);
+		Assert.Equal(new Vector3(0, 100, 0), badge.transform.position);
+		done.Value = true;
+		Assert.Equal(Vector3.zero, badge.transform.position);
+
+		SystemGUI.PushState("options");
+		Scene.Step();
+		Assert.False(hud.enabled);
+		Assert.Equal(new Vector3(0, 100, 0), badge.transform.position);
+		SystemGUI.SetStateStack();
+		SubtitledAudio line = ScriptableObject.CreateInstance<SubtitledAudio>();
+		line.clip = Scene.Audio("Line", 1f);
+		Subtitles.PlaySubtitle(line);
+		Scene.Step();
+		Assert.False(hud.enabled);
+		Scene.Step(10);
+		Assert.True(hud.enabled);
+	}
+
+	[Fact]
+	public void InventoryScrollButtonFadesInSwapsToItsHoverUvAndScrollsTheBarWhileHeld()
+	{
+		NewScene();
+		GameObject bar = new GameObject("Inventory");
+		bar.active = false;
+		InventoryDisplay display = bar.AddComponent<InventoryDisplay>();
+		Scene.Set(display, "s_instance", display);
+		Scene.Set(display, "<Hidden>k__BackingField", false);
+		GameObject arrow = Box("Right", Vector3.zero);
+		Sprite sprite = arrow.AddComponent<Sprite>();
+		InventoryScrollButton scroll = arrow.AddComponent<InventoryScrollButton>();
+		scroll.m_sprite = sprite;
+		scroll.m_regularUV = Uv();
+		scroll.m_hoverUV = Uv();
+		scroll.m_adjustment = 3;
+		sprite.SetSpriteUV(scroll.m_regularUV);
+
+		Scene.Step(5);
+		Assert.Equal(0.5f, arrow.GetComponent<Renderer>().material.color.a);
+		Assert.Same(scroll.m_regularUV, sprite.GetSpriteUV());
+		Engine.Pointer(512, 384, false);
+		Scene.Step();
+		Assert.Same(scroll.m_hoverUV, sprite.GetSpriteUV());
+		Scene.Press(Vector3.zero);
+		Scene.Move(Vector3.zero);
+		Assert.Equal(3f, Scene.Get<float>(display, "m_smoothScrollTarget"));
+	}
+}
