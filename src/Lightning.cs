@@ -50,7 +50,7 @@ public class Lightning : MonoBehaviour {
 		while(t < m_fadeTime) {
 			Color c = renderer.material.color;
 			// Alpha falls linearly from 0.5 to 0 over m_fadeTime.
-			c.a = (0.5f - ( t / m_fadeTime));
+			c.a = 0.5f * (1 - ( t / m_fadeTime));
 			renderer.material.color = c;
 			
 			yield return 1;

@@ -15,9 +15,10 @@ public class RadialTimerMesh : MonoBehaviour {
 		set {
 			value = Mathf.Clamp01(value);
 			
-			// Storing progress does not rebuild the mesh; RebuildMesh must be called separately.
+			// A new progress rebuilds the mesh.
 			if( m_progress != value ) {
 				m_progress = value;
+				RebuildMesh();
 			}
 		}
 	}

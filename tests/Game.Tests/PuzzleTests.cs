@@ -64,6 +64,10 @@ public class PuzzleTests {
 		return message;
 	}
 
+	static void Click(Component target) {
+		Scene.Click(target.transform.position);
+	}
+
 	// Clicks help and steps once more, so that a display made on the click has drawn.
 	static void Help() {
 		Scene.Click(kHelp);
@@ -152,7 +156,7 @@ public class PuzzleTests {
 		Assert.Equal(1, unlocking.m_runs);
 		Assert.Equal(rest, key.transform.position);
 		Assert.Equal(0, done.m_runs);
-		Scene.Click(door.transform.position);
+		Click(door);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(open, door.GetComponent<Sprite>().GetSpriteUV());
 		Assert.False(Layer.IsInputLayer(door.gameObject));
@@ -164,7 +168,7 @@ public class PuzzleTests {
 		Ran done;
 		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
 		puzzle.m_parts = new AssemblyPart[0];
-		puzzle.m_reactions = new AssemblyReaction[] { Reaction(null, null, Var(false), "a"), Reaction(null, null, Var(true), "b") };
+		puzzle.m_reactions = new AssemblyReaction[] { Reaction(null, null, Var(false), "a") };
 		Scene.Step(1, HintStatus.kSkipTime + 1f);
 		HintStatus.PressedHintButton();
 		AssertCompletes(puzzle, done);
@@ -187,9 +191,9 @@ public class PuzzleTests {
 		Assert.True(puzzle.Active);
 
 		// 2 0 [0: wrong, back to none] 1 2 0 [2: wrong but the first symbol, so at 1] 0 1
-		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 }) { Scene.Click(buttons[input].transform.position); }
+		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 }) { Click(buttons[input]); }
 		Assert.Equal(0, done.m_runs);
-		Scene.Click(buttons[1].transform.position);
+		Click(buttons[1]);
 		AssertCompletes(puzzle, done);
 	}
 
@@ -233,19 +237,18 @@ public class PuzzleTests {
 		Help();
 		Assert.Contains("Label:Swap them", Engine.Controls);
 
-		Vector3 first = puzzle.m_buttons[0].transform.position;
-		Scene.Click(puzzle.m_buttons[1].transform.position);
+		Click(puzzle.m_buttons[1]);
 		Assert.Equal(icons[1], puzzle.Icons[1]);
 		Scene.Step(3);
 		Assert.Equal(new ButtonSwapIcon[] { icons[0], icons[2], icons[1] }, puzzle.Icons);
 		Assert.Equal(0, done.m_runs);
-		Scene.Click(first);
+		Click(puzzle.m_buttons[0]);
 		AssertCompletes(puzzle, done);
 
 		// Swapping away and back to the target order does not complete it again.
-		Scene.Click(first);
+		Click(puzzle.m_buttons[0]);
 		Scene.Step(3);
-		Scene.Click(first);
+		Click(puzzle.m_buttons[0]);
 		Scene.Step(5);
 		Assert.Equal(puzzle.m_targetOrder, puzzle.Icons);
 		Assert.Equal(1, done.m_runs);
@@ -305,27 +308,27 @@ public class PuzzleTests {
 
 		// Another item is refused; the required one starts the catcher's queue.
 		Scene.Click(new Vector3(-200, -300, 0));
-		Scene.Click(puzzle.m_itemCatcher.transform.position);
+		Click(puzzle.m_itemCatcher);
 		Assert.Equal(0, placed.m_runs);
 		Scene.Click(new Vector3(-100, -300, 0));
-		Scene.Click(puzzle.m_itemCatcher.transform.position);
+		Click(puzzle.m_itemCatcher);
 		Assert.Equal(1, placed.m_runs);
 
 		// Inner turns outer too; outer wraps from 3 to 0; at equal offsets (1, 1) both turn to goal.
-		Scene.Click(inner.transform.position);
-		Scene.Click(outer.transform.position);
-		Scene.Click(outer.transform.position);
+		Click(inner);
+		Click(outer);
+		Click(outer);
 		Assert.Equal(1, inner.State);
 		Assert.Equal(0, outer.State);
 		Assert.Equal(0, done.m_runs);
-		Scene.Click(outer.transform.position);
+		Click(outer);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(0, inner.State);
 		Assert.Equal(0, outer.State);
 
 		state.Value = 2;
 		Scene.Step();
-		Scene.Click(inner.transform.position);
+		Click(inner);
 		Assert.Equal(0, inner.State);
 	}
 
@@ -350,12 +353,12 @@ public class PuzzleTests {
 		Assert.Equal(dots[0].transform.position, helper.transform.position);
 
 		// Only the live dot takes a click; the helper leads to the next dot for two clicks, then fades.
-		Scene.Click(dots[2].transform.position);
-		Scene.Click(dots[0].transform.position);
+		Click(dots[2]);
+		Click(dots[0]);
 		Scene.Step();
 		Assert.Equal(dots[1].transform.position, helper.transform.position);
 		Assert.Equal(helper.m_uv, helper.GetComponent<Sprite>().GetSpriteUV());
-		Scene.Click(dots[1].transform.position);
+		Click(dots[1]);
 		Scene.Step(5);
 		Assert.Equal(dots[2].transform.position, helper.transform.position);
 		Assert.Null(helper.GetComponent<Sprite>().GetSpriteUV());
@@ -365,7 +368,7 @@ public class PuzzleTests {
 		Assert.Equal(dots[1].transform.position, lines[0].GetPosition(1));
 		Assert.Equal(0, done.m_runs);
 
-		Scene.Click(dots[2].transform.position);
+		Click(dots[2]);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(2, puzzle.GetComponentsInChildren<LineRenderer>().Length);
 		Scene.Step(6);

@@ -14,6 +14,14 @@ public static class Scene
 		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
 		GameObject camera = new GameObject("Camera", typeof(Camera));
 		camera.transform.position = new Vector3(0, 0, -10);
+		// The game's statics outlive a scene, as in Unity: a test that stopped mid-run must not leave
+		// a lockout, a lock, an interloper or an open menu behind.
+		Static(typeof(SkippableLockout), "s_count", 0);
+		Static(typeof(ProfileLock), "s_held", 0);
+		Static(typeof(HybridInput), "s_interloper", null);
+		Static(typeof(Hand), "m_shown", false);
+		Static(typeof(PowerManager), "m_anyPowerUsable", false);
+		Get<System.Collections.Generic.List<string>>(typeof(SystemGUI), "s_stateStack").Clear();
 	}
 
 	/// A fresh scene whose first object runs HybridInput, as the game's scenes do.
@@ -80,17 +88,25 @@ public static class Scene
 		return (T)Field(target, field).GetValue(target);
 	}
 
+	/// Sets a static field of a type.
+	public static void Static(System.Type type, string field, object value)
+	{
+		Field(type, field).SetValue(null, value);
+	}
+
+	/// Finds a field of the target's type, or of the type itself when the target is a System.Type.
 	static System.Reflection.FieldInfo Field(object target, string field)
 	{
 		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static
 			| System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-		for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+		System.Type start = target as System.Type;
+		for (System.Type type = start ?? target.GetType(); type != null; type = type.BaseType)
 		{
 			System.Reflection.FieldInfo info = type.GetField(field, flags);
 			if (info != null)
 				return info;
 		}
-		throw new System.MissingFieldException(target.GetType().Name, field);
+		throw new System.MissingFieldException(target.ToString(), field);
 	}
 
 	/// A picture of that size in pixels on a fresh atlas.

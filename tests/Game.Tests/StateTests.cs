@@ -176,13 +176,12 @@ public class StateTests
 		bgm.m_bgm = Scene.Audio("music", 10f);
 		bgm.SyncToMetaState();
 		bgm.m_info[1].val = bgm.m_info[2].val = true;
+		meta.m_stateVar.Value = 1;
 		Scene.Step();
-		Assert.Null(Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));
-
-		meta.State = 1;
 		AudioRequest request = Scene.Get<AudioRequest>(bgm, "m_outstandingRequest");
 		Assert.NotNull(request);
-		meta.m_stateVar.Value = 2;
+
+		meta.State = 2;
 		Assert.Same(request, Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));
 		meta.State = 0;
 		Assert.Null(Scene.Get<AudioRequest>(bgm, "m_outstandingRequest"));

@@ -1,0 +1,354 @@
+// Tests for issue 11: the inventory bar (counts, scrolling, selecting, using and cancelling items, pickups) and the item parade.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class InventoryTests
+{
+	static readonly Vector3 kCatcherPos = new Vector3(0, 100, 0);
+
+	InventoryDisplay m_display;
+	GameObject[] m_slots = new GameObject[6];
+	SpriteUV[] m_digits = new SpriteUV[10];
+	CursorFollower m_follower;
+	TextMesh m_tab;
+	Atlas m_atlas;
+	AudioClip m_cancel = Scene.Audio("Cancel", 1f);
+	AudioClip m_getItem = Scene.Audio("Get", 1f);
+
+	static T Asset<T>(string name) where T : ScriptableObject
+	{
+		T asset = ScriptableObject.CreateInstance<T>();
+		asset.name = name;
+		return asset;
+	}
+
+	static StateBool Bool(string name, bool value)
+	{
+		StateBool var = Asset<StateBool>("InventoryTests." + name);
+		var.Value = value;
+		return var;
+	}
+
+	static StateInt Int(string name, int value)
+	{
+		StateInt var = Asset<StateInt>("InventoryTests." + name);
+		var.Value = value;
+		return var;
+	}
+
+	static bool SfxPlaying(AudioClip clip)
+	{
+		List<AudioSource> sources = (List<AudioSource>)typeof(AudioManager).GetField("s_sfxSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return sources.Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
+	}
+
+	SpriteUV Uv(float w, float h)
+	{
+		SpriteUV uv = Asset<SpriteUV>("uv");
+		uv.atlas = m_atlas;
+		uv.size = new Vector2(w, h);
+		return uv;
+	}
+
+	InventoryItem Item(string name, params StateBool[] enablers)
+	{
+		InventoryItem item = Asset<InventoryItem>(name);
+		item.m_icon = Uv(32, 32);
+		item.m_enablers = enablers;
+		return item;
+	}
+
+	static Sprite Child(GameObject parent, string name)
+	{
+		Sprite sprite = new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
+		sprite.transform.parent = parent.transform;
+		return sprite;
+	}
+
+	// A fresh scene with input, the statics these parts keep put back, and an atlas.
+	void Fresh()
+	{
+		Scene.NewWithInput();
+		typeof(SkippableLockout).GetField("s_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		HybridInput.RegisterInterloper(null);
+		SystemGUI.SetStateStack();
+		m_atlas = Asset<Atlas>("Atlas");
+		m_atlas.texture = new Texture2D(64, 64);
+		for (int i = 0; i < m_digits.Length; i++)
+			m_digits[i] = Uv(8, 8);
+	}
+
+	// A bar of four visible slots (1 to 4; 0 and 5 park the items out of view) holding the items.
+	void NewBar(params InventoryItem[] items)
+	{
+		GameObject prefab = new GameObject("Slot Item");
+		InventoryDisplayItem shown = prefab.AddComponent<InventoryDisplayItem>();
+		shown.m_icon = Child(prefab, "Icon");
+		shown.m_numeratorSprite = Child(prefab, "Have");
+		shown.m_denominatorSprite = Child(prefab, "Seeking");
+		shown.m_separatorSprite = Child(prefab, "Slash");
+		shown.m_separatorSpriteUV = Uv(4, 8);
+		shown.m_numeratorAlonePos = shown.m_numeratorWithDenomPos = prefab.transform;
+		shown.m_quantitySpriteUVs = m_digits;
+		prefab.active = false;
+
+		GameObject bar = new GameObject("Inventory");
+		m_display = bar.AddComponent<InventoryDisplay>();
+		m_display.m_itemList = Asset<InventoryItemList>("Items");
+		m_display.m_itemList.m_inventoryItems = items;
+		m_display.m_itemDisplayPrefab = shown;
+		m_display.m_transitionOutColor = Color.clear;
+		m_display.m_transitionOutScale = 0.5f;
+		m_display.m_getItemSound = m_getItem;
+		m_display.m_cancelItemSound = m_cancel;
+		for (int i = 0; i < m_slots.Length; i++)
+		{
+			m_slots[i] = Scene.Box("Slot" + i, new Vector3(-250 + 100 * i, -300, 0), new Vector3(80, 80, 1));
+			m_slots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
+		}
+		m_display.m_itemSlots = m_slots;
+		m_display.m_inventoryScrollLeft = ScrollButton(-350, -1);
+		m_display.m_inventoryScrollRight = ScrollButton(350, 1);
+		m_follower = new GameObject("Cursor", typeof(CursorFollower)).GetComponent<CursorFollower>();
+		m_display.m_inventoryItemCursorFollower = m_follower;
+		m_tab = new GameObject("Tab", typeof(TextMesh), typeof(InventoryTab)).GetComponent<TextMesh>();
+		m_tab.GetComponent<InventoryTab>().m_text = m_tab;
+	}
+
+	InventoryScrollButton ScrollButton(float x, int adjustment)
+	{
+		InventoryScrollButton button = Scene.Box("Scroll", new Vector3(x, -300, 0), new Vector3(80, 80, 1)).AddComponent<InventoryScrollButton>();
+		button.m_sprite = button.gameObject.AddComponent<Sprite>();
+		button.m_regularUV = button.m_hoverUV = Uv(16, 16);
+		button.m_adjustment = adjustment;
+		return button;
+	}
+
+	InventoryDisplayItem[] Shown()
+	{
+		return m_display.GetComponentsInChildren<InventoryDisplayItem>();
+	}
+
+	// A puzzle whose catcher takes the key: using it sets the lock's picture.
+	Sprite NewKeyhole(InventoryItem key)
+	{
+		GameObject obj = new GameObject("Rings", typeof(MetaState));
+		ConcentricMeddlePuzzle puzzle = obj.AddComponent<ConcentricMeddlePuzzle>();
+		puzzle.m_meddles = new ConcentricMeddle[0];
+		puzzle.m_requiredItem = key;
+		puzzle.m_itemCatcher = Scene.Box("Keyhole", kCatcherPos, new Vector3(80, 80, 1)).AddComponent<ItemCatcher>();
+		SetSpriteUVAction unlock = new GameObject("Unlock", typeof(ActionQueue)).AddComponent<SetSpriteUVAction>();
+		unlock.m_target = new GameObject("Lock", typeof(Sprite)).GetComponent<Sprite>();
+		unlock.m_uv = Uv(20, 20);
+		puzzle.m_itemPlacedActionQueue = unlock.GetComponent<ActionQueue>();
+		return unlock.m_target;
+	}
+
+	[Fact]
+	public void QuantityAndSeekingCountEnablersDisablersAndIntVariables()
+	{
+		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+		StateBool got = Bool("Got", true), notYet = Bool("NotYet", false), lost = Bool("Lost", true), sought = Bool("Sought", true);
+		StateInt bought = Int("Bought", 3), spent = Int("Spent", 1), wanted = Int("Wanted", 2);
+		item.m_enablers = new StateBool[] { got, notYet };
+		item.m_disablers = new StateBool[] { lost };
+		item.m_seekers = new StateBool[] { sought };
+		item.m_intEnablers = new StateInt[] { bought };
+		item.m_intDisablers = new StateInt[] { spent };
+		item.m_intSeekers = new StateInt[] { wanted };
+		Assert.Equal(1 + 3 - 1 - 1, item.Quantity);
+		Assert.Equal(1 + 2, item.Seeking);
+
+		Assert.Equal(1, item.VarQuantityEffect(notYet));
+		Assert.Equal(-1, item.VarQuantityEffect(lost));
+		Assert.Equal(3, item.VarQuantityEffect(bought));
+		Assert.Equal(-1, item.VarQuantityEffect(spent));
+		Assert.Equal(0, item.VarQuantityEffect(sought));
+		Assert.Equal(0, item.VarQuantityEffect(wanted));
+	}
+
+	[Fact]
+	public void TheBarShowsEachHeldItemWithItsCountRebuildsOnChangeAndScrolls()
+	{
+		Fresh();
+		StateBool mapFound = Bool("MapFound", false);
+		InventoryItem key = Item("Key", Bool("KeyFound", true));
+		InventoryItem coins = Item("Coins");
+		coins.m_intEnablers = new StateInt[] { Int("Coins", 3) };
+		InventoryItem gem = Item("Gem");
+		gem.m_seekers = new StateBool[] { Bool("GemSought", true) };
+		InventoryItem[] items = { key, coins, gem, Item("Rope", Bool("RopeFound", true)), Item("Lamp", Bool("LampFound", true)), Item("Map", mapFound) };
+		NewBar(items);
+		Scene.Step();
+
+		InventoryDisplayItem[] shown = Shown();
+		Assert.Equal(5, shown.Length);
+		Assert.Equal(m_slots[1].transform.position, shown[0].transform.position);
+		Assert.Null(shown[0].m_numeratorSprite.GetSpriteUV());
+		Assert.Same(m_digits[3], shown[1].m_numeratorSprite.GetSpriteUV());
+		Assert.Same(m_digits[0], shown[2].m_numeratorSprite.GetSpriteUV());
+		Assert.Same(m_digits[1], shown[2].m_denominatorSprite.GetSpriteUV());
+		Assert.Equal(1f, shown[3].transform.localScale.x);
+		Assert.Equal(0.5f, shown[4].transform.localScale.x);
+
+		mapFound.Value = true;
+		Assert.Equal(6, Shown().Length);
+
+		Vector3 right = new Vector3(350, -300, 0);
+		Scene.Press(right);
+		Scene.Move(right);
+		Scene.Release(right);
+		Scene.Step(5);
+		Assert.Equal(0.5f, shown[0].transform.localScale.x);
+		Assert.Equal(m_slots[1].transform.position, shown[1].transform.position);
+		Assert.Equal(1f, shown[4].transform.localScale.x);
+	}
+
+	[Fact]
+	public void ClickingASlotSelectsItsItemAndACatcherThatTakesItUsesIt()
+	{
+		Fresh();
+		InventoryItem key = Item("Key", Bool("KeyFound", true));
+		NewBar(key, Item("Rope", Bool("RopeFound", true)));
+		Sprite lockSprite = NewKeyhole(key);
+		Vector3 slot = m_slots[1].transform.position;
+		Scene.Step();
+		Engine.Pointer(slot.x + 512, slot.y + 384, false);
+		Scene.Step();
+		Assert.Equal("Key", m_tab.text);
+
+		Scene.Press(slot);
+		Assert.Same(key, InventoryDisplay.CurrentlySelectedItem);
+		Assert.True(m_follower.gameObject.active);
+		Assert.Same(key.m_icon, m_follower.GetComponent<Sprite>().GetSpriteUV());
+		Assert.Equal(slot.x, m_follower.transform.position.x);
+		Assert.Null(Shown()[0].m_icon.GetSpriteUV());
+		Scene.Release(slot);
+		Assert.Same(key, InventoryDisplay.CurrentlySelectedItem);
+
+		Scene.Click(kCatcherPos);
+		Scene.Step();
+		Assert.NotNull(lockSprite.GetSpriteUV());
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Assert.False(m_follower.gameObject.active);
+		Assert.False(SfxPlaying(m_cancel));
+		Assert.Same(key.m_icon, Shown()[0].m_icon.GetSpriteUV());
+	}
+
+	[Fact]
+	public void AnItemTheCatcherRefusesOrDroppedElsewhereFliesBackWithTheCancelSound()
+	{
+		Fresh();
+		InventoryItem rope = Item("Rope", Bool("RopeFound", true));
+		NewBar(rope);
+		Sprite lockSprite = NewKeyhole(Item("Key"));
+		Vector3 slot = m_slots[1].transform.position;
+		Scene.Step();
+
+		Vector3[] drops = { kCatcherPos, new Vector3(0, 250, 0) };
+		for (int i = 0; i < drops.Length; i++)
+		{
+			Scene.Press(slot);
+			Scene.Move(drops[i]);
+			Scene.Release(drops[i]);
+			Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+			Assert.True(SfxPlaying(m_cancel));
+			Assert.Null(Shown()[0].m_icon.GetSpriteUV());
+			Scene.Step(15);
+			Assert.Same(rope.m_icon, Shown()[0].m_icon.GetSpriteUV());
+		}
+		Assert.Null(lockSprite.GetSpriteUV());
+	}
+
+	[Fact]
+	public void APickupFliesIntoItsSlotScrollingToItAndTheCountRisesWhenItLands()
+	{
+		Fresh();
+		StateBool second = Bool("SecondGem", false);
+		InventoryItem gem = Item("Gem", Bool("FirstGem", true), second);
+		NewBar(Item("A", Bool("A", true)), Item("B", Bool("B", true)), Item("C", Bool("C", true)), Item("D", Bool("D", true)), Item("E", Bool("E", true)), gem);
+		Sprite pickup = new GameObject("Pickup", typeof(Sprite)).GetComponent<Sprite>();
+		pickup.transform.position = new Vector3(0, 200, 0);
+		Scene.Step();
+		InventoryDisplayItem shown = Shown()[5];
+		Assert.Equal(0.5f, shown.transform.localScale.x);
+
+		second.Value = true;
+		InventoryDisplay.AnimateItemAcquisition(gem, pickup.transform, Uv(64, 64), SpriteMaterial.Transparent, second);
+		Assert.True(SfxPlaying(m_getItem));
+		Scene.Step(5);
+		Assert.Null(shown.m_numeratorSprite.GetSpriteUV());
+		Scene.Step(15);
+		Assert.Same(m_digits[2], shown.m_numeratorSprite.GetSpriteUV());
+		Assert.Equal(1f, shown.transform.localScale.x);
+		Assert.Equal(m_slots[4].transform.position, shown.transform.position);
+	}
+
+	// A parade of the key (to the inventory) and a journal page, after a one-second intro.
+	ItemParade NewParade(InventoryItem key, StateBool keyVar, StateBool pageVar)
+	{
+		GameObject book = new GameObject("Book Button", typeof(Animation));
+		book.AddComponent<BookButton>().m_attractRate = 500;
+		GameObject prefab = new GameObject("Parade Item", typeof(Sprite), typeof(BoxCollider), typeof(Animation), typeof(ItemParadeItem));
+		prefab.GetComponent<Animation>().clip = Scene.Clip("Appear", 0.5f);
+		prefab.active = false;
+
+		ItemParade parade = new GameObject("Parade", typeof(Animation)).AddComponent<ItemParade>();
+		parade.animation.clip = Scene.Clip("Intro", 1f);
+		parade.m_children = new GameObject[] { new GameObject("Backdrop") };
+		parade.m_itemPrefab = prefab.GetComponent<Sprite>();
+		parade.m_maxItemSpriteSize = new Vector2(200, 200);
+		parade.m_appearSFX = new AudioClip[0];
+		parade.m_items = new ItemParadePair[] { new ItemParadePair(), new ItemParadePair() };
+		parade.m_items[0].item = key;
+		parade.m_items[0].largeSprite = Uv(400, 100);
+		parade.m_items[0].m_stateVariable = keyVar;
+		parade.m_items[1].largeSprite = Uv(100, 100);
+		parade.m_items[1].m_stateVariable = pageVar;
+		parade.m_setToTrueWhenDone = new StateBool[] { Bool("ParadeDone", false) };
+		parade.m_exitNode = "Hall";
+		parade.m_exitNodeDelay = 1;
+		return parade;
+	}
+
+	[Fact]
+	public void TheItemParadeShowsItsItemsCollectsThemAndLeaves()
+	{
+		Fresh();
+		StateBool keyVar = Bool("KeyFound", false), pageVar = Bool("PageFound", false);
+		InventoryItem key = Item("Key", keyVar);
+		NewBar(key);
+		ItemParade parade = NewParade(key, keyVar, pageVar);
+		StateBool done = parade.m_setToTrueWhenDone[0];
+		Scene.Step();
+		Assert.True(parade.m_children[0].active);
+		Assert.True(parade.animation.isPlaying);
+		Assert.True(SkippableLockout.Active);
+
+		Scene.Step(30);
+		Assert.True(keyVar.Value);
+		Assert.False(pageVar.Value);
+		Assert.Single(Shown());
+		Scene.Step(5);
+		Assert.True(pageVar.Value);
+		Assert.False(done.Value);
+
+		Scene.Step(15);
+		Assert.True(done.Value);
+		Assert.False(SkippableLockout.Active);
+		Assert.Equal("Hall", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void InAHiddenObjectSceneTheParadeWaitsToBeStarted()
+	{
+		Fresh();
+		new GameObject("Scene", typeof(HiddenObjectScene));
+		ItemParade parade = NewParade(Item("Key"), Bool("KeyFound", false), Bool("PageFound", false));
+		Scene.Step();
+		Assert.False(parade.m_children[0].active);
+		Assert.False(SkippableLockout.Active);
+	}
+}
