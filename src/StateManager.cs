@@ -9,11 +9,17 @@ public static class StateManager
 	private static Dictionary<StateVariable, List<IStateListener>> s_listeners = new Dictionary<StateVariable, List<IStateListener>>();
 
 	/// <summary>
-	/// The enabled state variables, in the order they were enabled.
+	/// The live, named state variables by name; of two with one name, the later enabled one.
 	/// </summary>
-	internal static List<StateVariable> Variables
+	internal static Dictionary<string, StateVariable> VariablesByName()
 	{
-		get { return s_variables; }
+		Dictionary<string, StateVariable> byName = new Dictionary<string, StateVariable>();
+		foreach (StateVariable variable in s_variables)
+		{
+			if (variable && !string.IsNullOrEmpty(variable.name))
+				byName[variable.name] = variable;
+		}
+		return byName;
 	}
 
 	/// <summary>

@@ -42,11 +42,8 @@ public class UserProfile
 		Directory.CreateDirectory(m_folder);
 
 		List<string> lines = new List<string>();
-		foreach (StateVariable variable in StateManager.Variables)
-		{
-			if (variable)
-				lines.Add(variable.name + "=" + variable.ValueString);
-		}
+		foreach (StateVariable variable in StateManager.VariablesByName().Values)
+			lines.Add(variable.name + "=" + variable.ValueString);
 		File.WriteAllLines(Path.Combine(m_folder, kStateFileName), lines.ToArray());
 
 		foreach (IProfileData data in s_data)
@@ -65,20 +62,15 @@ public class UserProfile
 		string statePath = Path.Combine(m_folder, kStateFileName);
 		if (File.Exists(statePath))
 		{
+			Dictionary<string, StateVariable> variables = StateManager.VariablesByName();
 			foreach (string line in File.ReadAllLines(statePath))
 			{
 				int split = line.IndexOf('=');
+				StateVariable variable;
 				if (split < 0)
-				{
 					m_corrupted = true;
-					continue;
-				}
-				string varName = line.Substring(0, split);
-				foreach (StateVariable variable in StateManager.Variables.ToArray())
-				{
-					if (variable && variable.name == varName && !variable.ParseValue(line.Substring(split + 1)))
-						m_corrupted = true;
-				}
+				else if (variables.TryGetValue(line.Substring(0, split), out variable) && !variable.ParseValue(line.Substring(split + 1)))
+					m_corrupted = true;
 			}
 		}
 

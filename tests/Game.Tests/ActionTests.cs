@@ -26,16 +26,6 @@ public class ActionTests
 		}
 	}
 
-	// A fresh scene with no lockout left over by a run that an earlier scene cut off.
-	static void NewScene(bool input)
-	{
-		if (input)
-			Scene.NewWithInput();
-		else
-			Scene.New();
-		typeof(SkippableLockout).GetField("s_count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
-	}
-
 	static SpriteUV Uv()
 	{
 		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
@@ -85,7 +75,7 @@ public class ActionTests
 	[Fact]
 	public void QueuePlaysItsActionsInTurnWaitingOnThoseThatWait()
 	{
-		NewScene(false);
+		Scene.New();
 		Lightning lightning = NewSprite("Lightning").gameObject.AddComponent<Lightning>();
 		lightning.m_thunderSFX = new AudioClip[0];
 		Sprite sign = NewSprite("Sign");
@@ -145,7 +135,7 @@ public class ActionTests
 	[InlineData(false)]
 	public void RunWaitsOnAnActionAndOnTheChildItLaunchesOnlyWhenTheyWait(bool waits)
 	{
-		NewScene(false);
+		Scene.New();
 		Sprite first = NewSprite("First"), second = NewSprite("Second"), last = NewSprite("Last");
 		SpriteUV uv = Uv();
 		GameObject child = Queue("Child");
@@ -173,7 +163,7 @@ public class ActionTests
 	[Fact]
 	public void ProfileLockIsHeldWhileARunNeedsItAndTheChildItPassesToSavesAndDropsIt()
 	{
-		NewScene(false);
+		Scene.New();
 		GameObject child = Queue("Critical");
 		child.AddComponent<CriticalStep>();
 		GameObject parent = Queue("Parent");
@@ -194,7 +184,7 @@ public class ActionTests
 	[Fact]
 	public void LockCheckFlagsALaunchAfterTheLockIsConsumedAndEndsOnAQueueThatLaunchesItself()
 	{
-		NewScene(false);
+		Scene.New();
 		GameObject critical = Queue("Critical");
 		critical.AddComponent<CriticalStep>();
 		LaunchActionAction launch = Launch(Queue("Launcher"), critical, true);
@@ -216,7 +206,7 @@ public class ActionTests
 	[InlineData("Override", true, "Override")]
 	public void ReturnFromCreditsClearsItsLockAndLoadsItsSceneThroughWhite(string overrideScene, bool altOn, string expected)
 	{
-		NewScene(false);
+		Scene.New();
 		GameObject queue = Queue("Credits End");
 		ReturnFromCreditsAction back = queue.AddComponent<ReturnFromCreditsAction>();
 		back.m_normalScene = "Normal";
@@ -238,7 +228,7 @@ public class ActionTests
 	[Fact]
 	public void SkipButtonShowsForASkippableRunAndPressingItSkipsTheRestAndHidesIt()
 	{
-		NewScene(true);
+		Scene.NewWithInput();
 		GameObject button = Scene.Box("Skip", new Vector3(400, -300, 0), new Vector3(50, 50, 1));
 		Renderer shown = button.AddComponent<MeshRenderer>();
 		button.AddComponent<SkipButton>();
@@ -266,7 +256,7 @@ public class ActionTests
 	[Fact]
 	public void LockoutBalancesAddsAndSubtractsAndItsWatchersHearItStartAndEnd()
 	{
-		NewScene(false);
+		Scene.New();
 		GameObject powers = new GameObject("Powers");
 		powers.active = false;
 		PowerManager manager = powers.AddComponent<PowerManager>();
@@ -285,6 +275,5 @@ public class ActionTests
 		SkippableLockout.Subtract();
 		Assert.False(SkippableLockout.Active);
 		Assert.True(emitter.emit);
-		Scene.Set(manager, "m_anyPowerUsable", false);
 	}
 }

@@ -35,9 +35,6 @@ public class InputTests
 	{
 		Scene.NewWithInput();
 		Receiver.s_log.Clear();
-		HybridInput.RegisterInterloper(null);
-		SystemGUI.SetStateStack();
-		typeof(SkippableLockout).GetField("s_count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
 	}
 
 	static GameObject Box(string name, Vector3 position)
@@ -75,11 +72,19 @@ public class InputTests
 		NewScene();
 		Box("Back", new Vector3(0, 0, 5));
 		GameObject front = Box("Front", new Vector3(0, 0, 1));
-		Box("Glass", Vector3.zero).layer = 2;
+		GameObject glass = new GameObject("Glass");
+		Box("Pane", Vector3.zero).transform.parent = glass.transform;
+		Layer.SetLayerRecursive(glass, Layer.GetIgnore(glass));
+		Renderer glow = front.AddComponent<MeshRenderer>();
+		front.AddComponent<HoverGlow>().CanGlow = true;
 
 		Scene.Click(Vector3.zero);
 		Assert.Equal(new string[] { "Front down 0", "Front up" }, Receiver.s_log);
 		Assert.Same(front, HybridInput.LastHovered);
+		Assert.True(glow.enabled);
+		front.GetComponent<HoverGlow>().CanGlow = false;
+		Scene.Step();
+		Assert.False(glow.enabled);
 	}
 
 	[Theory]
@@ -127,8 +132,10 @@ public class InputTests
 		Renderer shown = button.AddComponent<MeshRenderer>();
 		shown.material.color = Color.white;
 		button.AddComponent<FadingButton3D>();
+		button.AddComponent<OnGUIText>().m_text = "Hint";
 		Scene.Step(4);
 		Assert.Equal(Color.white, shown.material.color);
+		Assert.Contains("Label:Hint", Engine.Controls);
 		Scene.Click(Vector3.zero);
 		Assert.Contains("Hint pressed", Receiver.s_log);
 
@@ -136,6 +143,7 @@ public class InputTests
 		Scene.Step(4);
 		Assert.Equal(Color.clear, shown.material.color);
 		Assert.Equal(2, button.layer);
+		Assert.DoesNotContain("Label:Hint", Engine.Controls);
 		SystemGUI.SetStateStack();
 		SkippableLockout.Add();
 		Scene.Step(4);

@@ -106,7 +106,8 @@ public class InventoryTests
 		for (int i = 0; i < m_slots.Length; i++)
 		{
 			m_slots[i] = Scene.Box("Slot" + i, new Vector3(-250 + 100 * i, -300, 0), new Vector3(80, 80, 1));
-			m_slots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
+			if (i > 0 && i < m_slots.Length - 1)
+				m_slots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
 		}
 		m_display.m_itemSlots = m_slots;
 		m_display.m_inventoryScrollLeft = ScrollButton(-350, -1);
@@ -213,8 +214,8 @@ public class InventoryTests
 		InventoryItem key = Item("Key", Bool("KeyFound", true));
 		NewBar(key, Item("Rope", Bool("RopeFound", true)));
 		Sprite lockSprite = NewKeyhole(key);
+		Scene.Step(10);
 		Vector3 slot = m_slots[1].transform.position;
-		Scene.Step();
 		Engine.Pointer(slot.x + 512, slot.y + 384, false);
 		Scene.Step();
 		Assert.Equal("Key", m_tab.text);
@@ -244,8 +245,8 @@ public class InventoryTests
 		InventoryItem rope = Item("Rope", Bool("RopeFound", true));
 		NewBar(rope);
 		Sprite lockSprite = NewKeyhole(Item("Key"));
+		Scene.Step(10);
 		Vector3 slot = m_slots[1].transform.position;
-		Scene.Step();
 
 		Vector3[] drops = { kCatcherPos, new Vector3(0, 250, 0) };
 		for (int i = 0; i < drops.Length; i++)
@@ -327,7 +328,7 @@ public class InventoryTests
 		Assert.True(parade.animation.isPlaying);
 		Assert.True(SkippableLockout.Active);
 
-		Scene.Step(30);
+		Scene.Step(27);
 		Assert.True(keyVar.Value);
 		Assert.False(pageVar.Value);
 		Assert.Single(Shown());

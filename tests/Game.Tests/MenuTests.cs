@@ -162,9 +162,9 @@ public class MenuTests
 		Assert.Equal(0f, FaderColour().r);
 		Assert.Equal("", Application.loadedLevelName);
 
-		Scene.Step(5);
+		Scene.Step(7);
 		Assert.Equal("Intro", Application.loadedLevelName);
-		Scene.Step(6);
+		Scene.Step(8);
 		Assert.False(FullscreenFader.Visible);
 	}
 
@@ -186,7 +186,7 @@ public class MenuTests
 		m_location.Value = "Cellar";
 		Click("Button:Play");
 		Assert.False(SystemGUI.IsOpen);
-		Scene.Step(5);
+		Scene.Step(7);
 		Assert.Equal("Cellar", Application.loadedLevelName);
 	}
 
@@ -216,14 +216,14 @@ public class MenuTests
 		Click("Button:Bonus Content");
 		Assert.Equal("Button:Play", Engine.Controls[0]);
 
-		Scene.Step(12);
+		Scene.Step(14);
 		Assert.False(SystemGUI.LockGUI);
 		string[] saved = File.ReadAllLines(Path.Combine(Path.Combine(Application.persistentDataPath, "Profile"), "states"));
 		Assert.Contains("Location=Gallery", saved);
 		Assert.Contains("PlayedUnlock=True", saved);
 
 		Click("Button:Bonus Content");
-		Scene.Step(5);
+		Scene.Step(7);
 		Assert.Equal("Gallery", Application.loadedLevelName);
 	}
 
@@ -359,9 +359,9 @@ public class MenuTests
 		Assert.Equal(1f, FaderColour().b);
 		Assert.Equal("", Application.loadedLevelName);
 
-		Scene.Step(4);
-		Assert.Equal("Title", Application.loadedLevelName);
 		Scene.Step(6);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Scene.Step(8);
 		Assert.False(FullscreenFader.Visible);
 	}
 }

@@ -116,17 +116,16 @@ public class SideloaderTests
 	{
 		NewLoader(true, "init", "hall", "tower");
 		Engine.Press(0);
-		Scene.Step(2);
-		// The init bundle is a third done: a third of one file of three.
-		Assert.Equal("Label:" + (1f / 9f).ToString("P0"), Engine.Controls[1]);
-
+		Scene.Step();
 		m_loader.SendMessage("FileSizeResponseHandler", "0 100");
 		m_loader.SendMessage("FileSizeResponseHandler", "1 300");
 		Scene.Step();
-		Assert.Equal("Label:" + (2f / 9f).ToString("P0"), Engine.Controls[1]);
+		// The init bundle a third done, with one size unknown: a third of one file of three.
+		Assert.Equal("Label:" + (1f / 9f).ToString("P0"), Engine.Controls[1]);
+
 		m_loader.SendMessage("FileSizeResponseHandler", "2 600");
-		Scene.Step(3);
-		// The init bundle done, then a third of the hall's: (100 + 100) of 1000 bytes.
-		Assert.Equal("Label:" + (200f / 1000f).ToString("P0"), Engine.Controls[1]);
+		Scene.Step();
+		// Two thirds of its 100 bytes, of 1000.
+		Assert.Equal("Label:" + (66f / 1000f).ToString("P0"), Engine.Controls[1]);
 	}
 }

@@ -1,5 +1,6 @@
 // Tests of state variables, meta states, profiles and options (issue 3).
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,21 @@ public class StateTests
 		T variable = ScriptableObject.CreateInstance<T>();
 		variable.name = "StateTests." + name;
 		return variable;
+	}
+
+	static StateBool Flag(string name, bool value)
+	{
+		StateBool flag = Var<StateBool>(name);
+		flag.Value = value;
+		return flag;
+	}
+
+	static OptionSet Set(OptionBool option, bool value)
+	{
+		OptionSet set = ScriptableObject.CreateInstance<OptionSet>();
+		set.m_options = new OptionBool[] { option };
+		set.m_values = new bool[] { value };
+		return set;
 	}
 
 	static Book NewBook(params StateBool[] vars)
@@ -200,12 +216,9 @@ public class StateTests
 			object definition = System.Activator.CreateInstance(type, true);
 			GameObject queue = new GameObject("Queue" + i, typeof(ActionQueue));
 			actions[i] = queue.AddComponent<CountAction>();
-			StateBool trigger = Var<StateBool>("entrance.trigger" + i), preventer = Var<StateBool>("entrance.preventer" + i);
-			trigger.Value = flags[i, 0];
-			preventer.Value = flags[i, 1];
 			Scene.Set(definition, "m_actionQueue", queue.GetComponent<ActionQueue>());
-			Scene.Set(definition, "m_trigger", trigger);
-			Scene.Set(definition, "m_preventer", preventer);
+			Scene.Set(definition, "m_trigger", Flag("entrance.trigger" + i, flags[i, 0]));
+			Scene.Set(definition, "m_preventer", Flag("entrance.preventer" + i, flags[i, 1]));
 			definitions.SetValue(definition, i);
 		}
 		Scene.Set(new GameObject("Entrance").AddComponent<EntranceActionLauncher>(), "m_definitions", definitions);
@@ -219,8 +232,7 @@ public class StateTests
 	{
 		Scene.New();
 		Power power = ScriptableObject.CreateInstance<Power>();
-		power.m_enabledVar = Var<StateBool>("power.enabled");
-		power.m_enabledVar.Value = true;
+		power.m_enabledVar = Flag("power.enabled", true);
 		MetaState meta = NewMetaState(2);
 		PowerLauncher launcher = Child<PowerLauncher>(meta);
 		launcher.m_power = power;
@@ -256,29 +268,21 @@ public class StateTests
 	{
 		Scene.New();
 		OptionBool expert = ScriptableObject.CreateInstance<OptionBool>();
-		OptionBool unlocked = ScriptableObject.CreateInstance<OptionBool>();
-		OptionSet casualSet = ScriptableObject.CreateInstance<OptionSet>();
-		casualSet.m_options = new OptionBool[] { expert };
-		casualSet.m_values = new bool[] { false };
-		OptionSet expertSet = ScriptableObject.CreateInstance<OptionSet>();
-		expertSet.m_options = new OptionBool[] { expert };
-		expertSet.m_values = new bool[] { true };
 		SettingsDifficultyMenu menu = new GameObject("Menu", typeof(SystemGUI)).AddComponent<SettingsDifficultyMenu>();
 		Scene.Set(menu, "m_isExpertOption", expert);
-		Scene.Set(menu, "m_casualSet", casualSet);
-		Scene.Set(menu, "m_expertSet", expertSet);
+		Scene.Set(menu, "m_casualSet", Set(expert, false));
+		Scene.Set(menu, "m_expertSet", Set(expert, true));
 		Scene.Set(menu, "m_voiceVolumeFeedback", new AudioClip[0]);
 		Scene.Set(menu, "m_SFXVolumeFeedback", new AudioClip[0]);
 		SystemGUI.SetStateStack("options");
 		Scene.Step();
-		System.Collections.Generic.List<string> controls = new System.Collections.Generic.List<string>(Engine.Controls);
+		List<string> controls = new List<string>(Engine.Controls);
 		int expertToggle = controls.LastIndexOf("Toggle:");
 		int casualToggle = controls.LastIndexOf("Toggle:", expertToggle - 1);
 
 		Engine.Press(expertToggle);
 		Scene.Step(2);
 		Assert.True(expert.Value);
-		Assert.False(unlocked.Value);
 		Engine.Press(casualToggle);
 		Scene.Step(2);
 		Assert.False(expert.Value);
