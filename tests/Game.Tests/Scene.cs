@@ -21,6 +21,7 @@ public static class Scene
 		Static(typeof(HybridInput), "s_interloper", null);
 		Static(typeof(Hand), "m_shown", false);
 		Static(typeof(PowerManager), "m_anyPowerUsable", false);
+		Static(typeof(Book), "m_bookVisibility", false);
 		Get<System.Collections.Generic.List<string>>(typeof(SystemGUI), "s_stateStack").Clear();
 	}
 
