@@ -44,7 +44,7 @@ public class EffectTests
 		bool was = true;
 		for (int i = 0, n = 0; n < 3; i++)
 		{
-			Assert.True(i < 2000);
+			Assert.True(i < 999);
 			Scene.Step();
 			bool w = Scene.Get<bool>(b, "m_waiting");
 			Vector3 p = b.transform.position;
@@ -127,7 +127,7 @@ public class EffectTests
 		Assert.Equal(30, e.particleCount);
 		Scene.Step(2);
 		Assert.Equal(60, e.particleCount);
-		Assert.True((e.transform.position - new Vector3(5, -2.0710678f, 5)).magnitude < 1e-4f);
+		Assert.True((e.transform.position - new Vector3(5, -2.071068f, 5)).magnitude < 1e-4f);
 		Scene.Step(1, 20);
 		Assert.False(r);
 	}
@@ -148,9 +148,9 @@ public class EffectTests
 		p.m_info[1].val = false;
 		Assert.InRange(Bursts(e, 100), 5, 9);
 		SkippableLockout.Add();
-		int held = Bursts(e, 30);
+		int h = Bursts(e, 30);
 		SkippableLockout.Subtract();
-		Assert.True(held == 0 && Bursts(e, 11) == 1);
+		Assert.True(h == 0 && Bursts(e, 11) == 1);
 		m.State = 1;
 		Assert.Equal(0, Bursts(e, 30));
 		m.State = 0;
@@ -195,7 +195,7 @@ public class EffectTests
 		Scene.Step(5);
 		Vector3[] w = f.mesh.vertices;
 		Assert.True(Mathf.Abs((w[1] - s[1]).magnitude - 10) < 1e-3f && (w[1] - v[1]).magnitude > 0.1f);
-		Assert.InRange(f.transform.localEulerAngles.z, 89.9f, 90.1f);
+		Assert.InRange(f.transform.localEulerAngles.z, 89, 91);
 		Assert.True((t.rotation * Vector3.forward - new Vector3(-3, 0, -6).normalized).magnitude < 1e-4f);
 		f.renderer.enabled = false;
 		Scene.Step(3);

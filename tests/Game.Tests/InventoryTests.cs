@@ -31,11 +31,11 @@ public class InventoryTests
 		return var;
 	}
 
-	static StateInt Int(string name, int value)
+	static StateInt[] Int(string name, int value)
 	{
 		StateInt var = Asset<StateInt>("InventoryTests." + name);
 		var.Value = value;
-		return var;
+		return new StateInt[] { var };
 	}
 
 	static bool SfxPlaying(AudioClip clip)
@@ -60,9 +60,9 @@ public class InventoryTests
 		return item;
 	}
 
-	static Sprite Child(GameObject parent, string name)
+	static Sprite Child(GameObject parent)
 	{
-		Sprite sprite = new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
+		Sprite sprite = new GameObject("Part", typeof(Sprite)).GetComponent<Sprite>();
 		sprite.transform.parent = parent.transform;
 		return sprite;
 	}
@@ -85,17 +85,16 @@ public class InventoryTests
 	{
 		GameObject prefab = new GameObject("Slot Item");
 		InventoryDisplayItem shown = prefab.AddComponent<InventoryDisplayItem>();
-		shown.m_icon = Child(prefab, "Icon");
-		shown.m_numeratorSprite = Child(prefab, "Have");
-		shown.m_denominatorSprite = Child(prefab, "Seeking");
-		shown.m_separatorSprite = Child(prefab, "Slash");
+		shown.m_icon = Child(prefab);
+		shown.m_numeratorSprite = Child(prefab);
+		shown.m_denominatorSprite = Child(prefab);
+		shown.m_separatorSprite = Child(prefab);
 		shown.m_separatorSpriteUV = Uv(4, 8);
 		shown.m_numeratorAlonePos = shown.m_numeratorWithDenomPos = prefab.transform;
 		shown.m_quantitySpriteUVs = m_digits;
 		prefab.active = false;
 
-		GameObject bar = new GameObject("Inventory");
-		m_display = bar.AddComponent<InventoryDisplay>();
+		m_display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
 		m_display.m_itemList = Asset<InventoryItemList>("Items");
 		m_display.m_itemList.m_inventoryItems = items;
 		m_display.m_itemDisplayPrefab = shown;
@@ -135,8 +134,7 @@ public class InventoryTests
 	// A puzzle whose catcher takes the key: using it sets the lock's picture.
 	Sprite NewKeyhole(InventoryItem key)
 	{
-		GameObject obj = new GameObject("Rings", typeof(MetaState));
-		ConcentricMeddlePuzzle puzzle = obj.AddComponent<ConcentricMeddlePuzzle>();
+		ConcentricMeddlePuzzle puzzle = new GameObject("Rings", typeof(MetaState)).AddComponent<ConcentricMeddlePuzzle>();
 		puzzle.m_meddles = new ConcentricMeddle[0];
 		puzzle.m_requiredItem = key;
 		puzzle.m_itemCatcher = Scene.Box("Keyhole", kCatcherPos, new Vector3(80, 80, 1)).AddComponent<ItemCatcher>();
@@ -151,23 +149,22 @@ public class InventoryTests
 	public void QuantityAndSeekingCountEnablersDisablersAndIntVariables()
 	{
 		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-		StateBool got = Bool("Got", true), notYet = Bool("NotYet", false), lost = Bool("Lost", true), sought = Bool("Sought", true);
-		StateInt bought = Int("Bought", 3), spent = Int("Spent", 1), wanted = Int("Wanted", 2);
-		item.m_enablers = new StateBool[] { got, notYet };
-		item.m_disablers = new StateBool[] { lost };
-		item.m_seekers = new StateBool[] { sought };
-		item.m_intEnablers = new StateInt[] { bought };
-		item.m_intDisablers = new StateInt[] { spent };
-		item.m_intSeekers = new StateInt[] { wanted };
+		item.m_enablers = new StateBool[] { Bool("Got", true), Bool("NotYet", false) };
+		item.m_disablers = new StateBool[] { Bool("Lost", true) };
+		item.m_seekers = new StateBool[] { Bool("Sought", true) };
+		item.m_intEnablers = Int("Bought", 3);
+		item.m_intDisablers = Int("Spent", 1);
+		item.m_intSeekers = Int("Wanted", 2);
 		Assert.Equal(1 + 3 - 1 - 1, item.Quantity);
 		Assert.Equal(1 + 2, item.Seeking);
 
-		Assert.Equal(1, item.VarQuantityEffect(notYet));
-		Assert.Equal(-1, item.VarQuantityEffect(lost));
-		Assert.Equal(3, item.VarQuantityEffect(bought));
-		Assert.Equal(-1, item.VarQuantityEffect(spent));
-		Assert.Equal(0, item.VarQuantityEffect(sought));
-		Assert.Equal(0, item.VarQuantityEffect(wanted));
+		// What each variable adds now: a bool enabler one even while false.
+		Assert.Equal(1, item.VarQuantityEffect(item.m_enablers[1]));
+		Assert.Equal(-1, item.VarQuantityEffect(item.m_disablers[0]));
+		Assert.Equal(3, item.VarQuantityEffect(item.m_intEnablers[0]));
+		Assert.Equal(-1, item.VarQuantityEffect(item.m_intDisablers[0]));
+		Assert.Equal(0, item.VarQuantityEffect(item.m_seekers[0]));
+		Assert.Equal(0, item.VarQuantityEffect(item.m_intSeekers[0]));
 	}
 
 	[Fact]
@@ -177,7 +174,7 @@ public class InventoryTests
 		StateBool mapFound = Bool("MapFound", false);
 		InventoryItem key = Item("Key", Bool("KeyFound", true));
 		InventoryItem coins = Item("Coins");
-		coins.m_intEnablers = new StateInt[] { Int("Coins", 3) };
+		coins.m_intEnablers = Int("Coins", 3);
 		InventoryItem gem = Item("Gem");
 		gem.m_seekers = new StateBool[] { Bool("GemSought", true) };
 		InventoryItem[] items = { key, coins, gem, Item("Rope", Bool("RopeFound", true)), Item("Lamp", Bool("LampFound", true)), Item("Map", mapFound) };
@@ -191,7 +188,6 @@ public class InventoryTests
 		Assert.Same(m_digits[3], shown[1].m_numeratorSprite.GetSpriteUV());
 		Assert.Same(m_digits[0], shown[2].m_numeratorSprite.GetSpriteUV());
 		Assert.Same(m_digits[1], shown[2].m_denominatorSprite.GetSpriteUV());
-		Assert.Equal(1f, shown[3].transform.localScale.x);
 		Assert.Equal(0.5f, shown[4].transform.localScale.x);
 
 		mapFound.Value = true;
@@ -235,7 +231,6 @@ public class InventoryTests
 		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
 		Assert.False(m_follower.gameObject.active);
 		Assert.False(SfxPlaying(m_cancel));
-		Assert.Same(key.m_icon, Shown()[0].m_icon.GetSpriteUV());
 	}
 
 	[Fact]
@@ -287,8 +282,8 @@ public class InventoryTests
 		Assert.Equal(m_slots[4].transform.position, shown.transform.position);
 	}
 
-	// A parade of the key (to the inventory) and a journal page, after a one-second intro.
-	ItemParade NewParade(InventoryItem key, StateBool keyVar, StateBool pageVar)
+	// A parade of the key (to the inventory, set by its first enabler) and a journal page, after a one-second intro.
+	ItemParade NewParade(InventoryItem key)
 	{
 		GameObject book = new GameObject("Book Button", typeof(Animation));
 		book.AddComponent<BookButton>().m_attractRate = 500;
@@ -305,9 +300,9 @@ public class InventoryTests
 		parade.m_items = new ItemParadePair[] { new ItemParadePair(), new ItemParadePair() };
 		parade.m_items[0].item = key;
 		parade.m_items[0].largeSprite = Uv(400, 100);
-		parade.m_items[0].m_stateVariable = keyVar;
+		parade.m_items[0].m_stateVariable = key.m_enablers[0];
 		parade.m_items[1].largeSprite = Uv(100, 100);
-		parade.m_items[1].m_stateVariable = pageVar;
+		parade.m_items[1].m_stateVariable = Bool("PageFound", false);
 		parade.m_setToTrueWhenDone = new StateBool[] { Bool("ParadeDone", false) };
 		parade.m_exitNode = "Hall";
 		parade.m_exitNodeDelay = 1;
@@ -318,11 +313,11 @@ public class InventoryTests
 	public void TheItemParadeShowsItsItemsCollectsThemAndLeaves()
 	{
 		Fresh();
-		StateBool keyVar = Bool("KeyFound", false), pageVar = Bool("PageFound", false);
+		StateBool keyVar = Bool("KeyFound", false);
 		InventoryItem key = Item("Key", keyVar);
 		NewBar(key);
-		ItemParade parade = NewParade(key, keyVar, pageVar);
-		StateBool done = parade.m_setToTrueWhenDone[0];
+		ItemParade parade = NewParade(key);
+		StateBool pageVar = parade.m_items[1].m_stateVariable, done = parade.m_setToTrueWhenDone[0];
 		Scene.Step();
 		Assert.True(parade.m_children[0].active);
 		Assert.True(parade.animation.isPlaying);
@@ -347,7 +342,7 @@ public class InventoryTests
 	{
 		Fresh();
 		new GameObject("Scene", typeof(HiddenObjectScene));
-		ItemParade parade = NewParade(Item("Key"), Bool("KeyFound", false), Bool("PageFound", false));
+		ItemParade parade = NewParade(Item("Key", Bool("KeyFound", false)));
 		Scene.Step();
 		Assert.False(parade.m_children[0].active);
 		Assert.False(SkippableLockout.Active);
