@@ -18,7 +18,7 @@ public abstract class SettingsMenu : SystemGUIModule
 	[Localizable]
 	public const string kCopyrightKey = "All rights reserved.";
 	[Localizable]
-	public const string kPellaRaCopyrightKey = "Portions by Pella Ra. All rights reserved.";
+	public const string kPellaRaCopyrightKey = "Portions copyright their owners.";
 
 	/// <summary>
 	/// Width of the centred box.

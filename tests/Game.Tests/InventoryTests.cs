@@ -26,16 +26,16 @@ public class InventoryTests
 
 	static StateBool Bool(string name, bool value)
 	{
-		StateBool var = Asset<StateBool>("InventoryTests." + name);
-		var.Value = value;
-		return var;
+		StateBool variable = Asset<StateBool>("InventoryTests." + name);
+		variable.Value = value;
+		return variable;
 	}
 
 	static StateInt[] Int(string name, int value)
 	{
-		StateInt var = Asset<StateInt>("InventoryTests." + name);
-		var.Value = value;
-		return new StateInt[] { var };
+		StateInt variable = Asset<StateInt>("InventoryTests." + name);
+		variable.Value = value;
+		return new StateInt[] { variable };
 	}
 
 	static bool SfxPlaying(AudioClip clip)
