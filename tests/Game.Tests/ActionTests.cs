@@ -7,32 +7,15 @@ using Xunit;
 
 public class ActionTests
 {
-	// A step that needs the profile lock, as a critical one does: it plays for a second.
+	// A step that needs the profile lock and plays for a second.
 	class CriticalStep : Action
 	{
-		public override string ActionName
-		{
-			get { return "Critical"; }
-		}
-
-		public override ProfileLockRequirement LockRequirement
-		{
-			get { return ProfileLockRequirement.Consumes; }
-		}
-
+		public override string ActionName { get { return "Critical"; } }
+		public override ProfileLockRequirement LockRequirement { get { return ProfileLockRequirement.Consumes; } }
 		protected override IEnumerator _StartAction(ActionProcessor processor)
 		{
 			yield return new WaitForSeconds(1f);
 		}
-	}
-
-	static SpriteUV Uv()
-	{
-		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
-		uv.atlas.texture = new Texture2D(64, 64);
-		uv.size = new Vector2(10, 10);
-		return uv;
 	}
 
 	static Sprite NewSprite(string name)
@@ -79,31 +62,31 @@ public class ActionTests
 		Lightning lightning = NewSprite("Lightning").gameObject.AddComponent<Lightning>();
 		lightning.m_thunderSFX = new AudioClip[0];
 		Sprite sign = NewSprite("Sign");
-		SpriteUV dim = Uv(), lit = Uv();
+		SpriteUV dim = Scene.Uv(10, 10), lit = Scene.Uv(10, 10);
 		Power power = ScriptableObject.CreateInstance<Power>();
 		power.m_onUnlockAnimation = Scene.Clip("Unlock", 1f);
-		// The hand and the book play their part asleep: only their statics and animation are used.
+		// The hand and the book stay asleep: only their statics and animation are used.
 		GameObject hand = new GameObject("Hand", typeof(Animation));
 		hand.active = false;
 		Animation arm = hand.GetComponent<Animation>();
 		arm.AddClip(power.m_onUnlockAnimation, "Unlock");
-		hand.AddComponent<Hand>().m_arm = arm;
-		Scene.Set(hand.GetComponent<Hand>(), "m_instance", hand.GetComponent<Hand>());
+		Hand handScript = hand.AddComponent<Hand>();
+		handScript.m_arm = arm;
+		Scene.Set(handScript, "m_instance", handScript);
 		GameObject book = new GameObject("Book", typeof(Scrollbar));
 		book.active = false;
 		Book bookScript = book.AddComponent<Book>();
 		bookScript.m_scrollbar = book.GetComponent<Scrollbar>();
 		bookScript.m_journalItems = book;
 		bookScript.m_journalListLength = 0;
-		bookScript.m_journalPageData = new JournalPageData[] { new JournalPageData(), new JournalPageData() };
-		bookScript.m_journalPageData[0].Age = 5;
-		bookScript.m_journalPageData[1].Age = 1;
-		bookScript.m_journalPageData[1].m_prefab = new GameObject("Newest Page");
-		bookScript.m_journalPageData[1].m_prefab.active = false;
+		JournalPageData old = new JournalPageData(), newest = new JournalPageData();
+		old.Age = 5;
+		newest.Age = 1;
+		newest.m_prefab = new GameObject("Newest Page");
+		newest.m_prefab.active = false;
+		bookScript.m_journalPageData = new JournalPageData[] { old, newest };
 		bookScript.m_pageTurnSound = new AudioClip[0];
 		Scene.Set(bookScript, "m_instance", bookScript);
-		Scene.Set(bookScript, "m_bookVisibility", false);
-
 		GameObject queue = Queue("Sequence");
 		LightningControlAction storm = queue.AddComponent<LightningControlAction>();
 		storm.m_lightning = lightning;
@@ -113,7 +96,6 @@ public class ActionTests
 		queue.AddComponent<PowerUnlockAnimationAction>().m_power = power;
 		queue.AddComponent<OpenBookAction>();
 		Scene.Step();
-
 		Start(queue);
 		Assert.False(lightning.m_autoFlash);
 		Assert.True(lightning.renderer.enabled);
@@ -137,64 +119,45 @@ public class ActionTests
 	{
 		Scene.New();
 		Sprite first = NewSprite("First"), second = NewSprite("Second"), last = NewSprite("Last");
-		SpriteUV uv = Uv();
+		SpriteUV uv = Scene.Uv(10, 10);
 		GameObject child = Queue("Child");
 		SetUv(child, second, uv, 0.5f, true);
 		GameObject parent = Queue("Parent");
 		SetUv(parent, first, uv, 0.5f, waits);
 		Launch(parent, child, waits);
 		SetUv(parent, last, uv, 0f, true);
-
 		Start(parent);
-		if (!waits)
-		{
-			Assert.Same(uv, second.GetSpriteUV());
-			Assert.Same(uv, last.GetSpriteUV());
-			return;
-		}
-		Assert.Null(second.GetSpriteUV());
+		Assert.Equal(waits, second.GetSpriteUV() == null);
+		Assert.Equal(waits, last.GetSpriteUV() == null);
 		Scene.Step(7);
 		Assert.Same(uv, second.GetSpriteUV());
-		Assert.Null(last.GetSpriteUV());
+		Assert.Equal(waits, last.GetSpriteUV() == null);
 		Scene.Step(7);
 		Assert.Same(uv, last.GetSpriteUV());
 	}
 
 	[Fact]
-	public void ProfileLockIsHeldWhileARunNeedsItAndTheChildItPassesToSavesAndDropsIt()
+	public void ProfileLockIsHeldWhileARunNeedsItAndTheChildItPassesToSavesAndDropsItAndTheCheckFlagsALateLaunch()
 	{
 		Scene.New();
 		GameObject child = Queue("Critical");
 		child.AddComponent<CriticalStep>();
 		GameObject parent = Queue("Parent");
-		Launch(parent, child, false);
-		SetUv(parent, NewSprite("Slow"), Uv(), 2f, true);
-
-		Start(parent);
-		Assert.True(ProfileLock.Locked);
-		Scene.Step(5);
-		Assert.True(ProfileLock.Locked);
-		Assert.Equal(0, SavedFiles());
-		// The child ends with the lock at 1 s while the parent plays on: it was handed down, not shared.
-		Scene.Step(7);
-		Assert.False(ProfileLock.Locked);
-		Assert.NotEqual(0, SavedFiles());
-	}
-
-	[Fact]
-	public void LockCheckFlagsALaunchAfterTheLockIsConsumedAndEndsOnAQueueThatLaunchesItself()
-	{
-		Scene.New();
-		GameObject critical = Queue("Critical");
-		critical.AddComponent<CriticalStep>();
-		LaunchActionAction launch = Launch(Queue("Launcher"), critical, true);
-
+		LaunchActionAction launch = Launch(parent, child, false);
+		SetUv(parent, NewSprite("Slow"), Scene.Uv(10, 10), 2f, true);
 		Assert.Equal(ProfileLockRequirement.Consumes, launch.LockRequirement);
 		Assert.Equal(ProfileLockRequirement.Consumes, launch.CheckProfileLockRequirement(ProfileLockRequirement.None, new HashSet<ActionQueue>()));
 		Assert.False(launch.ErrorDetected);
+		Start(parent);
+		Scene.Step(5);
+		Assert.True(ProfileLock.Locked);
+		Assert.Equal(0, SavedFiles());
+		// The child drops the lock at 1 s while the parent plays on.
+		Scene.Step(7);
+		Assert.False(ProfileLock.Locked);
+		Assert.NotEqual(0, SavedFiles());
 		launch.CheckProfileLockRequirement(ProfileLockRequirement.Consumes, new HashSet<ActionQueue>());
 		Assert.True(launch.ErrorDetected);
-
 		GameObject loop = Queue("Loop");
 		Launch(loop, loop, true);
 		Assert.False(loop.GetComponent<ActionQueue>().RequiresProfileLock);
@@ -214,7 +177,6 @@ public class ActionTests
 		back.m_altOption = ScriptableObject.CreateInstance<OptionBool>();
 		back.m_altOption.m_default = altOn;
 		ReturnFromCreditsAction.OverrideScene = overrideScene;
-
 		Start(queue);
 		Assert.False(ProfileLock.Locked);
 		Assert.Null(ReturnFromCreditsAction.OverrideScene);
@@ -235,18 +197,17 @@ public class ActionTests
 		Sprite sign = NewSprite("Sign");
 		GameObject queue = Queue("Ending");
 		queue.GetComponent<ActionQueue>().m_skippable = true;
-		SetUv(queue, sign, Uv(), 5f, true);
+		SetUv(queue, sign, Scene.Uv(10, 10), 5f, true);
 		queue.AddComponent<ReturnFromCreditsAction>().m_normalScene = "Title";
 		ReturnFromCreditsAction.OverrideScene = null;
 		Scene.Step();
 		Assert.False(shown.enabled);
-
 		Start(queue);
 		Assert.True(shown.enabled);
 		Assert.True(ProfileLock.Locked);
 		Scene.Click(button.transform.position);
 		Assert.False(shown.enabled);
-		// The fade playing snaps to its end; the return not yet started clears its lock and loads.
+		// The fade snaps to its end; the return clears its lock and loads.
 		Assert.Equal(1f, sign.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
 		Assert.False(ProfileLock.Locked);
 		Scene.Step(6);
@@ -257,16 +218,12 @@ public class ActionTests
 	public void LockoutBalancesAddsAndSubtractsAndItsWatchersHearItStartAndEnd()
 	{
 		Scene.New();
-		GameObject powers = new GameObject("Powers");
-		powers.active = false;
-		PowerManager manager = powers.AddComponent<PowerManager>();
-		Scene.Set(manager, "m_anyPowerUsable", true);
+		Scene.Static(typeof(PowerManager), "m_anyPowerUsable", true);
 		GameObject glow = new GameObject("Glow", typeof(ParticleEmitter));
 		ParticleEmitter emitter = glow.GetComponent<ParticleEmitter>();
 		Scene.Set(glow.AddComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
 		Scene.Step();
 		Assert.True(emitter.emit);
-
 		SkippableLockout.Add();
 		SkippableLockout.Add();
 		Assert.False(emitter.emit);

@@ -1,7 +1,6 @@
 // Tests for issue 13: the helper arm, its button, the power buttons and launchers, the usable effect and the arm tutorial.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -34,9 +33,16 @@ public class ArmTests
 	Power m_power;
 	PowerButton m_button;
 
-	static void Static(System.Type type, string field, object value)
+	static T Make<T>(string name) where T : Component
 	{
-		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+		return new GameObject(name, typeof(T)).GetComponent<T>();
+	}
+
+	static StateBool Flag(bool value)
+	{
+		StateBool flag = ScriptableObject.CreateInstance<StateBool>();
+		flag.Value = value;
+		return flag;
 	}
 
 	AnimationClip Clip(string name, float length)
@@ -46,23 +52,17 @@ public class ArmTests
 		return clip;
 	}
 
-	// The hand with its arm model below it, hidden, its power button on Ignore Raycast as the prefab has it;
-	// the hand button and the power manager.
+	// The hidden hand with its arm, its power button on Ignore Raycast as in the prefab, the hand button.
 	public ArmTests()
 	{
 		Scene.NewWithInput();
-		Static(typeof(Hand), "m_shown", false);
-		Static(typeof(PowerManager), "m_anyPowerUsable", false);
-		Static(typeof(SkippableLockout), "s_count", 0);
 		PowerButton.Suppressed = false;
 		Hand.CurrentChallenge = null;
-
-		m_hand = new GameObject("Hand", typeof(Hand)).GetComponent<Hand>();
-		m_arm = new GameObject("Arm", typeof(Animation)).GetComponent<Animation>();
+		m_hand = Make<Hand>("Hand");
+		m_arm = Make<Animation>("Arm");
 		m_arm.transform.parent = m_hand.transform;
 		m_power = ScriptableObject.CreateInstance<Power>();
-		m_power.m_enabledVar = ScriptableObject.CreateInstance<StateBool>();
-		m_power.m_enabledVar.Value = true;
+		m_power.m_enabledVar = Flag(true);
 		m_power.m_onSelectedAnimation = Clip("Select", 0.3f);
 		m_power.m_onUsedAnimation = Clip("Use", 1f);
 		m_power.m_onUnlockAnimation = Clip("Unlock", 0.4f);
@@ -75,25 +75,24 @@ public class ArmTests
 		m_button.m_buttonRenderer = m_button.gameObject.AddComponent<MeshRenderer>();
 		m_button.m_usableParticleSystem = new ParticleEmitter[0];
 		Scene.Box("Hand Button", kHandButton, new Vector3(50, 50, 1)).AddComponent<HandButton>();
-
 		m_hand.m_arm = m_arm;
 		m_hand.m_armAppearAnim = Clip("Appear", 0.5f);
 		m_hand.m_armRetractAnim = Clip("Retract", 0.5f);
 		m_hand.m_armIdleAnim = Clip("Idle", 2f);
 		m_hand.m_armFreakoutAnim = Clip("Freakout", 0.6f);
 		m_hand.m_armSlowAppearAnim = Clip("SlowAppear", 0.8f);
-		m_hand.m_armCamera = new GameObject("Arm Camera", typeof(Camera)).GetComponent<Camera>();
+		m_hand.m_armCamera = Make<Camera>("Arm Camera");
 		m_hand.m_blocker = new GameObject("Blocker");
 		m_hand.m_powerButtons = new PowerButton[] { m_button };
 		m_hand.m_armAppearSFX = Scene.Audio("Whoosh", 1f);
 		m_hand.m_hintFadeInTime = m_hand.m_hintFadeOutTime = 0.3f;
-		ArmText text = m_hand.m_hintText = new GameObject("Hint", typeof(ArmText)).GetComponent<ArmText>();
+		ArmText text = m_hand.m_hintText = Make<ArmText>("Hint");
 		text.m_text = string.Empty;
 		text.m_font = ScriptableObject.CreateInstance<SpriteFont>();
 		text.m_font.m_chars = new SpriteFont.SpriteChar[] { new SpriteFont.SpriteChar(), new SpriteFont.SpriteChar() };
 		text.m_font.m_chars[0].m_index = 'H';
 		text.m_font.m_chars[1].m_index = 'i';
-		new GameObject("Power Manager", typeof(PowerManager)).GetComponent<PowerManager>().m_powerButtons = m_hand.m_powerButtons;
+		Make<PowerManager>("Power Manager").m_powerButtons = m_hand.m_powerButtons;
 		Scene.Step();
 	}
 
@@ -108,8 +107,8 @@ public class ArmTests
 	// A launcher of the power under a two-state MetaState, flagged for the second state only.
 	PowerLauncher Launcher(ActionQueue queue)
 	{
-		PowerLauncher launcher = new GameObject("Launcher", typeof(PowerLauncher)).GetComponent<PowerLauncher>();
-		launcher.transform.parent = new GameObject("Room", typeof(MetaState)).transform;
+		PowerLauncher launcher = Make<PowerLauncher>("Launcher");
+		launcher.transform.parent = Make<MetaState>("Room").transform;
 		launcher.Controller.m_stateNames = new string[] { "Closed", "Open" };
 		launcher.m_power = m_power;
 		launcher.m_actionQueue = queue;
@@ -135,10 +134,9 @@ public class ArmTests
 		Assert.True(Hand.Shown && m_hand.m_armCamera.enabled);
 		Assert.Equal(0, m_hand.m_blocker.layer);
 		Assert.InRange(m_arm["Appear"].weight, 0.1f, 0.9f);
-		AudioSource sound = ((List<AudioSource>)typeof(AudioManager).GetField("s_sfxSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[0];
+		AudioSource sound = Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources")[0];
 		Assert.True(sound.isPlaying && sound.clip == m_hand.m_armAppearSFX);
 		Assert.Equal(0f, m_hand.m_hintText.m_fadeParam);
-
 		Scene.Step(6);
 		Assert.Equal("Hi", m_hand.m_hintText.m_text);
 		Assert.True(m_hand.m_hintText.m_fadeParam > 1f);
@@ -154,23 +152,7 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void PowerButtonTakesInputOnlyWhileTheArmIsShownAndItsPowerEnabled()
-	{
-		Show();
-		Assert.Equal(0, m_button.gameObject.layer);
-		m_power.m_enabledVar.Value = false;
-		Assert.Equal(2, m_button.gameObject.layer);
-		Scene.Click(kPower);
-		Assert.False(Subtitles.IsPlaying);
-
-		m_power.m_enabledVar.Value = true;
-		Assert.Equal(0, m_button.gameObject.layer);
-		Scene.Click(kHandButton);
-		Assert.Equal(2, m_button.gameObject.layer);
-	}
-
-	[Fact]
-	public void PowerManagerMarksAButtonUsableWhileARegisteredLauncherIsOnAnInputLayer()
+	public void PowerButtonTakesInputWhileShownAndEnabledAndIsUsableWhileALauncherIsOnAnInputLayer()
 	{
 		PowerLauncher launcher = Launcher(null);
 		Assert.False(m_button.UserExists);
@@ -182,8 +164,6 @@ public class ArmTests
 		m_power.m_enabledVar.Value = false;
 		Scene.Step();
 		Assert.False(PowerManager.AnyPowerUsable);
-
-		m_power.m_enabledVar.Value = true;
 		launcher.gameObject.layer = 2;
 		Scene.Step();
 		Assert.False(m_button.UserExists || PowerManager.AnyPowerUsable);
@@ -191,19 +171,36 @@ public class ArmTests
 		launcher.Controller.State = 0;
 		Scene.Step();
 		Assert.False(m_button.UserExists);
+
+		Show();
+		Assert.Equal(2, m_button.gameObject.layer);
+		Scene.Click(kPower);
+		Assert.False(Subtitles.IsPlaying);
+		m_power.m_enabledVar.Value = true;
+		Assert.Equal(0, m_button.gameObject.layer);
+		Scene.Click(kHandButton);
+		Assert.Equal(2, m_button.gameObject.layer);
 	}
 
 	[Fact]
-	public void UsablePowerSelectsLaunchesUsesHidesAndStaysSuppressedUntilTheNextAppearance()
+	public void PowerWithNoLauncherPlaysACantUseLineUnlessOneIsPlayingAndAUsableOneSelectsLaunchesUsesHidesAndStaysSuppressed()
 	{
+		Subtitles subtitles = Make<Subtitles>("Subtitles");
+		Show();
+		Scene.Click(kPower);
+		Assert.True(Subtitles.IsPlaying);
+		Assert.Contains(Scene.Get<SubtitledAudio>(subtitles, "m_subtitle"), m_power.m_unusableSubtitles);
+		float end = Scene.Get<float>(subtitles, "m_endTime");
+		Scene.Click(kPower);
+		Assert.Equal(end, Scene.Get<float>(subtitles, "m_endTime"));
+
 		Probe probe = new GameObject("Queue", typeof(ActionQueue), typeof(Probe)).GetComponent<Probe>();
 		probe.m_arm = m_arm;
 		Launcher(probe.GetComponent<ActionQueue>()).Controller.State = 1;
-		Show();
+		Scene.Step();
 		Scene.Click(kPower);
 		Assert.True(m_arm["Select"].enabled && SkippableLockout.Active);
 		Assert.False(probe.m_ran);
-
 		Scene.Step(5);
 		Assert.True(probe.m_ran && !probe.m_usePlaying);
 		Assert.True(m_arm["Use"].enabled && !SkippableLockout.Active);
@@ -218,23 +215,10 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void PowerWithNoLauncherPlaysACantUseLineUnlessOneIsPlaying()
+	public void UsableEffectRunsWhileAPowerIsUsableAndNoLockoutHoldsAndUnlockActionPlaysTheUnlockClip()
 	{
-		Subtitles subtitles = new GameObject("Subtitles", typeof(Subtitles)).GetComponent<Subtitles>();
-		Show();
-		Scene.Click(kPower);
-		Assert.True(Subtitles.IsPlaying);
-		Assert.Contains(Scene.Get<SubtitledAudio>(subtitles, "m_subtitle"), m_power.m_unusableSubtitles);
-		float end = Scene.Get<float>(subtitles, "m_endTime");
-		Scene.Click(kPower);
-		Assert.Equal(end, Scene.Get<float>(subtitles, "m_endTime"));
-	}
-
-	[Fact]
-	public void UsableEffectRunsWhileAPowerIsUsableAndNoLockoutHolds()
-	{
-		ParticleEmitter emitter = new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
-		Scene.Set(new GameObject("Effect", typeof(PowerUsableEffect)).GetComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
+		ParticleEmitter emitter = Make<ParticleEmitter>("Sparks");
+		Scene.Set(Make<PowerUsableEffect>("Effect"), "m_emitters", new ParticleEmitter[] { emitter });
 		PowerLauncher launcher = Launcher(null);
 		Assert.False(emitter.emit);
 		launcher.Controller.State = 1;
@@ -244,11 +228,7 @@ public class ArmTests
 		Assert.False(emitter.emit);
 		SkippableLockout.Subtract();
 		Assert.True(emitter.emit);
-	}
 
-	[Fact]
-	public void UnlockAnimationActionPlaysTheUnlockClipOnTheHand()
-	{
 		ActionQueue queue = new GameObject("Unlock", typeof(ActionQueue), typeof(PowerUnlockAnimationAction)).GetComponent<ActionQueue>();
 		queue.GetComponent<PowerUnlockAnimationAction>().m_power = m_power;
 		queue.m_lockout = true;
@@ -261,25 +241,10 @@ public class ArmTests
 		Assert.False(SkippableLockout.Active);
 	}
 
-	[Fact]
-	public void FreakoutAndSlowShowPlayTheirClips()
-	{
-		Hand.Freakout();
-		Assert.True(Hand.Shown && m_arm["Freakout"].enabled);
-		Scene.Step(7);
-		Assert.False(Hand.Shown || m_hand.m_armCamera.enabled);
-
-		Hand.SlowShow();
-		Assert.True(m_hand.m_armCamera.enabled && m_arm["SlowAppear"].enabled);
-		Scene.Step(9);
-		Assert.True(m_arm["Idle"].enabled && !m_arm["SlowAppear"].enabled);
-	}
-
 	static ArmTutorial Tutorial(bool enabled)
 	{
-		ArmTutorial tutorial = new GameObject("Tutorial", typeof(ArmTutorial)).GetComponent<ArmTutorial>();
-		tutorial.m_enabler = ScriptableObject.CreateInstance<StateBool>();
-		tutorial.m_enabler.Value = enabled;
+		ArmTutorial tutorial = Make<ArmTutorial>("Tutorial");
+		tutorial.m_enabler = Flag(enabled);
 		tutorial.m_step0 = new GameObject("Tap the arm", typeof(MeshRenderer), typeof(Animation)).transform;
 		tutorial.m_step1 = new GameObject("Pick a power", typeof(MeshRenderer), typeof(Animation)).transform;
 		tutorial.m_step0.animation.clip = Scene.Clip("Tap", 1f);
@@ -288,14 +253,17 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void ArmTutorialShowsTheStepForTheArmOutsideLockoutsAndGoesWhenNotEnabled()
+	public void FreakoutAndSlowShowPlayTheirClipsAndArmTutorialShowsTheStepForTheArmOutsideLockouts()
 	{
 		ArmTutorial tutorial = Tutorial(true), unwanted = Tutorial(false);
 		Scene.Step();
 		Assert.True(unwanted == null);
 		Renderer step0 = tutorial.m_step0.renderer, step1 = tutorial.m_step1.renderer;
 		Assert.True(step0.enabled && step0.animation.isPlaying && !step1.enabled);
-		Show();
+		Hand.SlowShow();
+		Assert.True(m_hand.m_armCamera.enabled && m_arm["SlowAppear"].enabled);
+		Scene.Step(9);
+		Assert.True(m_arm["Idle"].enabled && !m_arm["SlowAppear"].enabled);
 		Assert.True(step1.enabled && !step0.enabled);
 		SkippableLockout.Add();
 		Scene.Step();
@@ -303,5 +271,10 @@ public class ArmTests
 		SkippableLockout.Subtract();
 		Scene.Step();
 		Assert.True(step1.enabled);
+
+		Hand.Freakout();
+		Assert.True(Hand.Shown && m_arm["Freakout"].enabled);
+		Scene.Step(7);
+		Assert.False(Hand.Shown || m_hand.m_armCamera.enabled);
 	}
 }

@@ -1,7 +1,6 @@
 // Tests for issue 10: the hint/skip meter and button, the help button, the hint popup, challenges and the task line.
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,12 +13,10 @@ public class HintTests
 	static void Fresh()
 	{
 		Scene.NewWithInput();
-		typeof(SkippableLockout).GetField("s_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		HintStatus.RegisteredHintUser = null;
 		HintStatus.SkipTimeMultiplier = 1f;
 		PuzzleHelp.RegisteredPuzzle = null;
 		HintDisplay.CurrentChallenge = null;
-		SystemGUI.SetStateStack();
 	}
 
 	static T Asset<T>(string name) where T : ScriptableObject
@@ -38,23 +35,16 @@ public class HintTests
 
 	static SpriteSequence Icons(int count)
 	{
-		Atlas atlas = Asset<Atlas>("Atlas");
-		atlas.texture = new Texture2D(64, 64);
 		SpriteSequence icons = Asset<SpriteSequence>("Icons");
 		icons.sprites = new SpriteUV[count];
 		for (int i = 0; i < count; i++)
-		{
-			icons.sprites[i] = Asset<SpriteUV>("Icon" + i);
-			icons.sprites[i].atlas = atlas;
-			icons.sprites[i].size = new Vector2(32, 32);
-		}
+			icons.sprites[i] = Scene.Uv(32, 32);
 		return icons;
 	}
 
 	static bool SfxPlaying(AudioClip clip)
 	{
-		List<AudioSource> sources = (List<AudioSource>)typeof(AudioManager).GetField("s_sfxSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		return sources.Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
+		return Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources").Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
 	}
 
 	static HintButton NewHintButton(SpriteSequence icons, Local3dText label, ParticleEmitter sparks, AudioClip ready)
@@ -261,6 +251,5 @@ public class HintTests
 		SystemGUI.PushState("pause");
 		Scene.Step();
 		Assert.Equal(string.Empty, task.m_text.text);
-		SystemGUI.SetStateStack();
 	}
 }

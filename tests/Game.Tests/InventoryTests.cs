@@ -1,6 +1,5 @@
 // Tests for issue 11: the inventory bar (counts, scrolling, selecting, using and cancelling items, pickups) and the item parade.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,9 +10,15 @@ public class InventoryTests
 	InventoryDisplay m_display;
 	GameObject[] m_slots = new GameObject[6];
 	SpriteUV[] m_digits = new SpriteUV[10];
+
+	public InventoryTests()
+	{
+		Scene.NewWithInput();
+		for (int i = 0; i < m_digits.Length; i++)
+			m_digits[i] = Scene.Uv(8, 8);
+	}
 	CursorFollower m_follower;
 	TextMesh m_tab;
-	Atlas m_atlas;
 	AudioClip m_cancel = Scene.Audio("Cancel", 1f);
 	AudioClip m_getItem = Scene.Audio("Get", 1f);
 
@@ -40,22 +45,13 @@ public class InventoryTests
 
 	static bool SfxPlaying(AudioClip clip)
 	{
-		List<AudioSource> sources = (List<AudioSource>)typeof(AudioManager).GetField("s_sfxSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		return sources.Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
+		return Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources").Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
 	}
 
-	SpriteUV Uv(float w, float h)
-	{
-		SpriteUV uv = Asset<SpriteUV>("uv");
-		uv.atlas = m_atlas;
-		uv.size = new Vector2(w, h);
-		return uv;
-	}
-
-	InventoryItem Item(string name, params StateBool[] enablers)
+	static InventoryItem Item(string name, params StateBool[] enablers)
 	{
 		InventoryItem item = Asset<InventoryItem>(name);
-		item.m_icon = Uv(32, 32);
+		item.m_icon = Scene.Uv(32, 32);
 		item.m_enablers = enablers;
 		return item;
 	}
@@ -67,19 +63,6 @@ public class InventoryTests
 		return sprite;
 	}
 
-	// A fresh scene with input, the statics these parts keep put back, and an atlas.
-	void Fresh()
-	{
-		Scene.NewWithInput();
-		typeof(SkippableLockout).GetField("s_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		HybridInput.RegisterInterloper(null);
-		SystemGUI.SetStateStack();
-		m_atlas = Asset<Atlas>("Atlas");
-		m_atlas.texture = new Texture2D(64, 64);
-		for (int i = 0; i < m_digits.Length; i++)
-			m_digits[i] = Uv(8, 8);
-	}
-
 	// A bar of four visible slots (1 to 4; 0 and 5 park the items out of view) holding the items.
 	void NewBar(params InventoryItem[] items)
 	{
@@ -89,7 +72,7 @@ public class InventoryTests
 		shown.m_numeratorSprite = Child(prefab);
 		shown.m_denominatorSprite = Child(prefab);
 		shown.m_separatorSprite = Child(prefab);
-		shown.m_separatorSpriteUV = Uv(4, 8);
+		shown.m_separatorSpriteUV = Scene.Uv(4, 8);
 		shown.m_numeratorAlonePos = shown.m_numeratorWithDenomPos = prefab.transform;
 		shown.m_quantitySpriteUVs = m_digits;
 		prefab.active = false;
@@ -117,11 +100,11 @@ public class InventoryTests
 		m_tab.GetComponent<InventoryTab>().m_text = m_tab;
 	}
 
-	InventoryScrollButton ScrollButton(float x, int adjustment)
+	static InventoryScrollButton ScrollButton(float x, int adjustment)
 	{
 		InventoryScrollButton button = Scene.Box("Scroll", new Vector3(x, -300, 0), new Vector3(80, 80, 1)).AddComponent<InventoryScrollButton>();
 		button.m_sprite = button.gameObject.AddComponent<Sprite>();
-		button.m_regularUV = button.m_hoverUV = Uv(16, 16);
+		button.m_regularUV = button.m_hoverUV = Scene.Uv(16, 16);
 		button.m_adjustment = adjustment;
 		return button;
 	}
@@ -140,7 +123,7 @@ public class InventoryTests
 		puzzle.m_itemCatcher = Scene.Box("Keyhole", kCatcherPos, new Vector3(80, 80, 1)).AddComponent<ItemCatcher>();
 		SetSpriteUVAction unlock = new GameObject("Unlock", typeof(ActionQueue)).AddComponent<SetSpriteUVAction>();
 		unlock.m_target = new GameObject("Lock", typeof(Sprite)).GetComponent<Sprite>();
-		unlock.m_uv = Uv(20, 20);
+		unlock.m_uv = Scene.Uv(20, 20);
 		puzzle.m_itemPlacedActionQueue = unlock.GetComponent<ActionQueue>();
 		return unlock.m_target;
 	}
@@ -170,7 +153,6 @@ public class InventoryTests
 	[Fact]
 	public void TheBarShowsEachHeldItemWithItsCountRebuildsOnChangeAndScrolls()
 	{
-		Fresh();
 		StateBool mapFound = Bool("MapFound", false);
 		InventoryItem key = Item("Key", Bool("KeyFound", true));
 		InventoryItem coins = Item("Coins");
@@ -206,7 +188,6 @@ public class InventoryTests
 	[Fact]
 	public void ClickingASlotSelectsItsItemAndACatcherThatTakesItUsesIt()
 	{
-		Fresh();
 		InventoryItem key = Item("Key", Bool("KeyFound", true));
 		NewBar(key, Item("Rope", Bool("RopeFound", true)));
 		Sprite lockSprite = NewKeyhole(key);
@@ -236,7 +217,6 @@ public class InventoryTests
 	[Fact]
 	public void AnItemTheCatcherRefusesOrDroppedElsewhereFliesBackWithTheCancelSound()
 	{
-		Fresh();
 		InventoryItem rope = Item("Rope", Bool("RopeFound", true));
 		NewBar(rope);
 		Sprite lockSprite = NewKeyhole(Item("Key"));
@@ -261,7 +241,6 @@ public class InventoryTests
 	[Fact]
 	public void APickupFliesIntoItsSlotScrollingToItAndTheCountRisesWhenItLands()
 	{
-		Fresh();
 		StateBool second = Bool("SecondGem", false);
 		InventoryItem gem = Item("Gem", Bool("FirstGem", true), second);
 		NewBar(Item("A", Bool("A", true)), Item("B", Bool("B", true)), Item("C", Bool("C", true)), Item("D", Bool("D", true)), Item("E", Bool("E", true)), gem);
@@ -272,7 +251,7 @@ public class InventoryTests
 		Assert.Equal(0.5f, shown.transform.localScale.x);
 
 		second.Value = true;
-		InventoryDisplay.AnimateItemAcquisition(gem, pickup.transform, Uv(64, 64), SpriteMaterial.Transparent, second);
+		InventoryDisplay.AnimateItemAcquisition(gem, pickup.transform, Scene.Uv(64, 64), SpriteMaterial.Transparent, second);
 		Assert.True(SfxPlaying(m_getItem));
 		Scene.Step(5);
 		Assert.Null(shown.m_numeratorSprite.GetSpriteUV());
@@ -299,9 +278,9 @@ public class InventoryTests
 		parade.m_appearSFX = new AudioClip[0];
 		parade.m_items = new ItemParadePair[] { new ItemParadePair(), new ItemParadePair() };
 		parade.m_items[0].item = key;
-		parade.m_items[0].largeSprite = Uv(400, 100);
+		parade.m_items[0].largeSprite = Scene.Uv(400, 100);
 		parade.m_items[0].m_stateVariable = key.m_enablers[0];
-		parade.m_items[1].largeSprite = Uv(100, 100);
+		parade.m_items[1].largeSprite = Scene.Uv(100, 100);
 		parade.m_items[1].m_stateVariable = Bool("PageFound", false);
 		parade.m_setToTrueWhenDone = new StateBool[] { Bool("ParadeDone", false) };
 		parade.m_exitNode = "Hall";
@@ -312,7 +291,6 @@ public class InventoryTests
 	[Fact]
 	public void TheItemParadeShowsItsItemsCollectsThemAndLeaves()
 	{
-		Fresh();
 		StateBool keyVar = Bool("KeyFound", false);
 		InventoryItem key = Item("Key", keyVar);
 		NewBar(key);
@@ -340,7 +318,6 @@ public class InventoryTests
 	[Fact]
 	public void InAHiddenObjectSceneTheParadeWaitsToBeStarted()
 	{
-		Fresh();
 		new GameObject("Scene", typeof(HiddenObjectScene));
 		ItemParade parade = NewParade(Item("Key", Bool("KeyFound", false)));
 		Scene.Step();

@@ -1,5 +1,4 @@
-// Tests of the first half of the puzzles (issue 8): assembly, button code, button swap, concentric rings
-// and connect the dots, each played through the pointer to its completion.
+// Tests of the first half of the puzzles (issue 8), each played through the pointer to its completion.
 using System.Collections;
 using UnityEngine;
 using Xunit;
@@ -49,13 +48,6 @@ public class PuzzleTests {
 		StateBool variable = ScriptableObject.CreateInstance<StateBool>();
 		variable.Value = value;
 		return variable;
-	}
-
-	static SpriteUV Uv() {
-		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
-		uv.size = new Vector2(10, 10);
-		return uv;
 	}
 
 	static PopupMessage Popup(string key) {
@@ -118,9 +110,9 @@ public class PuzzleTests {
 		Vector3 rest = key.transform.position;
 		key.m_dragOffset = new Vector2(10, 0);
 		door.gameObject.AddComponent<Sprite>();
-		SpriteUV open = Uv();
+		SpriteUV open = Scene.Uv(10, 10);
 		StateBool unlocked = Var(false), opened = Var(false);
-		door.m_states = new PartState[] { State(Uv(), false), State(open, true, opened) };
+		door.m_states = new PartState[] { State(Scene.Uv(10, 10), false), State(open, true, opened) };
 		puzzle.m_parts = new AssemblyPart[] { key, keyhole, door };
 		AssemblyReaction unlock = Reaction(keyhole, key, unlocked, "Try the key");
 		unlock.m_actionLaunch = unlocking.GetComponent<ActionQueue>();
@@ -256,7 +248,7 @@ public class PuzzleTests {
 
 	static InventoryItem Item() {
 		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-		item.m_icon = Uv();
+		item.m_icon = Scene.Uv(10, 10);
 		item.m_enablers = new StateBool[] { Var(true) };
 		return item;
 	}
@@ -344,7 +336,7 @@ public class PuzzleTests {
 		puzzle.m_tileWidth = 25;
 		puzzle.m_hideLinesAfterSeconds = 0.5f;
 		ConnectDotsHelper helper = puzzle.m_helper = new GameObject("Helper", typeof(Sprite)).AddComponent<ConnectDotsHelper>();
-		helper.m_uv = Uv();
+		helper.m_uv = Scene.Uv(10, 10);
 		helper.m_speed = 1000;
 		Scene.Step();
 		Assert.False(puzzle.Active);

@@ -1,36 +1,12 @@
 // Tests for issue 6: sprites, crossfades, sprite animation, sprite text, localised text and UV scrolling.
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SpriteTests
 {
-	static Atlas NewAtlas()
+	static T New<T>(string name)
 	{
-		Atlas atlas = ScriptableObject.CreateInstance<Atlas>();
-		atlas.texture = new Texture2D(256, 256);
-		return atlas;
-	}
-
-	static SpriteUV Uv(Atlas atlas, float w, float h)
-	{
-		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-		uv.atlas = atlas;
-		uv.size = new Vector2(w, h);
-		uv.uvRect = new Rect(0.5f, 0.25f, 0.25f, 0.125f);
-		return uv;
-	}
-
-	// SkippableLockout's count outlives a scene: a test elsewhere that stopped while holding it
-	// would show here.
-	static void ClearLockout()
-	{
-		typeof(SkippableLockout).GetField("s_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-	}
-
-	static Sprite NewSprite(string name)
-	{
-		return new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
+		return new GameObject(name, typeof(T)).GetComponent<T>();
 	}
 
 	static SpriteFont Font(float width)
@@ -60,18 +36,17 @@ public class SpriteTests
 	public void SpriteIsSizedAndTexturedByItsUVAtOnceAndHiddenByNull()
 	{
 		Scene.New();
-		Atlas atlas = NewAtlas();
-		Sprite sprite = NewSprite("Sprite");
-		sprite.SetSpriteUV(Uv(atlas, 40, 20));
-
+		SpriteUV uv = Scene.Uv(40, 20);
+		uv.uvRect = new Rect(0.5f, 0.25f, 0.25f, 0.125f);
+		Sprite sprite = New<Sprite>("Sprite");
+		sprite.SetSpriteUV(uv);
 		Mesh mesh = sprite.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(new Vector3(-20, -10, 0), mesh.vertices[0]);
 		Assert.Equal(new Vector3(20, 10, 0), mesh.vertices[3]);
 		Assert.Equal(new Vector2(0.5f, 0.25f), mesh.uv[0]);
 		Assert.Equal(new Vector2(0.75f, 0.375f), mesh.uv[3]);
 		Assert.Equal(6, mesh.triangles.Length);
-		Assert.Same(atlas.texture, sprite.renderer.sharedMaterial.mainTexture);
-
+		Assert.Same(uv.atlas.texture, sprite.renderer.sharedMaterial.mainTexture);
 		sprite.SetSpriteUV(null);
 		Assert.Null(sprite.GetSpriteUV());
 		Assert.Empty(sprite.GetComponent<MeshFilter>().sharedMesh.triangles);
@@ -81,31 +56,26 @@ public class SpriteTests
 	public void SpritesOfOneAtlasAndMaterialShareOneMaterial()
 	{
 		Scene.New();
-		Atlas atlas = NewAtlas();
-		Sprite a = NewSprite("A");
-		Sprite b = NewSprite("B");
-		Sprite additive = NewSprite("Additive");
+		SpriteUV small = Scene.Uv(8, 8), big = Scene.Uv(16, 16);
+		big.atlas = small.atlas;
+		Sprite a = New<Sprite>("A"), b = New<Sprite>("B"), additive = New<Sprite>("Additive");
 		additive.SpriteMaterial = SpriteMaterial.Additive;
-		a.SetSpriteUV(Uv(atlas, 8, 8));
-		b.SetSpriteUV(Uv(atlas, 16, 16));
-		additive.SetSpriteUV(Uv(atlas, 8, 8));
-
+		a.SetSpriteUV(small);
+		b.SetSpriteUV(big);
+		additive.SetSpriteUV(small);
 		Assert.Same(a.renderer.sharedMaterial, b.renderer.sharedMaterial);
 		Assert.NotSame(a.renderer.sharedMaterial, additive.renderer.sharedMaterial);
-		Assert.Same(atlas.texture, additive.renderer.sharedMaterial.mainTexture);
+		Assert.Same(small.atlas.texture, additive.renderer.sharedMaterial.mainTexture);
 	}
 
 	[Fact]
 	public void CrossfadeShowsBothUVsThenEndsOnTheNewOne()
 	{
 		Scene.New();
-		Atlas atlas = NewAtlas();
-		SpriteUV from = Uv(atlas, 10, 10);
-		SpriteUV to = Uv(atlas, 30, 30);
-		Sprite sprite = NewSprite("Sprite");
+		SpriteUV from = Scene.Uv(10, 10), to = Scene.Uv(30, 30);
+		Sprite sprite = New<Sprite>("Sprite");
 		sprite.SetSpriteUV(from);
 		sprite.FadeToSpriteUV(to, 1f);
-
 		Scene.Step(5);
 		Sprite[] both = sprite.GetComponentsInChildren<Sprite>();
 		Assert.Equal(2, both.Length);
@@ -113,7 +83,6 @@ public class SpriteTests
 		float alpha = sprite.GetComponent<MeshFilter>().sharedMesh.colors[0].a;
 		Assert.InRange(alpha, 0.1f, 0.9f);
 		Assert.Equal(1f - alpha, both[1].GetComponent<MeshFilter>().sharedMesh.colors[0].a, 4);
-
 		Scene.Step(6);
 		Assert.Single(sprite.GetComponentsInChildren<Sprite>());
 		Assert.Same(to, sprite.GetSpriteUV());
@@ -125,9 +94,7 @@ public class SpriteTests
 	public void GalleryImageCrossfadesToTheNextImageOnEachClickAndWraps()
 	{
 		Scene.NewWithInput();
-		ClearLockout();
-		Atlas atlas = NewAtlas();
-		SpriteUV[] images = { Uv(atlas, 10, 10), Uv(atlas, 20, 20), Uv(atlas, 30, 30) };
+		SpriteUV[] images = { Scene.Uv(10, 10), Scene.Uv(20, 20), Scene.Uv(30, 30) };
 		GameObject go = Scene.Box("Gallery", Vector3.zero, new Vector3(50, 50, 1));
 		GalleryImage gallery = go.AddComponent<GalleryImage>();
 		Scene.Set(gallery, "m_images", images);
@@ -135,7 +102,6 @@ public class SpriteTests
 		Scene.Step();
 		Sprite sprite = go.GetComponent<Sprite>();
 		Assert.Same(images[0], sprite.GetSpriteUV());
-
 		for (int i = 1; i <= 3; i++)
 		{
 			Scene.Click(Vector3.zero);
@@ -151,20 +117,18 @@ public class SpriteTests
 	public void SpriteAnimationPlaysItsSequenceForItsDuration()
 	{
 		Scene.New();
-		Atlas atlas = NewAtlas();
 		SpriteSequence sequence = ScriptableObject.CreateInstance<SpriteSequence>();
-		sequence.sprites = new SpriteUV[] { Uv(atlas, 10, 10), Uv(atlas, 20, 20), Uv(atlas, 30, 30) };
-		SpriteAnimation anim = new GameObject("Tube", typeof(SpriteAnimation)).GetComponent<SpriteAnimation>();
+		sequence.sprites = new SpriteUV[] { Scene.Uv(10, 10), Scene.Uv(20, 20), Scene.Uv(30, 30) };
+		SpriteAnimation anim = New<SpriteAnimation>("Tube");
 		anim.m_frameRate = 10;
 		DecantingControl[] controls = new DecantingControl[4];
 		for (int i = 0; i < 4; i++)
-			controls[i] = new GameObject("Control", typeof(DecantingControl)).GetComponent<DecantingControl>();
-		TubeDecantingControlRotator rotator = new GameObject("Rotator", typeof(TubeDecantingControlRotator)).GetComponent<TubeDecantingControlRotator>();
+			controls[i] = New<DecantingControl>("Control");
+		TubeDecantingControlRotator rotator = New<TubeDecantingControlRotator>("Rotator");
 		Scene.Set(rotator, "m_controls", controls);
 		Scene.Set(rotator, "m_spriteAnim", anim);
 		Scene.Set(rotator, "m_spriteSequences", new SpriteSequence[] { sequence, sequence, sequence, sequence });
 		Scene.Step();
-
 		rotator.SendMessage("OnInputDown");
 		Sprite sprite = anim.GetComponent<Sprite>();
 		Assert.Same(sequence.sprites[0], sprite.GetSpriteUV());
@@ -182,12 +146,11 @@ public class SpriteTests
 	public void PixelCorrectSpriteTextLaysItsMeshOnWholeUnits()
 	{
 		Scene.New();
-		PixelCorrectSpriteText text = new GameObject("Text", typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
+		PixelCorrectSpriteText text = New<PixelCorrectSpriteText>("Text");
 		text.Font = Font(5);
 		text.Anchor = TextAnchor.MiddleCenter;
 		text.Text = "aba";
 		Scene.Step();
-
 		Vector3[] vertices = text.GetComponent<MeshFilter>().sharedMesh.vertices;
 		Assert.Equal(new Vector3(-7, -5, 0), vertices[0]);
 		foreach (Vector3 v in vertices)
@@ -201,13 +164,10 @@ public class SpriteTests
 	public void SpriteTextFeederSetsTheLocalisedTextWithLineBreaksBeforeTheFirstMesh()
 	{
 		Scene.New();
-		GameObject go = new GameObject("Label", typeof(SpriteText));
-		SpriteText text = go.GetComponent<SpriteText>();
+		SpriteText text = New<SpriteText>("Label");
 		text.Font = Font(10);
-		SpriteTextFeeder feeder = go.AddComponent<SpriteTextFeeder>();
-		Scene.Set(feeder, "m_text", Tagged("ab\\nb"));
+		Scene.Set(text.gameObject.AddComponent<SpriteTextFeeder>(), "m_text", Tagged("ab\\nb"));
 		Scene.Step();
-
 		Assert.Equal("ab\nb", text.Text);
 		Vector3[] vertices = text.GetComponent<MeshFilter>().sharedMesh.vertices;
 		Assert.Equal(vertices[0].y - 11, vertices[8].y);
@@ -217,16 +177,14 @@ public class SpriteTests
 	public void ArmTextGrowsAndFadesEachCharacterWithItsFadeParam()
 	{
 		Scene.New();
-		ArmText text = new GameObject("Arm", typeof(ArmText)).GetComponent<ArmText>();
+		ArmText text = New<ArmText>("Arm");
 		text.m_font = Font(10);
 		text.m_text = "ab";
 		text.m_anchor = TextAnchor.UpperLeft;
 		Scene.Step();
-
 		Mesh mesh = text.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(new Vector3(5, -5, 0), mesh.vertices[0]);
 		Assert.True(mesh.colors[0].a <= 0f);
-
 		text.m_fadeParam = 2f;
 		Scene.Step();
 		mesh = text.GetComponent<MeshFilter>().sharedMesh;
@@ -239,11 +197,10 @@ public class SpriteTests
 	public void Local3dTextShowsItsTaggedTextAndNothingWithout()
 	{
 		Scene.New();
-		Local3dText label = new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>();
+		Local3dText label = New<Local3dText>("Label");
 		label.m_text = Tagged("Hint");
 		Scene.Step();
 		Assert.Equal("Hint", label.GetComponent<TextMesh>().text);
-
 		label.m_text = null;
 		Scene.Step();
 		Assert.Equal("", label.GetComponent<TextMesh>().text);
@@ -253,18 +210,16 @@ public class SpriteTests
 	public void UVScrollerScrollsByItsRateAndLinearComboDialSnapsItToASymbol()
 	{
 		Scene.New();
-		LinearComboDial dial = new GameObject("Dial", typeof(LinearComboDial)).GetComponent<LinearComboDial>();
+		LinearComboDial dial = New<LinearComboDial>("Dial");
 		dial.m_symbolCount = 4;
 		dial.m_symbol = 1;
 		Scene.Step();
 		UVScroller scroller = dial.GetComponent<UVScroller>();
 		Assert.Equal(new Vector2(0, 0.25f), scroller.BgOffset);
-
 		scroller.m_bgScrollRate = new Vector2(0, 0.5f);
 		Scene.Step();
 		Assert.Equal(0.3f, scroller.BgOffset.y, 4);
 		scroller.m_bgScrollRate = Vector2.zero;
-
 		dial.Move(1);
 		Scene.Step(4);
 		Assert.Equal(new Vector2(0, 0.5f), scroller.BgOffset);
