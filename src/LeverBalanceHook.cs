@@ -10,7 +10,13 @@ public class LeverBalanceHook : MonoBehaviour
 
 	public LeverBalanceMass Mass
 	{
-		get { return m_mass; }
+		get
+		{
+			// The mass hanging beneath, until one is hung here: the lever may start before its masses.
+			if (m_mass == null)
+				m_mass = GetComponentInChildren<LeverBalanceMass>();
+			return m_mass;
+		}
 		set { m_mass = value; }
 	}
 

@@ -109,7 +109,7 @@ public class ArmTests
 	{
 		PowerLauncher launcher = Make<PowerLauncher>("Launcher");
 		launcher.transform.parent = Make<MetaState>("Room").transform;
-		launcher.Controller.m_stateNames = new string[] { "Closed", "Open" };
+		launcher.Controller.m_stateNames = new string[2];
 		launcher.m_power = m_power;
 		launcher.m_actionQueue = queue;
 		launcher.SyncToMetaState();
@@ -152,21 +152,27 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void PowerButtonTakesInputWhileShownAndEnabledAndIsUsableWhileALauncherIsOnAnInputLayer()
+	public void PowerButtonTakesInputWhileShownAndEnabledAndIsUsableWhileALauncherIsOnAnInputLayerAsIsTheUsableEffect()
 	{
+		ParticleEmitter emitter = Make<ParticleEmitter>("Sparks");
+		Scene.Set(Make<PowerUsableEffect>("Effect"), "m_emitters", new ParticleEmitter[] { emitter });
 		PowerLauncher launcher = Launcher(null);
-		Assert.False(m_button.UserExists);
+		Assert.False(m_button.UserExists || emitter.emit);
 		Assert.Same(m_power.m_unusableIconMaterial, m_button.m_buttonRenderer.sharedMaterial);
 		launcher.Controller.State = 1;
 		Scene.Step();
-		Assert.True(m_button.UserExists && PowerManager.AnyPowerUsable);
+		Assert.True(m_button.UserExists && PowerManager.AnyPowerUsable && emitter.emit);
 		Assert.Same(m_power.m_usableIconMaterial, m_button.m_buttonRenderer.sharedMaterial);
+		SkippableLockout.Add();
+		Assert.False(emitter.emit);
+		SkippableLockout.Subtract();
+		Assert.True(emitter.emit);
 		m_power.m_enabledVar.Value = false;
 		Scene.Step();
-		Assert.False(PowerManager.AnyPowerUsable);
+		Assert.False(PowerManager.AnyPowerUsable || emitter.emit);
 		launcher.gameObject.layer = 2;
 		Scene.Step();
-		Assert.False(m_button.UserExists || PowerManager.AnyPowerUsable);
+		Assert.False(m_button.UserExists);
 		launcher.gameObject.layer = 0;
 		launcher.Controller.State = 0;
 		Scene.Step();
@@ -183,7 +189,7 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void PowerWithNoLauncherPlaysACantUseLineUnlessOneIsPlayingAndAUsableOneSelectsLaunchesUsesHidesAndStaysSuppressed()
+	public void PowerButtonPlaysACantUseLineOrLaunchesAUsablePowerThenStaysSuppressed()
 	{
 		Subtitles subtitles = Make<Subtitles>("Subtitles");
 		Show();
@@ -215,20 +221,8 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void UsableEffectRunsWhileAPowerIsUsableAndNoLockoutHoldsAndUnlockActionPlaysTheUnlockClip()
+	public void UnlockAnimationActionPlaysTheUnlockClipOnTheHand()
 	{
-		ParticleEmitter emitter = Make<ParticleEmitter>("Sparks");
-		Scene.Set(Make<PowerUsableEffect>("Effect"), "m_emitters", new ParticleEmitter[] { emitter });
-		PowerLauncher launcher = Launcher(null);
-		Assert.False(emitter.emit);
-		launcher.Controller.State = 1;
-		Scene.Step();
-		Assert.True(emitter.emit);
-		SkippableLockout.Add();
-		Assert.False(emitter.emit);
-		SkippableLockout.Subtract();
-		Assert.True(emitter.emit);
-
 		ActionQueue queue = new GameObject("Unlock", typeof(ActionQueue), typeof(PowerUnlockAnimationAction)).GetComponent<ActionQueue>();
 		queue.GetComponent<PowerUnlockAnimationAction>().m_power = m_power;
 		queue.m_lockout = true;
@@ -253,7 +247,7 @@ public class ArmTests
 	}
 
 	[Fact]
-	public void FreakoutAndSlowShowPlayTheirClipsAndArmTutorialShowsTheStepForTheArmOutsideLockouts()
+	public void FreakoutAndSlowShowPlayTheirClipsAndArmTutorialShowsTheStepForTheArm()
 	{
 		ArmTutorial tutorial = Tutorial(true), unwanted = Tutorial(false);
 		Scene.Step();

@@ -1,5 +1,4 @@
-// Tests for issue 5: the pointer's messages to objects, the interloper and listeners, dragging, and the HUD's
-// visibility.
+// Tests for issue 5: the pointer's messages, the interloper and listeners, dragging, and the HUD's visibility.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -10,7 +9,6 @@ public class InputTests
 	class Receiver : MonoBehaviour
 	{
 		public static List<string> s_log = new List<string>();
-
 		void OnInputDown(Vector2 position) { s_log.Add(name + " down " + position.x); }
 		void OnInputDrag(Vector2 position) { s_log.Add(name + " drag " + position.x); }
 		void OnInputUp() { s_log.Add(name + " up"); }
@@ -22,7 +20,6 @@ public class InputTests
 	class Inventory : MonoBehaviour, IInputInterloper, IInputListener
 	{
 		public bool m_consume;
-
 		public bool InputDown(Vector2 position, GameObject hit) { Receiver.s_log.Add("interloper down " + hit.name); return m_consume; }
 		public bool InputDrag(Vector2 position, GameObject hit) { return m_consume; }
 		public bool InputUp(Vector2 position, GameObject hit) { Receiver.s_log.Add("interloper up " + hit.name); return m_consume; }
@@ -44,22 +41,12 @@ public class InputTests
 		return box;
 	}
 
-	static SpriteUV Uv()
-	{
-		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
-		uv.atlas.texture = new Texture2D(64, 64);
-		uv.size = new Vector2(40, 40);
-		return uv;
-	}
-
 	[Fact]
 	public void PressSendsDownHoldingSendsDragToThePressedObjectAndReleaseGoesToTheObjectUnderThePointer()
 	{
 		NewScene();
 		Box("Part", new Vector3(-100, 0, 0));
 		Box("Socket", new Vector3(100, 0, 0));
-
 		Scene.Press(new Vector3(-100, 0, 0));
 		Scene.Move(new Vector3(100, 0, 0));
 		Scene.Release(new Vector3(100, 0, 0));
@@ -77,7 +64,6 @@ public class InputTests
 		Layer.SetLayerRecursive(glass, Layer.GetIgnore(glass));
 		Renderer glow = front.AddComponent<MeshRenderer>();
 		front.AddComponent<HoverGlow>().CanGlow = true;
-
 		Scene.Click(Vector3.zero);
 		Assert.Equal(new string[] { "Front down 0", "Front up" }, Receiver.s_log);
 		Assert.Same(front, HybridInput.LastHovered);
@@ -98,9 +84,7 @@ public class InputTests
 		inventory.m_consume = consume;
 		HybridInput.RegisterInterloper(inventory);
 		HybridInput.AddListener(inventory);
-
 		Scene.Click(Vector3.zero);
-		HybridInput.RegisterInterloper(null);
 		if (consume)
 			Assert.Equal(new string[] { "interloper down Slot", "interloper up Slot" }, Receiver.s_log);
 		else
@@ -113,7 +97,6 @@ public class InputTests
 		NewScene();
 		GameObject piece = Box("Piece", new Vector3(10, 0, 5));
 		piece.AddComponent<Draggable>();
-
 		Scene.Press(Vector3.zero);
 		Scene.Move(new Vector3(100, 50, 0));
 		Assert.Equal(new Vector3(110, 50, 5), piece.transform.position);
@@ -138,7 +121,6 @@ public class InputTests
 		Assert.Contains("Label:Hint", Engine.Controls);
 		Scene.Click(Vector3.zero);
 		Assert.Contains("Hint pressed", Receiver.s_log);
-
 		SystemGUI.PushState("options");
 		Scene.Step(4);
 		Assert.Equal(Color.clear, shown.material.color);
@@ -151,7 +133,6 @@ public class InputTests
 		Receiver.s_log.Clear();
 		Scene.Click(Vector3.zero);
 		Assert.Empty(Receiver.s_log);
-		SkippableLockout.Subtract();
 	}
 
 	[Fact]
@@ -168,7 +149,6 @@ public class InputTests
 		Assert.Equal(new Vector3(0, 100, 0), badge.transform.position);
 		done.Value = true;
 		Assert.Equal(Vector3.zero, badge.transform.position);
-
 		SystemGUI.PushState("options");
 		Scene.Step();
 		Assert.False(hud.enabled);
@@ -196,11 +176,10 @@ public class InputTests
 		Sprite sprite = arrow.AddComponent<Sprite>();
 		InventoryScrollButton scroll = arrow.AddComponent<InventoryScrollButton>();
 		scroll.m_sprite = sprite;
-		scroll.m_regularUV = Uv();
-		scroll.m_hoverUV = Uv();
+		scroll.m_regularUV = Scene.Uv(40, 40);
+		scroll.m_hoverUV = Scene.Uv(40, 40);
 		scroll.m_adjustment = 3;
 		sprite.SetSpriteUV(scroll.m_regularUV);
-
 		Scene.Step(5);
 		Assert.Equal(0.5f, arrow.GetComponent<Renderer>().material.color.a);
 		Assert.Same(scroll.m_regularUV, sprite.GetSpriteUV());
