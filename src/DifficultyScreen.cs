@@ -4,13 +4,6 @@ using UnityEngine;
 [AddComponentMenu("GUI/Difficulty Screen")]
 public class DifficultyScreen : SystemGUIModule
 {
-	[Localizable]
-	public const string kDifficultyKey = "Difficulty";
-	[Localizable]
-	public const string kCasualKey = "Casual";
-	[Localizable]
-	public const string kExpertKey = "Expert";
-
 	[SerializeField]
 	protected float m_width;
 
@@ -37,10 +30,10 @@ public class DifficultyScreen : SystemGUIModule
 	public override void DrawGUI()
 	{
 		SystemGUI.StartFlexibleCenteredBox(m_width);
-		GUILayout.Label(LocalText.Get(kDifficultyKey));
-		if (GUILayout.Button(LocalText.Get(kCasualKey)))
+		GUILayout.Label(LocalText.Get(SettingsDifficultyMenu.kDifficultyKey));
+		if (GUILayout.Button(LocalText.Get(SettingsDifficultyMenu.kCasualKey)))
 			StartGame(m_casualSet);
-		if (GUILayout.Button(LocalText.Get(kExpertKey)))
+		if (GUILayout.Button(LocalText.Get(SettingsDifficultyMenu.kExpertKey)))
 			StartGame(m_expertSet);
 		SystemGUI.EndFlexibleCenteredBox();
 	}
