@@ -7,15 +7,12 @@ using Xunit;
 
 public class ActionTests
 {
-	// A step that needs the profile lock and plays for a second.
+	// Needs the profile lock and plays for a second.
 	class CriticalStep : Action
 	{
 		public override string ActionName { get { return "Critical"; } }
 		public override ProfileLockRequirement LockRequirement { get { return ProfileLockRequirement.Consumes; } }
-		protected override IEnumerator _StartAction(ActionProcessor processor)
-		{
-			yield return new WaitForSeconds(1f);
-		}
+		protected override IEnumerator _StartAction(ActionProcessor processor) { yield return new WaitForSeconds(1f); }
 	}
 
 	static Sprite NewSprite(string name)
@@ -65,7 +62,7 @@ public class ActionTests
 		SpriteUV dim = Scene.Uv(10, 10), lit = Scene.Uv(10, 10);
 		Power power = ScriptableObject.CreateInstance<Power>();
 		power.m_onUnlockAnimation = Scene.Clip("Unlock", 1f);
-		// The hand and the book stay asleep: only their statics and animation are used.
+		// Asleep: only statics and animation are used.
 		GameObject hand = new GameObject("Hand", typeof(Animation));
 		hand.active = false;
 		Animation arm = hand.GetComponent<Animation>();
@@ -81,9 +78,7 @@ public class ActionTests
 		bookScript.m_journalListLength = 0;
 		JournalPageData old = new JournalPageData(), newest = new JournalPageData();
 		old.Age = 5;
-		newest.Age = 1;
 		newest.m_prefab = new GameObject("Newest Page");
-		newest.m_prefab.active = false;
 		bookScript.m_journalPageData = new JournalPageData[] { old, newest };
 		bookScript.m_pageTurnSound = new AudioClip[0];
 		Scene.Set(bookScript, "m_instance", bookScript);
@@ -118,12 +113,12 @@ public class ActionTests
 	public void RunWaitsOnAnActionAndOnTheChildItLaunchesOnlyWhenTheyWait(bool waits)
 	{
 		Scene.New();
-		Sprite first = NewSprite("First"), second = NewSprite("Second"), last = NewSprite("Last");
+		Sprite second = NewSprite("Second"), last = NewSprite("Last");
 		SpriteUV uv = Scene.Uv(10, 10);
 		GameObject child = Queue("Child");
 		SetUv(child, second, uv, 0.5f, true);
 		GameObject parent = Queue("Parent");
-		SetUv(parent, first, uv, 0.5f, waits);
+		SetUv(parent, NewSprite("First"), uv, 0.5f, waits);
 		Launch(parent, child, waits);
 		SetUv(parent, last, uv, 0f, true);
 		Start(parent);
@@ -137,7 +132,7 @@ public class ActionTests
 	}
 
 	[Fact]
-	public void ProfileLockIsHeldWhileARunNeedsItAndTheChildItPassesToSavesAndDropsItAndTheCheckFlagsALateLaunch()
+	public void ProfileLockPassesToTheChildThatNeedsItWhichSavesAndDropsItAndTheCheckFlagsALateLaunch()
 	{
 		Scene.New();
 		GameObject child = Queue("Critical");
@@ -152,7 +147,7 @@ public class ActionTests
 		Scene.Step(5);
 		Assert.True(ProfileLock.Locked);
 		Assert.Equal(0, SavedFiles());
-		// The child drops the lock at 1 s while the parent plays on.
+		// The child drops the lock at 1 s; the parent plays on.
 		Scene.Step(7);
 		Assert.False(ProfileLock.Locked);
 		Assert.NotEqual(0, SavedFiles());
@@ -170,28 +165,30 @@ public class ActionTests
 	public void ReturnFromCreditsClearsItsLockAndLoadsItsSceneThroughWhite(string overrideScene, bool altOn, string expected)
 	{
 		Scene.New();
-		GameObject queue = Queue("Credits End");
-		ReturnFromCreditsAction back = queue.AddComponent<ReturnFromCreditsAction>();
+		ReturnFromCreditsAction back = Queue("Credits End").AddComponent<ReturnFromCreditsAction>();
 		back.m_normalScene = "Normal";
 		back.m_altScene = "Alternate";
 		back.m_altOption = ScriptableObject.CreateInstance<OptionBool>();
 		back.m_altOption.m_default = altOn;
 		ReturnFromCreditsAction.OverrideScene = overrideScene;
-		Start(queue);
+		Start(back.gameObject);
 		Assert.False(ProfileLock.Locked);
 		Assert.Null(ReturnFromCreditsAction.OverrideScene);
 		Scene.Step(2);
 		Assert.True(FullscreenFader.Visible);
+		Assert.Equal(1f, Scene.Get<Color>(Scene.Get<object>(typeof(FullscreenFader), "s_instance"), "m_colour").g);
 		Scene.Step(6);
 		Assert.Equal(expected, Application.loadedLevelName);
 		Assert.Equal(0, SavedFiles());
+		Scene.Step(8);
+		Assert.False(FullscreenFader.Visible);
 	}
 
 	[Fact]
 	public void SkipButtonShowsForASkippableRunAndPressingItSkipsTheRestAndHidesIt()
 	{
 		Scene.NewWithInput();
-		GameObject button = Scene.Box("Skip", new Vector3(400, -300, 0), new Vector3(50, 50, 1));
+		GameObject button = Scene.Box("Skip", Vector3.zero, new Vector3(50, 50, 1));
 		Renderer shown = button.AddComponent<MeshRenderer>();
 		button.AddComponent<SkipButton>();
 		Sprite sign = NewSprite("Sign");
@@ -199,15 +196,14 @@ public class ActionTests
 		queue.GetComponent<ActionQueue>().m_skippable = true;
 		SetUv(queue, sign, Scene.Uv(10, 10), 5f, true);
 		queue.AddComponent<ReturnFromCreditsAction>().m_normalScene = "Title";
-		ReturnFromCreditsAction.OverrideScene = null;
 		Scene.Step();
 		Assert.False(shown.enabled);
 		Start(queue);
 		Assert.True(shown.enabled);
 		Assert.True(ProfileLock.Locked);
-		Scene.Click(button.transform.position);
+		Scene.Click(Vector3.zero);
 		Assert.False(shown.enabled);
-		// The fade snaps to its end; the return clears its lock and loads.
+		// The fade snaps to its end; the return clears the lock.
 		Assert.Equal(1f, sign.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
 		Assert.False(ProfileLock.Locked);
 		Scene.Step(6);
@@ -219,9 +215,8 @@ public class ActionTests
 	{
 		Scene.New();
 		Scene.Static(typeof(PowerManager), "m_anyPowerUsable", true);
-		GameObject glow = new GameObject("Glow", typeof(ParticleEmitter));
-		ParticleEmitter emitter = glow.GetComponent<ParticleEmitter>();
-		Scene.Set(glow.AddComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
+		ParticleEmitter emitter = new GameObject("Glow").AddComponent<ParticleEmitter>();
+		Scene.Set(emitter.gameObject.AddComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
 		Scene.Step();
 		Assert.True(emitter.emit);
 		SkippableLockout.Add();

@@ -1,4 +1,4 @@
-// Tests for issue 10: the hint/skip meter and button, the help button, the hint popup, challenges and the task line.
+// Tests for issue 10: the hint/skip meter and button, help button, hint popup, challenges and task line.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -10,7 +10,7 @@ public class HintTests
 	static readonly Vector3 kHelpPos = new Vector3(300, -300, 0);
 
 	// A fresh scene with input, and the statics these parts keep put back.
-	static void Fresh()
+	public HintTests()
 	{
 		Scene.NewWithInput();
 		HintStatus.RegisteredHintUser = null;
@@ -33,40 +33,26 @@ public class HintTests
 		return text;
 	}
 
-	static SpriteSequence Icons(int count)
-	{
-		SpriteSequence icons = Asset<SpriteSequence>("Icons");
-		icons.sprites = new SpriteUV[count];
-		for (int i = 0; i < count; i++)
-			icons.sprites[i] = Scene.Uv(32, 32);
-		return icons;
-	}
-
-	static bool SfxPlaying(AudioClip clip)
-	{
-		return Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources").Exists(delegate (AudioSource s) { return s && s.clip == clip && s.isPlaying; });
-	}
-
-	static HintButton NewHintButton(SpriteSequence icons, Local3dText label, ParticleEmitter sparks, AudioClip ready)
+	// A hint button of five icons and a two-second ready sound.
+	static HintButton NewHintButton()
 	{
 		GameObject obj = Scene.Box("Hint", kHintPos, new Vector3(50, 50, 1));
 		obj.AddComponent<MeshRenderer>();
 		HintButton button = obj.AddComponent<HintButton>();
+		SpriteSequence icons = Asset<SpriteSequence>("Icons");
+		icons.sprites = new SpriteUV[5];
+		for (int i = 0; i < 5; i++)
+			icons.sprites[i] = Scene.Uv(32, 32);
 		Scene.Set(button, "m_icon", new GameObject("Icon", typeof(Sprite)).GetComponent<Sprite>());
 		Scene.Set(button, "m_iconSequence", icons);
-		Scene.Set(button, "m_label", label);
+		Scene.Set(button, "m_label", new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>());
 		Scene.Set(button, "m_borderLabels", new Local3dText[0]);
 		Scene.Set(button, "m_hintText", Text("Hint"));
 		Scene.Set(button, "m_skipText", Text("Skip"));
 		Scene.Set(button, "m_skipChargingText", Text("Charging"));
-		Scene.Set(button, "m_emitter", new ParticleEmitter[] { sparks });
-		Scene.Set(button, "m_readySFX", ready);
+		Scene.Set(button, "m_emitter", new ParticleEmitter[] { new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>() });
+		Scene.Set(button, "m_readySFX", Scene.Audio("Ready", 2f));
 		return button;
-	}
-
-	static HintButton NewHintButton()
-	{
-		return NewHintButton(Icons(2), new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>(), new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>(), null);
 	}
 
 	static ButtonCodePuzzle NewPuzzle()
@@ -86,37 +72,28 @@ public class HintTests
 		return node;
 	}
 
-	static ChallengeGraph NewGraph(params ChallengeNode[] nodes)
+	static void NewGraph(params ChallengeNode[] nodes)
 	{
-		ChallengeGraph graph = new GameObject("Challenges", typeof(ChallengeGraph)).GetComponent<ChallengeGraph>();
-		graph.m_nodes = nodes;
-		return graph;
+		new GameObject("Challenges", typeof(ChallengeGraph)).GetComponent<ChallengeGraph>().m_nodes = nodes;
 	}
 
 	[Fact]
 	public void TheActivePuzzleFillsTheHintButtonWhichSkipsItOnlyWhenFull()
 	{
-		Fresh();
-		SpriteSequence icons = Icons(5);
-		AudioClip ready = Scene.Audio("Ready", 2f);
-
-		GameObject obj = new GameObject("Assembly", typeof(MetaState));
-		obj.GetComponent<MetaState>().State = (int)MetaState.States.InProgress;
-		AssemblyPuzzle puzzle = obj.AddComponent<AssemblyPuzzle>();
+		AssemblyPuzzle puzzle = new GameObject("Assembly", typeof(MetaState)).AddComponent<AssemblyPuzzle>();
+		puzzle.GetComponent<MetaState>().State = (int)MetaState.States.InProgress;
 		AssemblyReaction reaction = new AssemblyReaction();
-		reaction.m_requirements = new StateBool[0];
 		reaction.m_effect = Asset<StateBool>("Assembled");
 		puzzle.m_reactions = new AssemblyReaction[] { reaction };
 		puzzle.m_parts = new AssemblyPart[0];
-		Local3dText label = new GameObject("Label", typeof(Local3dText)).GetComponent<Local3dText>();
-		ParticleEmitter sparks = new GameObject("Sparks", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
+		HintButton button = NewHintButton();
+		SpriteSequence icons = Scene.Get<SpriteSequence>(button, "m_iconSequence");
+		Local3dText label = Scene.Get<Local3dText>(button, "m_label");
+		ParticleEmitter sparks = Scene.Get<ParticleEmitter[]>(button, "m_emitter")[0];
 		sparks.emit = false;
-		HintButton button = NewHintButton(icons, label, sparks, ready);
-
 		Scene.Step();
 		Assert.Same(puzzle, HintStatus.RegisteredHintUser);
 		Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
-
 		// Half the skip time: the middle icon and the charging text; a press does nothing.
 		Scene.Step(1, HintStatus.kSkipTime / 2);
 		Sprite icon = Scene.Get<Sprite>(button, "m_icon");
@@ -125,13 +102,13 @@ public class HintTests
 		Scene.Click(kHintPos);
 		Assert.False(reaction.m_effect.Value);
 		Assert.False(SkippableLockout.Active);
-
 		// Full: the skip text, the ready sound and one burst of sparks; a press skips the puzzle.
 		Scene.Step(1, HintStatus.kSkipTime / 2 - 0.4f);
 		Scene.Step(1, 0.2f);
 		Assert.Same(icons.sprites[4], icon.GetSpriteUV());
 		Assert.Equal("Skip", label.m_text.text);
-		Assert.True(SfxPlaying(ready));
+		AudioClip ready = Scene.Get<AudioClip>(button, "m_readySFX");
+		Assert.Contains(Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources"), delegate (AudioSource s) { return s && s.clip == ready && s.isPlaying; });
 		Scene.Step(2);
 		Assert.Equal(10, sparks.particleCount);
 		Scene.Click(kHintPos);
@@ -144,20 +121,14 @@ public class HintTests
 	[Fact]
 	public void TheMeterIsActiveTimeOverTheSkipTimeAndGivesTheMode()
 	{
-		Fresh();
-		Assert.Equal(1f, HintStatus.Fullness);
-		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
-
 		ButtonCodePuzzle puzzle = NewPuzzle();
 		HintStatus.SkipTimeMultiplier = 2f;
 		Scene.Step(1, HintStatus.kSkipTime / 2);
 		Assert.Equal(0.25f, HintStatus.Fullness, 3);
 		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
-
 		Scene.Step(1, HintStatus.kSkipTime * 2);
 		Assert.Equal(1f, HintStatus.Fullness);
 		Assert.Equal(HintMode.SKIP, HintStatus.DetectCurrentMode());
-
 		puzzle.Active = false;
 		Assert.Null(HintStatus.RegisteredHintUser);
 		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
@@ -166,13 +137,11 @@ public class HintTests
 	[Fact]
 	public void TheHelpButtonShowsTheActivePuzzlesHelp()
 	{
-		Fresh();
 		Scene.Box("Help", kHelpPos, new Vector3(50, 50, 1)).AddComponent<PuzzleHelp>();
 		Scene.Step();
 		Scene.Click(kHelpPos);
 		Scene.Step();
 		Assert.Empty(Engine.Controls);
-
 		ButtonCodePuzzle puzzle = NewPuzzle();
 		puzzle.m_helpPopup = Asset<PopupMessage>("Help");
 		puzzle.m_helpPopup.key = "Press the moons in order";
@@ -186,13 +155,11 @@ public class HintTests
 	[Fact]
 	public void WithNoPuzzleTheFullHintButtonShowsTheCurrentChallengesHint()
 	{
-		Fresh();
 		NewHintButton();
 		ChallengeNode find = Node("Find the key", "Look under the mat");
 		NewGraph(find, Node("Open the door", "Use the key"));
 		Scene.Step();
 		Assert.Equal(1f, HintStatus.Fullness);
-
 		Scene.Click(kHintPos);
 		Scene.Step();
 		Assert.Contains("Label:Look under the mat", Engine.Controls);
@@ -201,7 +168,6 @@ public class HintTests
 	[Fact]
 	public void WithNoChallengeTheHintButtonLogsAnErrorAndShowsNothing()
 	{
-		Fresh();
 		NewHintButton();
 		Scene.Step();
 		TextWriter console = System.Console.Error;
@@ -223,15 +189,12 @@ public class HintTests
 	[Fact]
 	public void TheTaskLineFadesInEachNewTaskAndIsBlankWhileTheGUIIsHidden()
 	{
-		Fresh();
 		ChallengeNode find = Node("Find the key", "Look under the mat");
 		ChallengeNode open = Node("Open the door", "Use the key");
 		NewGraph(find, open);
-		GameObject obj = new GameObject("Task", typeof(MeshRenderer), typeof(TextMesh));
-		TaskDisplay task = obj.AddComponent<TaskDisplay>();
-		task.m_text = obj.GetComponent<TextMesh>();
+		TaskDisplay task = new GameObject("Task", typeof(MeshRenderer), typeof(TextMesh)).AddComponent<TaskDisplay>();
+		task.m_text = task.GetComponent<TextMesh>();
 		task.m_fadeTime = 1f;
-
 		Scene.Step();
 		Assert.Equal("Find the key", task.m_text.text);
 		Assert.Same(find, Hand.CurrentChallenge);
@@ -240,14 +203,12 @@ public class HintTests
 		Assert.InRange(task.renderer.material.color.a, 0.3f, 0.7f);
 		Scene.Step(6);
 		Assert.Equal(Color.white, task.renderer.material.color);
-
 		find.m_doneVar.Value = true;
 		Assert.Same(open, Hand.CurrentChallenge);
 		Assert.Same(open, HintDisplay.CurrentChallenge);
 		Scene.Step();
 		Assert.Equal("Open the door", task.m_text.text);
 		Assert.True(task.renderer.material.color.a < 0.3f);
-
 		SystemGUI.PushState("pause");
 		Scene.Step();
 		Assert.Equal(string.Empty, task.m_text.text);

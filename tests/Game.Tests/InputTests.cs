@@ -5,7 +5,7 @@ using Xunit;
 
 public class InputTests
 {
-	// Writes down every message the input sends it, in the forms the game's receivers are written in.
+	// Logs each input message, in the forms the game's receivers use.
 	class Receiver : MonoBehaviour
 	{
 		public static List<string> s_log = new List<string>();
@@ -16,7 +16,7 @@ public class InputTests
 		void OnButtonPressed() { s_log.Add(name + " pressed"); }
 	}
 
-	// Stands where InventoryDisplay does: interloper while an item is selected, and listener.
+	// Stands in for InventoryDisplay: an interloper and a listener.
 	class Inventory : MonoBehaviour, IInputInterloper, IInputListener
 	{
 		public bool m_consume;
@@ -42,53 +42,42 @@ public class InputTests
 	}
 
 	[Fact]
-	public void PressSendsDownHoldingSendsDragToThePressedObjectAndReleaseGoesToTheObjectUnderThePointer()
+	public void PressSendsDownHoldingSendsDragToThePressedObjectAndReleaseGoesToTheNearestObjectUnderThePointerNotOnLayerTwo()
 	{
 		NewScene();
 		Box("Part", new Vector3(-100, 0, 0));
-		Box("Socket", new Vector3(100, 0, 0));
-		Scene.Press(new Vector3(-100, 0, 0));
-		Scene.Move(new Vector3(100, 0, 0));
-		Scene.Release(new Vector3(100, 0, 0));
-		Assert.Equal(new string[] { "Part down -100", "Part drag 100", "Socket up" }, Receiver.s_log);
-	}
-
-	[Fact]
-	public void NearestObjectTakesTheInputAndLayerTwoIsPassedThrough()
-	{
-		NewScene();
-		Box("Back", new Vector3(0, 0, 5));
-		GameObject front = Box("Front", new Vector3(0, 0, 1));
+		Box("Back", new Vector3(100, 0, 5));
+		GameObject front = Box("Front", new Vector3(100, 0, 1));
 		GameObject glass = new GameObject("Glass");
-		Box("Pane", Vector3.zero).transform.parent = glass.transform;
+		Box("Pane", new Vector3(100, 0, 0)).transform.parent = glass.transform;
 		Layer.SetLayerRecursive(glass, Layer.GetIgnore(glass));
 		Renderer glow = front.AddComponent<MeshRenderer>();
-		front.AddComponent<HoverGlow>().CanGlow = true;
-		Scene.Click(Vector3.zero);
-		Assert.Equal(new string[] { "Front down 0", "Front up" }, Receiver.s_log);
+		HoverGlow hover = front.AddComponent<HoverGlow>();
+		hover.CanGlow = true;
+		Scene.Press(new Vector3(-100, 0, 0));
+		Scene.Press(new Vector3(100, 0, 0));
+		Scene.Release(new Vector3(100, 0, 0));
+		Assert.Equal(new string[] { "Part down -100", "Part drag 100", "Front up" }, Receiver.s_log);
 		Assert.Same(front, HybridInput.LastHovered);
 		Assert.True(glow.enabled);
-		front.GetComponent<HoverGlow>().CanGlow = false;
+		hover.CanGlow = false;
 		Scene.Step();
 		Assert.False(glow.enabled);
 	}
 
 	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void InterloperSeesTheInputFirstAndMayConsumeItAndListenersHearItAfterTheObject(bool consume)
+	[InlineData(false, "interloper down Slot,Slot down 0,listener down Slot,interloper up Slot,Slot up,listener up Slot")]
+	[InlineData(true, "interloper down Slot,interloper up Slot")]
+	public void InterloperSeesTheInputFirstAndMayConsumeItAndListenersHearItAfterTheObject(bool consume, string expected)
 	{
 		NewScene();
 		Box("Slot", Vector3.zero);
-		Inventory inventory = new GameObject("Inventory", typeof(Inventory)).GetComponent<Inventory>();
+		Inventory inventory = new GameObject("Inventory").AddComponent<Inventory>();
 		inventory.m_consume = consume;
 		HybridInput.RegisterInterloper(inventory);
 		HybridInput.AddListener(inventory);
 		Scene.Click(Vector3.zero);
-		if (consume)
-			Assert.Equal(new string[] { "interloper down Slot", "interloper up Slot" }, Receiver.s_log);
-		else
-			Assert.Equal(new string[] { "interloper down Slot", "Slot down 0", "listener down Slot", "interloper up Slot", "Slot up", "listener up Slot" }, Receiver.s_log);
+		Assert.Equal(expected, string.Join(",", Receiver.s_log.ToArray()));
 	}
 
 	[Fact]
@@ -98,27 +87,35 @@ public class InputTests
 		GameObject piece = Box("Piece", new Vector3(10, 0, 5));
 		piece.AddComponent<Draggable>();
 		Scene.Press(Vector3.zero);
-		Scene.Move(new Vector3(100, 50, 0));
+		Scene.Press(new Vector3(100, 50, 0));
 		Assert.Equal(new Vector3(110, 50, 5), piece.transform.position);
 		Scene.Release(new Vector3(100, 50, 0));
 		Assert.Equal("Piece ended", Receiver.s_log[Receiver.s_log.Count - 1]);
-		Engine.Pointer(512, 384, false);
-		Scene.Step();
+		Scene.Release(Vector3.zero);
 		Assert.Equal(new Vector3(110, 50, 5), piece.transform.position);
 	}
 
 	[Fact]
-	public void FadingButtonFadesWithTheGuiAndIsPressedOnlyWhileInteractive()
+	public void HudFadesAndHidesWhileTheSystemGuiIsOpenOrASubtitlePlaysTakesPressesOnlyWhileInteractiveAndTheBadgeShowsForItsVariable()
 	{
 		NewScene();
 		GameObject button = Box("Hint", Vector3.zero);
 		Renderer shown = button.AddComponent<MeshRenderer>();
-		shown.material.color = Color.white;
 		button.AddComponent<FadingButton3D>();
 		button.AddComponent<OnGUIText>().m_text = "Hint";
+		Renderer hud = new GameObject("Hud", typeof(MeshRenderer), typeof(HideDuringSubtitles)).GetComponent<Renderer>();
+		StateBool done = ScriptableObject.CreateInstance<StateBool>();
+		CEBadge badge = new GameObject("Badge").AddComponent<CEBadge>();
+		Scene.Set(badge, "m_variable", done);
+		Vector3 away = new Vector3(0, 100, 0);
+		Scene.Set(badge, "m_hiddenOffset", away);
 		Scene.Step(4);
 		Assert.Equal(Color.white, shown.material.color);
 		Assert.Contains("Label:Hint", Engine.Controls);
+		Assert.True(hud.enabled);
+		Assert.Equal(away, badge.transform.position);
+		done.Value = true;
+		Assert.Equal(Vector3.zero, badge.transform.position);
 		Scene.Click(Vector3.zero);
 		Assert.Contains("Hint pressed", Receiver.s_log);
 		SystemGUI.PushState("options");
@@ -126,33 +123,8 @@ public class InputTests
 		Assert.Equal(Color.clear, shown.material.color);
 		Assert.Equal(2, button.layer);
 		Assert.DoesNotContain("Label:Hint", Engine.Controls);
-		SystemGUI.SetStateStack();
-		SkippableLockout.Add();
-		Scene.Step(4);
-		Assert.Equal(Color.white, shown.material.color);
-		Receiver.s_log.Clear();
-		Scene.Click(Vector3.zero);
-		Assert.Empty(Receiver.s_log);
-	}
-
-	[Fact]
-	public void HudHidesWhileTheSystemGuiIsOpenOrASubtitlePlaysAndTheBadgeShowsForItsVariable()
-	{
-		NewScene();
-		Renderer hud = new GameObject("Hud", typeof(MeshRenderer), typeof(HideDuringSubtitles)).GetComponent<Renderer>();
-		StateBool done = ScriptableObject.CreateInstance<StateBool>();
-		CEBadge badge = new GameObject("Badge", typeof(CEBadge)).GetComponent<CEBadge>();
-		Scene.Set(badge, "m_variable", done);
-		Scene.Set(badge, "m_hiddenOffset", new Vector3(0, 100, 0));
-		Scene.Step();
-		Assert.True(hud.enabled);
-		Assert.Equal(new Vector3(0, 100, 0), badge.transform.position);
-		done.Value = true;
-		Assert.Equal(Vector3.zero, badge.transform.position);
-		SystemGUI.PushState("options");
-		Scene.Step();
 		Assert.False(hud.enabled);
-		Assert.Equal(new Vector3(0, 100, 0), badge.transform.position);
+		Assert.Equal(away, badge.transform.position);
 		SystemGUI.SetStateStack();
 		SubtitledAudio line = ScriptableObject.CreateInstance<SubtitledAudio>();
 		line.clip = Scene.Audio("Line", 1f);
@@ -161,6 +133,12 @@ public class InputTests
 		Assert.False(hud.enabled);
 		Scene.Step(10);
 		Assert.True(hud.enabled);
+		SkippableLockout.Add();
+		Scene.Step(4);
+		Assert.Equal(Color.white, shown.material.color);
+		Receiver.s_log.Clear();
+		Scene.Click(Vector3.zero);
+		Assert.Empty(Receiver.s_log);
 	}
 
 	[Fact]
@@ -183,11 +161,10 @@ public class InputTests
 		Scene.Step(5);
 		Assert.Equal(0.5f, arrow.GetComponent<Renderer>().material.color.a);
 		Assert.Same(scroll.m_regularUV, sprite.GetSpriteUV());
-		Engine.Pointer(512, 384, false);
-		Scene.Step();
+		Scene.Release(Vector3.zero);
 		Assert.Same(scroll.m_hoverUV, sprite.GetSpriteUV());
 		Scene.Press(Vector3.zero);
-		Scene.Move(Vector3.zero);
+		Scene.Press(Vector3.zero);
 		Assert.Equal(3f, Scene.Get<float>(display, "m_smoothScrollTarget"));
 	}
 }

@@ -1,4 +1,4 @@
-// Tests for issue 11: the inventory bar (counts, scrolling, selecting, using and cancelling items, pickups) and the item parade.
+// Tests for issue 11: the inventory bar (counts, scrolling, using items, pickups) and the item parade.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -10,6 +10,9 @@ public class InventoryTests
 	InventoryDisplay m_display;
 	GameObject[] m_slots = new GameObject[6];
 	SpriteUV[] m_digits = new SpriteUV[10];
+	CursorFollower m_follower;
+	AudioClip m_cancel = Scene.Audio("Cancel", 1f);
+	AudioClip m_getItem = Scene.Audio("Get", 1f);
 
 	public InventoryTests()
 	{
@@ -17,10 +20,6 @@ public class InventoryTests
 		for (int i = 0; i < m_digits.Length; i++)
 			m_digits[i] = Scene.Uv(8, 8);
 	}
-	CursorFollower m_follower;
-	TextMesh m_tab;
-	AudioClip m_cancel = Scene.Audio("Cancel", 1f);
-	AudioClip m_getItem = Scene.Audio("Get", 1f);
 
 	static T Asset<T>(string name) where T : ScriptableObject
 	{
@@ -56,6 +55,11 @@ public class InventoryTests
 		return item;
 	}
 
+	static InventoryItem Held(string name)
+	{
+		return Item(name, Bool(name, true));
+	}
+
 	static Sprite Child(GameObject parent)
 	{
 		Sprite sprite = new GameObject("Part", typeof(Sprite)).GetComponent<Sprite>();
@@ -72,16 +76,13 @@ public class InventoryTests
 		shown.m_numeratorSprite = Child(prefab);
 		shown.m_denominatorSprite = Child(prefab);
 		shown.m_separatorSprite = Child(prefab);
-		shown.m_separatorSpriteUV = Scene.Uv(4, 8);
 		shown.m_numeratorAlonePos = shown.m_numeratorWithDenomPos = prefab.transform;
 		shown.m_quantitySpriteUVs = m_digits;
 		prefab.active = false;
-
 		m_display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
 		m_display.m_itemList = Asset<InventoryItemList>("Items");
 		m_display.m_itemList.m_inventoryItems = items;
 		m_display.m_itemDisplayPrefab = shown;
-		m_display.m_transitionOutColor = Color.clear;
 		m_display.m_transitionOutScale = 0.5f;
 		m_display.m_getItemSound = m_getItem;
 		m_display.m_cancelItemSound = m_cancel;
@@ -96,15 +97,12 @@ public class InventoryTests
 		m_display.m_inventoryScrollRight = ScrollButton(350, 1);
 		m_follower = new GameObject("Cursor", typeof(CursorFollower)).GetComponent<CursorFollower>();
 		m_display.m_inventoryItemCursorFollower = m_follower;
-		m_tab = new GameObject("Tab", typeof(TextMesh), typeof(InventoryTab)).GetComponent<TextMesh>();
-		m_tab.GetComponent<InventoryTab>().m_text = m_tab;
 	}
 
 	static InventoryScrollButton ScrollButton(float x, int adjustment)
 	{
 		InventoryScrollButton button = Scene.Box("Scroll", new Vector3(x, -300, 0), new Vector3(80, 80, 1)).AddComponent<InventoryScrollButton>();
 		button.m_sprite = button.gameObject.AddComponent<Sprite>();
-		button.m_regularUV = button.m_hoverUV = Scene.Uv(16, 16);
 		button.m_adjustment = adjustment;
 		return button;
 	}
@@ -131,8 +129,7 @@ public class InventoryTests
 	[Fact]
 	public void QuantityAndSeekingCountEnablersDisablersAndIntVariables()
 	{
-		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-		item.m_enablers = new StateBool[] { Bool("Got", true), Bool("NotYet", false) };
+		InventoryItem item = Item("Item", Bool("Got", true), Bool("NotYet", false));
 		item.m_disablers = new StateBool[] { Bool("Lost", true) };
 		item.m_seekers = new StateBool[] { Bool("Sought", true) };
 		item.m_intEnablers = Int("Bought", 3);
@@ -140,29 +137,23 @@ public class InventoryTests
 		item.m_intSeekers = Int("Wanted", 2);
 		Assert.Equal(1 + 3 - 1 - 1, item.Quantity);
 		Assert.Equal(1 + 2, item.Seeking);
-
 		// What each variable adds now: a bool enabler one even while false.
-		Assert.Equal(1, item.VarQuantityEffect(item.m_enablers[1]));
-		Assert.Equal(-1, item.VarQuantityEffect(item.m_disablers[0]));
-		Assert.Equal(3, item.VarQuantityEffect(item.m_intEnablers[0]));
-		Assert.Equal(-1, item.VarQuantityEffect(item.m_intDisablers[0]));
-		Assert.Equal(0, item.VarQuantityEffect(item.m_seekers[0]));
-		Assert.Equal(0, item.VarQuantityEffect(item.m_intSeekers[0]));
+		StateVariable[] vars = { item.m_enablers[1], item.m_disablers[0], item.m_intEnablers[0], item.m_intDisablers[0], item.m_seekers[0], item.m_intSeekers[0] };
+		int[] effects = { 1, -1, 3, -1, 0, 0 };
+		for (int i = 0; i < vars.Length; i++)
+			Assert.Equal(effects[i], item.VarQuantityEffect(vars[i]));
 	}
 
 	[Fact]
 	public void TheBarShowsEachHeldItemWithItsCountRebuildsOnChangeAndScrolls()
 	{
 		StateBool mapFound = Bool("MapFound", false);
-		InventoryItem key = Item("Key", Bool("KeyFound", true));
 		InventoryItem coins = Item("Coins");
 		coins.m_intEnablers = Int("Coins", 3);
 		InventoryItem gem = Item("Gem");
 		gem.m_seekers = new StateBool[] { Bool("GemSought", true) };
-		InventoryItem[] items = { key, coins, gem, Item("Rope", Bool("RopeFound", true)), Item("Lamp", Bool("LampFound", true)), Item("Map", mapFound) };
-		NewBar(items);
+		NewBar(Held("Key"), coins, gem, Held("Rope"), Held("Lamp"), Item("Map", mapFound));
 		Scene.Step();
-
 		InventoryDisplayItem[] shown = Shown();
 		Assert.Equal(5, shown.Length);
 		Assert.Equal(m_slots[1].transform.position, shown[0].transform.position);
@@ -171,13 +162,11 @@ public class InventoryTests
 		Assert.Same(m_digits[0], shown[2].m_numeratorSprite.GetSpriteUV());
 		Assert.Same(m_digits[1], shown[2].m_denominatorSprite.GetSpriteUV());
 		Assert.Equal(0.5f, shown[4].transform.localScale.x);
-
 		mapFound.Value = true;
 		Assert.Equal(6, Shown().Length);
-
 		Vector3 right = new Vector3(350, -300, 0);
 		Scene.Press(right);
-		Scene.Move(right);
+		Scene.Press(right);
 		Scene.Release(right);
 		Scene.Step(5);
 		Assert.Equal(0.5f, shown[0].transform.localScale.x);
@@ -186,17 +175,31 @@ public class InventoryTests
 	}
 
 	[Fact]
-	public void ClickingASlotSelectsItsItemAndACatcherThatTakesItUsesIt()
+	public void ClickingASlotSelectsItsItemWhichACatcherThatTakesItUsesAndAnyOtherDropSendsBack()
 	{
-		InventoryItem key = Item("Key", Bool("KeyFound", true));
-		NewBar(key, Item("Rope", Bool("RopeFound", true)));
+		InventoryItem key = Held("Key"), rope = Held("Rope");
+		NewBar(key, rope);
 		Sprite lockSprite = NewKeyhole(key);
+		TextMesh tab = new GameObject("Tab", typeof(TextMesh), typeof(InventoryTab)).GetComponent<TextMesh>();
+		tab.GetComponent<InventoryTab>().m_text = tab;
 		Scene.Step(10);
+		// The rope, refused by the catcher or dropped elsewhere, flies back with the cancel sound.
+		Vector3[] drops = { kCatcherPos, new Vector3(0, 250, 0) };
+		for (int i = 0; i < drops.Length; i++)
+		{
+			Scene.Press(m_slots[2].transform.position);
+			Scene.Press(drops[i]);
+			Scene.Release(drops[i]);
+			Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+			Assert.True(SfxPlaying(m_cancel));
+			Assert.Null(Shown()[1].m_icon.GetSpriteUV());
+			Scene.Step(15);
+			Assert.Same(rope.m_icon, Shown()[1].m_icon.GetSpriteUV());
+		}
+		Assert.Null(lockSprite.GetSpriteUV());
 		Vector3 slot = m_slots[1].transform.position;
-		Engine.Pointer(slot.x + 512, slot.y + 384, false);
-		Scene.Step();
-		Assert.Equal("Key", m_tab.text);
-
+		Scene.Release(slot);
+		Assert.Equal("Key", tab.text);
 		Scene.Press(slot);
 		Assert.Same(key, InventoryDisplay.CurrentlySelectedItem);
 		Assert.True(m_follower.gameObject.active);
@@ -205,7 +208,6 @@ public class InventoryTests
 		Assert.Null(Shown()[0].m_icon.GetSpriteUV());
 		Scene.Release(slot);
 		Assert.Same(key, InventoryDisplay.CurrentlySelectedItem);
-
 		Scene.Click(kCatcherPos);
 		Scene.Step();
 		Assert.NotNull(lockSprite.GetSpriteUV());
@@ -215,43 +217,16 @@ public class InventoryTests
 	}
 
 	[Fact]
-	public void AnItemTheCatcherRefusesOrDroppedElsewhereFliesBackWithTheCancelSound()
-	{
-		InventoryItem rope = Item("Rope", Bool("RopeFound", true));
-		NewBar(rope);
-		Sprite lockSprite = NewKeyhole(Item("Key"));
-		Scene.Step(10);
-		Vector3 slot = m_slots[1].transform.position;
-
-		Vector3[] drops = { kCatcherPos, new Vector3(0, 250, 0) };
-		for (int i = 0; i < drops.Length; i++)
-		{
-			Scene.Press(slot);
-			Scene.Move(drops[i]);
-			Scene.Release(drops[i]);
-			Assert.Null(InventoryDisplay.CurrentlySelectedItem);
-			Assert.True(SfxPlaying(m_cancel));
-			Assert.Null(Shown()[0].m_icon.GetSpriteUV());
-			Scene.Step(15);
-			Assert.Same(rope.m_icon, Shown()[0].m_icon.GetSpriteUV());
-		}
-		Assert.Null(lockSprite.GetSpriteUV());
-	}
-
-	[Fact]
 	public void APickupFliesIntoItsSlotScrollingToItAndTheCountRisesWhenItLands()
 	{
 		StateBool second = Bool("SecondGem", false);
 		InventoryItem gem = Item("Gem", Bool("FirstGem", true), second);
-		NewBar(Item("A", Bool("A", true)), Item("B", Bool("B", true)), Item("C", Bool("C", true)), Item("D", Bool("D", true)), Item("E", Bool("E", true)), gem);
-		Sprite pickup = new GameObject("Pickup", typeof(Sprite)).GetComponent<Sprite>();
-		pickup.transform.position = new Vector3(0, 200, 0);
+		NewBar(Held("A"), Held("B"), Held("C"), Held("D"), Held("E"), gem);
 		Scene.Step();
 		InventoryDisplayItem shown = Shown()[5];
 		Assert.Equal(0.5f, shown.transform.localScale.x);
-
 		second.Value = true;
-		InventoryDisplay.AnimateItemAcquisition(gem, pickup.transform, Scene.Uv(64, 64), SpriteMaterial.Transparent, second);
+		InventoryDisplay.AnimateItemAcquisition(gem, new GameObject("Pickup").transform, Scene.Uv(64, 64), SpriteMaterial.Transparent, second);
 		Assert.True(SfxPlaying(m_getItem));
 		Scene.Step(5);
 		Assert.Null(shown.m_numeratorSprite.GetSpriteUV());
@@ -261,15 +236,14 @@ public class InventoryTests
 		Assert.Equal(m_slots[4].transform.position, shown.transform.position);
 	}
 
-	// A parade of the key (to the inventory, set by its first enabler) and a journal page, after a one-second intro.
-	ItemParade NewParade(InventoryItem key)
+	// A parade of a key (to the inventory, set by its enabler) and a journal page, after a one-second intro.
+	ItemParade NewParade()
 	{
-		GameObject book = new GameObject("Book Button", typeof(Animation));
-		book.AddComponent<BookButton>().m_attractRate = 500;
+		InventoryItem key = Item("Key", Bool("KeyFound", false));
+		new GameObject("Book Button", typeof(Animation), typeof(BookButton)).GetComponent<BookButton>().m_attractRate = 500;
 		GameObject prefab = new GameObject("Parade Item", typeof(Sprite), typeof(BoxCollider), typeof(Animation), typeof(ItemParadeItem));
 		prefab.GetComponent<Animation>().clip = Scene.Clip("Appear", 0.5f);
 		prefab.active = false;
-
 		ItemParade parade = new GameObject("Parade", typeof(Animation)).AddComponent<ItemParade>();
 		parade.animation.clip = Scene.Clip("Intro", 1f);
 		parade.m_children = new GameObject[] { new GameObject("Backdrop") };
@@ -291,16 +265,13 @@ public class InventoryTests
 	[Fact]
 	public void TheItemParadeShowsItsItemsCollectsThemAndLeaves()
 	{
-		StateBool keyVar = Bool("KeyFound", false);
-		InventoryItem key = Item("Key", keyVar);
-		NewBar(key);
-		ItemParade parade = NewParade(key);
-		StateBool pageVar = parade.m_items[1].m_stateVariable, done = parade.m_setToTrueWhenDone[0];
+		ItemParade parade = NewParade();
+		NewBar(parade.m_items[0].item);
+		StateBool keyVar = parade.m_items[0].m_stateVariable, pageVar = parade.m_items[1].m_stateVariable, done = parade.m_setToTrueWhenDone[0];
 		Scene.Step();
 		Assert.True(parade.m_children[0].active);
 		Assert.True(parade.animation.isPlaying);
 		Assert.True(SkippableLockout.Active);
-
 		Scene.Step(27);
 		Assert.True(keyVar.Value);
 		Assert.False(pageVar.Value);
@@ -308,7 +279,6 @@ public class InventoryTests
 		Scene.Step(5);
 		Assert.True(pageVar.Value);
 		Assert.False(done.Value);
-
 		Scene.Step(15);
 		Assert.True(done.Value);
 		Assert.False(SkippableLockout.Active);
@@ -319,7 +289,7 @@ public class InventoryTests
 	public void InAHiddenObjectSceneTheParadeWaitsToBeStarted()
 	{
 		new GameObject("Scene", typeof(HiddenObjectScene));
-		ItemParade parade = NewParade(Item("Key", Bool("KeyFound", false)));
+		ItemParade parade = NewParade();
 		Scene.Step();
 		Assert.False(parade.m_children[0].active);
 		Assert.False(SkippableLockout.Active);

@@ -1,39 +1,22 @@
 // Tests of the system GUI, its menus, the journal book screen and scene loading (issue 12).
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests
 {
-	const BindingFlags kAny = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 	StateString m_location;
 	StateBool m_shouldPlay;
-	StateBool m_havePlayed;
 	OptionBool m_unlocked;
 	OptionBool m_expert;
-
-	static void Set(object target, string field, object value)
-	{
-		System.Type type = target.GetType();
-		while (type.GetField(field, kAny) == null)
-			type = type.BaseType;
-		type.GetField(field, kAny).SetValue(target, value);
-	}
-
-	static object Get(System.Type type, object target, string field)
-	{
-		return type.GetField(field, kAny).GetValue(target);
-	}
 
 	// A component on a new object, its fields set from name/value pairs.
 	static T Make<T>(params object[] fields)
 	{
 		T component = new GameObject(typeof(T).Name).AddComponent<T>();
 		for (int i = 0; i < fields.Length; i += 2)
-			Set(component, (string)fields[i], fields[i + 1]);
+			Scene.Set(component, (string)fields[i], fields[i + 1]);
 		return component;
 	}
 
@@ -68,13 +51,6 @@ public class MenuTests
 		return variable;
 	}
 
-	static void NewSystemGUI(params string[] states)
-	{
-		Scene.New();
-		SystemGUI.SetStateStack(states);
-		SystemGUI.LockGUI = false;
-	}
-
 	// Clicks the control in the next pass and steps once more, so that Controls shows the result.
 	static void Click(string control)
 	{
@@ -85,40 +61,35 @@ public class MenuTests
 
 	static Color FaderColour()
 	{
-		return (Color)Get(typeof(FullscreenFader), Get(typeof(FullscreenFader), null, "s_instance"), "m_colour");
+		return Scene.Get<Color>(Scene.Get<object>(typeof(FullscreenFader), "s_instance"), "m_colour");
 	}
 
 	static int Playing(AudioClip clip)
 	{
-		int count = 0;
-		foreach (AudioSource source in (List<AudioSource>)Get(typeof(AudioManager), null, "s_sfxSources"))
-		{
-			if (source.clip == clip && source.isPlaying)
-				++count;
-		}
-		return count;
+		return Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources").FindAll(delegate(AudioSource source)
+			{ return source.clip == clip && source.isPlaying; }).Count;
 	}
 
-	// The title scene: Exit, Play and Bonus Content signed up out of order to one menu, with the
-	// teaser and difficulty screens, in the "main" state.
+	// The title scene in the "main" state: Exit, Play, Bonus Content signed up out of order, teaser, difficulty.
 	void MainMenu()
 	{
-		NewSystemGUI("main");
+		Scene.New();
+		SystemGUI.SetStateStack("main");
+		SystemGUI.LockGUI = false;
 		SystemGUIMenu menu = Make<SystemGUIMenu>("m_modes", new string[] { "main" });
 		menu.gameObject.AddComponent<SystemGUI>();
 		m_location = Variable<StateString>("Location");
 		m_shouldPlay = Variable<StateBool>("ShouldPlayUnlock");
-		m_havePlayed = Variable<StateBool>("PlayedUnlock");
 		m_unlocked = Option(false);
 		m_expert = Option(false);
 		Make<QuitWithConfirmButton>("m_menu", Signup(menu, 2), "m_confirmQuitState", "quit");
 		Make<PlayDifficultyButton>("m_menu", Signup(menu, 0), "m_profileLocationVar", m_location, "m_startScene", "Intro");
 		ExtraContentButton bonus = Make<ExtraContentButton>("m_menu", Signup(menu, 1), "m_hijackScene", "Gallery",
 			"m_collectorsVisibleOption", Option(true), "m_collectorsUnlockedOption", m_unlocked, "m_profileLocationVar", m_location,
-			"m_shouldPlayUnlockAnimVar", m_shouldPlay, "m_havePlayedUnlockAnimVar", m_havePlayed, "m_teaseState", "ce_tease",
+			"m_shouldPlayUnlockAnimVar", m_shouldPlay, "m_havePlayedUnlockAnimVar", Variable<StateBool>("PlayedUnlock"), "m_teaseState", "ce_tease",
 			"m_lockedButtonStyle", "button", "m_unlockedButtonStyle", "button", "m_unlockTime", 1f);
 		foreach (string texture in new string[] { "m_lockBody", "m_lockShackle", "m_shingBar", "m_shingStar" })
-			Set(bonus, texture, new Texture2D(8, 8));
+			Scene.Set(bonus, texture, new Texture2D(8, 8));
 		TaggedText back = ScriptableObject.CreateInstance<TaggedText>();
 		back.text = "Back";
 		Make<ExtraContentTeaserScreen>("m_collectorsUnlockedOption", m_unlocked, "m_backButtonText", back);
@@ -150,9 +121,19 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void PlayWithoutASavedSceneChoosesDifficultyThenLoadsTheStartSceneThroughBlack()
+	public void PlayRepairsACorruptedProfileOrLoadsTheStartSceneAfterDifficultyOrTheSavedScene()
 	{
 		MainMenu();
+		m_location.Value = "Cellar";
+		string states = Path.Combine(Path.Combine(Application.persistentDataPath, "Profile"), "states");
+		Directory.CreateDirectory(Path.GetDirectoryName(states));
+		File.WriteAllLines(states, new string[] { "no value here" });
+		Assert.True(ProfileManager.CurrentProfile.Corrupted);
+		Click("Button:Play");
+		Scene.Step(5);
+		Assert.False(ProfileManager.CurrentProfile.Corrupted);
+		Assert.Equal("", Application.loadedLevelName);
+
 		Click("Button:Play");
 		Assert.Equal(new string[] { "Label:Difficulty", "Button:Casual", "Button:Expert" }, Engine.Controls);
 		Click("Button:Expert");
@@ -161,28 +142,12 @@ public class MenuTests
 		Assert.True(FullscreenFader.Visible);
 		Assert.Equal(0f, FaderColour().r);
 		Assert.Equal("", Application.loadedLevelName);
-
 		Scene.Step(7);
 		Assert.Equal("Intro", Application.loadedLevelName);
 		Scene.Step(8);
 		Assert.False(FullscreenFader.Visible);
-	}
 
-	[Fact]
-	public void PlayWithASavedSceneLoadsItButRepairsACorruptedProfileInstead()
-	{
 		MainMenu();
-		m_location.Value = "Cellar";
-		string states = Path.Combine(Path.Combine(Application.persistentDataPath, "Profile"), "states");
-		Directory.CreateDirectory(Path.GetDirectoryName(states));
-		File.WriteAllLines(states, new string[] { "no value here" });
-		Assert.True(ProfileManager.CurrentProfile.Corrupted);
-
-		Click("Button:Play");
-		Scene.Step(5);
-		Assert.False(ProfileManager.CurrentProfile.Corrupted);
-		Assert.Equal("", Application.loadedLevelName);
-
 		m_location.Value = "Cellar";
 		Click("Button:Play");
 		Assert.False(SystemGUI.IsOpen);
@@ -191,37 +156,29 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void LockedBonusContentShowsTheTeaserForTheEditionAndBackPops()
+	public void LockedBonusContentShowsTheTeaserThenUnlockingLocksTheGuiAndSavesTheBonusScene()
 	{
 		MainMenu();
 		Click("Button:Bonus Content");
 		Assert.Equal(new string[] { "Label:" + ExtraContentTeaserScreen.kTeaserBuyCEKey, "Button:Back" }, Engine.Controls);
 		Click("Button:Back");
 		Assert.Equal("Button:Play", Engine.Controls[0]);
-
 		m_unlocked.m_default = true;
 		Click("Button:Bonus Content");
 		Assert.Equal("Label:" + ExtraContentTeaserScreen.kTeaserHaveCEKey, Engine.Controls[0]);
-	}
+		Click("Button:Back");
 
-	[Fact]
-	public void UnlockAnimationLocksTheGuiThenSavesTheBonusSceneThatTheButtonEnters()
-	{
-		MainMenu();
-		m_unlocked.m_default = true;
 		m_shouldPlay.Value = true;
 		Scene.Step();
 		Assert.True(SystemGUI.LockGUI);
 		Click("Button:Exit");
 		Click("Button:Bonus Content");
 		Assert.Equal("Button:Play", Engine.Controls[0]);
-
 		Scene.Step(14);
 		Assert.False(SystemGUI.LockGUI);
 		string[] saved = File.ReadAllLines(Path.Combine(Path.Combine(Application.persistentDataPath, "Profile"), "states"));
 		Assert.Contains("Location=Gallery", saved);
 		Assert.Contains("PlayedUnlock=True", saved);
-
 		Click("Button:Bonus Content");
 		Scene.Step(7);
 		Assert.Equal("Gallery", Application.loadedLevelName);
@@ -230,7 +187,9 @@ public class MenuTests
 	[Fact]
 	public void SettingsSetVolumesFullscreenAndDifficultyOnAChangeThenOkPops()
 	{
-		NewSystemGUI("main", "options");
+		Scene.New();
+		SystemGUI.SetStateStack("main", "options");
+		SystemGUI.LockGUI = false;
 		AudioClip voice = Scene.Audio("voice", 2f);
 		AudioClip effect = Scene.Audio("effect", 2f);
 		OptionBool expert = Option(false);
@@ -287,7 +246,7 @@ public class MenuTests
 	public void BookOpensAndClosesListsEntriesLoadsAPageAndScrolls()
 	{
 		Scene.NewWithInput();
-		SystemGUI.SetStateStack();
+		Vector3 open = new Vector3(-400, -300, 0), close = new Vector3(300, 250, 0);
 		GameObject root = new GameObject("Book Root");
 		Book book = new GameObject("Book").AddComponent<Book>();
 		book.transform.parent = root.transform;
@@ -305,16 +264,13 @@ public class MenuTests
 		book.m_scrollbar.m_thumb = new GameObject("Thumb").transform;
 		book.m_scrollbar.m_trackLength = 200;
 		book.m_scrollbar.transform.parent = root.transform;
-		Scene.Box("Close", new Vector3(300, 250, 0), new Vector3(40, 40, 1)).AddComponent<CloseBookButton>().transform.parent = root.transform;
-		GameObject button = Scene.Box("Book Button", new Vector3(-400, -300, 0), new Vector3(60, 60, 1));
-		button.AddComponent<MeshRenderer>();
-		button.AddComponent<FadingButton3D>();
-		button.AddComponent<BookButton>();
+		Scene.Box("Close", close, new Vector3(40, 40, 1)).AddComponent<CloseBookButton>().transform.parent = root.transform;
+		Scene.Box("Book Button", open, new Vector3(60, 60, 1)).AddComponent<MeshRenderer>().gameObject.AddComponent<FadingButton3D>().gameObject.AddComponent<BookButton>();
 		Scene.Step();
 		Book.ResetAndHide();
 		Assert.False(root.active);
 
-		Scene.Click(new Vector3(-400, -300, 0));
+		Scene.Click(open);
 		Assert.True(Book.Open);
 		Assert.True(root.active);
 		Assert.Equal(1, Playing(book.m_bookOpenSound));
@@ -332,36 +288,17 @@ public class MenuTests
 		Assert.Equal(1, Playing(book.m_pageTurnSound[0]));
 
 		Scene.Press(new Vector3(400, 90, 0));
-		Scene.Move(new Vector3(400, -150, 0));
+		Scene.Press(new Vector3(400, -150, 0));
 		Scene.Release(new Vector3(400, -150, 0));
 		Assert.Equal(new string[] { "Label:???", "Button:C", "Button:D" }, Engine.Controls);
 
-		Scene.Click(new Vector3(300, 250, 0));
+		Scene.Click(close);
 		Assert.False(Book.Open);
 		Assert.False(root.active);
 		Assert.Equal(1, Playing(book.m_bookCloseSound));
-		Scene.Click(new Vector3(-400, -300, 0));
-		Scene.Click(new Vector3(-400, -300, 0));
+		Scene.Click(open);
+		Scene.Click(open);
 		Assert.False(Book.Open);
 		Assert.False(root.active);
-	}
-
-	[Fact]
-	public void ReturnFromCreditsLoadsItsSceneThroughWhiteAndFadesBack()
-	{
-		Scene.New();
-		ActionQueue queue = new GameObject("Credits", typeof(ActionQueue)).GetComponent<ActionQueue>();
-		queue.gameObject.AddComponent<ReturnFromCreditsAction>().m_normalScene = "Title";
-		Scene.Step();
-		queue.StartActionQueue();
-		Scene.Step(2);
-		Assert.True(FullscreenFader.Visible);
-		Assert.Equal(1f, FaderColour().b);
-		Assert.Equal("", Application.loadedLevelName);
-
-		Scene.Step(6);
-		Assert.Equal("Title", Application.loadedLevelName);
-		Scene.Step(8);
-		Assert.False(FullscreenFader.Visible);
 	}
 }

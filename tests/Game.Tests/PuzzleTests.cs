@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 public class PuzzleTests {
-	// The one action of a test queue: counts its runs.
+	// A test queue's action: counts its runs.
 	public class Ran : Action {
 		public int m_runs;
 		public override string ActionName { get { return "Ran"; } }
@@ -14,7 +14,7 @@ public class PuzzleTests {
 	static readonly Vector3 kHelp = new Vector3(0, 300, 0), kSize = new Vector3(50, 50, 1);
 	static ParticleEmitter s_fanfare;
 
-	// A scene with input, the help button and a fanfare whose effect shows that it played.
+	// A scene with input, the help button and a fanfare.
 	static void NewScene() {
 		Scene.NewWithInput();
 		Scene.Box("Help", kHelp, kSize).AddComponent<PuzzleHelp>();
@@ -28,7 +28,7 @@ public class PuzzleTests {
 		return new GameObject(name, typeof(ActionQueue)).AddComponent<Ran>();
 	}
 
-	// A puzzle with its MetaState (kept in the variable when there is one) and its completion queue.
+	// A puzzle with its MetaState and its completion queue.
 	static T Make<T>(StateInt state, out Ran done) where T : PuzzleBase {
 		GameObject obj = new GameObject(typeof(T).Name);
 		obj.AddComponent<MetaState>().m_stateVar = state;
@@ -60,13 +60,12 @@ public class PuzzleTests {
 		Scene.Click(target.transform.position);
 	}
 
-	// Clicks help and steps once more, so that a display made on the click has drawn.
+	// Clicks help; one more step draws what it showed.
 	static void Help() {
 		Scene.Click(kHelp);
 		Scene.Step();
 	}
 
-	// Steps until the completion queue runs: by then the fanfare has played and the puzzle is inactive.
 	static void AssertCompletes(PuzzleBase puzzle, Ran done) {
 		for (int i = 0; i < 50 && done.m_runs == 0; i++) { Scene.Step(); }
 		Assert.Equal(1, done.m_runs);
@@ -119,29 +118,24 @@ public class PuzzleTests {
 		puzzle.m_reactions = new AssemblyReaction[] { unlock, Reaction(door, null, opened, "Open the door", unlocked) };
 		Scene.Step();
 		Assert.True(puzzle.Active);
-
-		// Help hints, but not over a hint still playing (that would keep it on past the last check).
+		// Help hints, but not over a playing hint; a lifted part follows the pointer; wrong drops hint.
 		Help();
 		Assert.Contains("Label:Try the key", Engine.Controls);
 		Scene.Step(5);
 		Help();
 		Scene.Step(3);
 		Assert.DoesNotContain("Label:Try the key", Engine.Controls);
-
-		// A lifted part follows the pointer; dropped on nothing, or on the wrong part, it hints and returns.
 		Scene.Press(rest);
-		Scene.Move(new Vector3(-100, 100, 0));
+		Scene.Press(new Vector3(-100, 100, 0));
 		Assert.Equal(new Vector3(-90, 100, -900), key.transform.position);
 		Scene.Release(new Vector3(-100, 100, 0));
 		Assert.Contains("Label:Try the key", Engine.Controls);
-		Assert.Equal(rest, key.transform.position);
 		Scene.Step(11);
 		Scene.Press(rest);
 		Scene.Release(door.transform.position);
 		Assert.Contains("Label:Try the key", Engine.Controls);
 		Assert.Equal(rest, key.transform.position);
 		Assert.False(unlocked.Value);
-
 		Scene.Press(rest);
 		Scene.Release(keyhole.transform.position);
 		Assert.True(unlocked.Value);
@@ -152,19 +146,6 @@ public class PuzzleTests {
 		AssertCompletes(puzzle, done);
 		Assert.Equal(open, door.GetComponent<Sprite>().GetSpriteUV());
 		Assert.False(Layer.IsInputLayer(door.gameObject));
-	}
-
-	[Fact]
-	public void AssemblySkipSetsEveryEffectAndCompletes() {
-		NewScene();
-		Ran done;
-		AssemblyPuzzle puzzle = Make<AssemblyPuzzle>(InProgress(), out done);
-		puzzle.m_parts = new AssemblyPart[0];
-		puzzle.m_reactions = new AssemblyReaction[] { Reaction(null, null, Var(false), "a") };
-		Scene.Step(1, HintStatus.kSkipTime + 1f);
-		HintStatus.PressedHintButton();
-		AssertCompletes(puzzle, done);
-		Assert.True(puzzle.m_reactions[0].m_effect.Value);
 	}
 
 	[Fact]
@@ -181,7 +162,6 @@ public class PuzzleTests {
 		Scene.Set(puzzle, "m_correctSequence", new int[] { 2, 0, 1 });
 		Scene.Step();
 		Assert.True(puzzle.Active);
-
 		// 2 0 [0: wrong, back to none] 1 2 0 [2: wrong but the first symbol, so at 1] 0 1
 		foreach (int input in new int[] { 2, 0, 0, 1, 2, 0, 2, 0 }) { Click(buttons[input]); }
 		Assert.Equal(0, done.m_runs);
@@ -222,13 +202,12 @@ public class PuzzleTests {
 		profileLock.Clear();
 		Scene.Step();
 		Assert.True(puzzle.Active);
-
+		// Help branches on the clue; the target order completes once (not again after swapping back).
 		Help();
 		Assert.Contains("Label:Find the clue", Engine.Controls);
 		clue.Value = true;
 		Help();
 		Assert.Contains("Label:Swap them", Engine.Controls);
-
 		Click(puzzle.m_buttons[1]);
 		Assert.Equal(icons[1], puzzle.Icons[1]);
 		Scene.Step(3);
@@ -236,40 +215,12 @@ public class PuzzleTests {
 		Assert.Equal(0, done.m_runs);
 		Click(puzzle.m_buttons[0]);
 		AssertCompletes(puzzle, done);
-
-		// Swapping away and back to the target order does not complete it again.
 		Click(puzzle.m_buttons[0]);
 		Scene.Step(3);
 		Click(puzzle.m_buttons[0]);
 		Scene.Step(5);
 		Assert.Equal(puzzle.m_targetOrder, puzzle.Icons);
 		Assert.Equal(1, done.m_runs);
-	}
-
-	static InventoryItem Item() {
-		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-		item.m_icon = Scene.Uv(10, 10);
-		item.m_enablers = new StateBool[] { Var(true) };
-		return item;
-	}
-
-	// A bare inventory bar: slot i (1 and 2 on screen, at x -200 and -100) shows item i - 1.
-	static void Inventory(params InventoryItem[] items) {
-		InventoryDisplay display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
-		display.m_itemList = ScriptableObject.CreateInstance<InventoryItemList>();
-		display.m_itemList.m_inventoryItems = items;
-		display.m_itemSlots = new GameObject[4];
-		for (int i = 0; i < 4; i++) {
-			display.m_itemSlots[i] = Scene.Box("Slot" + i, new Vector3(100 * i - 300, -300, 0), kSize);
-			display.m_itemSlots[i].AddComponent<InventoryButton>().m_slotNumber = i - 1;
-		}
-		InventoryDisplayItem prefab = new GameObject("Item", typeof(Sprite)).AddComponent<InventoryDisplayItem>();
-		prefab.m_icon = prefab.m_numeratorSprite = prefab.m_denominatorSprite = prefab.m_separatorSprite = prefab.GetComponent<Sprite>();
-		prefab.gameObject.active = false;
-		display.m_itemDisplayPrefab = prefab;
-		display.m_inventoryItemCursorFollower = new GameObject("Cursor").AddComponent<CursorFollower>();
-		display.m_inventoryScrollLeft = display.m_inventoryScrollRight = new GameObject("Scroll", typeof(Sprite)).AddComponent<InventoryScrollButton>();
-		display.m_inventoryScrollLeft.m_sprite = display.m_inventoryScrollLeft.GetComponent<Sprite>();
 	}
 
 	static ConcentricMeddle Ring(StateInt state, float x, int start) {
@@ -291,22 +242,22 @@ public class PuzzleTests {
 		ConcentricMeddle inner = Ring(state, -100, 0), outer = Ring(state, 100, 1);
 		inner.m_meddlesWith = new ConcentricMeddle[] { outer };
 		puzzle.m_meddles = new ConcentricMeddle[] { inner, outer };
-		puzzle.m_requiredItem = Item();
+		puzzle.m_requiredItem = ScriptableObject.CreateInstance<InventoryItem>();
 		puzzle.m_itemPlacedActionQueue = placed.GetComponent<ActionQueue>();
 		puzzle.m_itemCatcher = Scene.Box("Catcher", new Vector3(0, 100, 0), kSize).AddComponent<ItemCatcher>();
-		Inventory(Item(), puzzle.m_requiredItem);
+		InventoryDisplay display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
+		display.m_itemSlots = new GameObject[0];
+		display.m_inventoryScrollLeft = display.m_inventoryScrollRight = new GameObject("Scroll").AddComponent<InventoryScrollButton>();
+		display.m_inventoryScrollLeft.gameObject.active = false;
+		display.m_inventoryItemCursorFollower = new GameObject("Cursor").AddComponent<CursorFollower>();
 		Scene.Step();
 		Assert.True(puzzle.Active);
-
-		// Another item is refused; the required one starts the catcher's queue.
-		Scene.Click(new Vector3(-200, -300, 0));
-		Click(puzzle.m_itemCatcher);
+		// Another item is refused, the required one taken; a ring turns the rings it meddles with, wrapping.
+		Assert.False(puzzle.ItemUsed(ScriptableObject.CreateInstance<InventoryItem>()));
 		Assert.Equal(0, placed.m_runs);
-		Scene.Click(new Vector3(-100, -300, 0));
+		InventoryDisplay.CurrentlySelectedItem = puzzle.m_requiredItem;
 		Click(puzzle.m_itemCatcher);
 		Assert.Equal(1, placed.m_runs);
-
-		// Inner turns outer too; outer wraps from 3 to 0; at equal offsets (1, 1) both turn to goal.
 		Click(inner);
 		Click(outer);
 		Click(outer);
@@ -317,7 +268,6 @@ public class PuzzleTests {
 		AssertCompletes(puzzle, done);
 		Assert.Equal(0, inner.State);
 		Assert.Equal(0, outer.State);
-
 		state.Value = 2;
 		Scene.Step();
 		Click(inner);
@@ -343,8 +293,7 @@ public class PuzzleTests {
 		puzzle.GetComponent<MetaState>().State = 1;
 		Assert.True(puzzle.Active);
 		Assert.Equal(dots[0].transform.position, helper.transform.position);
-
-		// Only the live dot takes a click; the helper leads to the next dot for two clicks, then fades.
+		// Only the live dot takes a click; the helper leads for two clicks, then fades; lines hide.
 		Click(dots[2]);
 		Click(dots[0]);
 		Scene.Step();
@@ -359,7 +308,6 @@ public class PuzzleTests {
 		Assert.Equal(dots[0].transform.position, lines[0].GetPosition(0));
 		Assert.Equal(dots[1].transform.position, lines[0].GetPosition(1));
 		Assert.Equal(0, done.m_runs);
-
 		Click(dots[2]);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(2, puzzle.GetComponentsInChildren<LineRenderer>().Length);

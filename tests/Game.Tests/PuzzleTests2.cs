@@ -1,23 +1,18 @@
-// Tests of the second half of the puzzles (issue 9): decanting, jigsaw, lever balance, linear combination lock, safe rings.
+// Tests of the second half of the puzzles (issue 9), each played through the pointer to its completion.
 using System.Collections;
 using UnityEngine;
 using Xunit;
 
 public class PuzzleTests2
 {
-	// The completion queue's action: notes whether the fanfare has sparked and the puzzle is inactive.
+	// The completion queue's action: notes whether the fanfare sparked and the puzzle is inactive.
 	public class DoneAction : Action
 	{
 		public PuzzleBase m_puzzle;
 		public ParticleEmitter m_sparks;
 		public int m_runs;
 		public bool m_ok;
-
-		public override string ActionName
-		{
-			get { return "Done"; }
-		}
-
+		public override string ActionName { get { return "Done"; } }
 		protected override IEnumerator _StartAction(ActionProcessor processor)
 		{
 			m_runs++;
@@ -46,18 +41,16 @@ public class PuzzleTests2
 		Assert.True(done.m_ok);
 	}
 
-	// Sets serialized fields as the editor would: name, value, name, value ...
+	// Sets serialized fields: name, value, name, value ...
 	static void Set(object target, params object[] fields)
 	{
 		for (int i = 0; i < fields.Length; i += 2)
 			Scene.Set(target, (string)fields[i], fields[i + 1]);
 	}
 
-	static T Var<T>(string name) where T : StateVariable
+	static T Var<T>() where T : StateVariable
 	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = "PuzzleTests2." + name;
-		return v;
+		return ScriptableObject.CreateInstance<T>();
 	}
 
 	static Vector3 V(float x, float y)
@@ -73,7 +66,7 @@ public class PuzzleTests2
 	static void Drag(Vector3 from, Vector3 to)
 	{
 		Scene.Press(from);
-		Scene.Move(to);
+		Scene.Press(to);
 		Scene.Release(to);
 	}
 
@@ -115,23 +108,18 @@ public class PuzzleTests2
 		}
 		tap.gameObject.layer = 2;
 		Scene.Step();
-
-		// The tube's first orientation: the drain takes input, the pour does not; a drain empties its source.
+		// Tube: drain, then pour takes input; drain empties B; arrow turns the tap on; pour moves what fits.
 		Scene.Click(V(20, 0));
 		Scene.Click(V(0, 0));
 		Scene.Step(10);
 		Assert.Equal(4, a.Quantity);
 		Assert.Equal(0, b.Quantity);
-
-		// The arrow turns the tap on and the other off; the tap fills A up, its level following over time.
 		Scene.Click(V(0, 40));
 		Assert.Equal(2, other.gameObject.layer);
 		Scene.Press(V(40, 0));
 		Assert.Equal(5, a.Quantity);
 		Assert.Equal(4.5f, Scene.Get<float>(a, "m_displayedQuantity"), 3);
 		Scene.Release(V(40, 0));
-
-		// The tube turns to the pour, which moves only what fits into B, leaving A at its goal.
 		Scene.Click(V(80, 0));
 		Scene.Step(2);
 		Assert.Equal(2, drain.gameObject.layer);
@@ -169,20 +157,19 @@ public class PuzzleTests2
 	public void Jigsaw_DroppedPiecesJoinAndComplete_TheLayoutIsSavedAndRestored_AbsoluteLockAndSkip()
 	{
 		Scene.NewWithInput();
-		StateInt have = Var<StateInt>("have"), used = Var<StateInt>("used");
+		StateInt have = Var<StateInt>(), used = Var<StateInt>();
 		have.Value = 2;
 		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
 		item.m_intEnablers = new StateInt[] { have };
 		item.m_intDisablers = new StateInt[] { used };
-		StateString state = Var<StateString>("jigsaw");
+		StateString state = Var<StateString>();
 		JigsawPuzzle puzzle = Jigsaw(state, item, used, false);
 		DoneAction done = Finale(puzzle);
 		Sprite look = new GameObject("Look").AddComponent<Sprite>();
 		look.m_spriteUV = Scene.Uv(8, 8);
 		Set(look.gameObject.AddComponent<JigsawAppearance>(), "m_stateString", state, "m_index", 1);
 		Scene.Step();
-
-		// Dropping the item on the puzzle places a piece at the pointer and counts the item consumed.
+		// Dropped items place pieces; joined pieces complete; the saved layout restores; absolute lock; skip.
 		InventoryDisplay.CurrentlySelectedItem = item;
 		Scene.Click(V(-50, 0));
 		InventoryDisplay.CurrentlySelectedItem = item;
@@ -191,16 +178,12 @@ public class PuzzleTests2
 		Assert.Equal(V(-50, 0), (Vector3)(Vector2)p0.transform.position);
 		Assert.Equal("p p", state.Value);
 		Assert.Null(look.GetSpriteUV());
-
-		// Dragged near its neighbour, the piece joins its cluster with the seam closed; all joined completes.
 		Drag(V(50, 30), V(-28, 3));
 		Assert.Equal(p0, p1.ClusterRoot);
 		Assert.Equal(V(-30, 0), (Vector3)(Vector2)p1.transform.position);
 		Assert.Equal("p 0", state.Value);
 		Assert.NotNull(look.GetSpriteUV());
 		AssertDone(done);
-
-		// The saved layout comes back at Start; in absolute mode the cluster dragged near its goal locks there.
 		Scene.NewWithInput();
 		puzzle = Jigsaw(state, item, used, true);
 		done = Finale(puzzle);
@@ -210,8 +193,6 @@ public class PuzzleTests2
 		Assert.Equal(V(20, 0), (Vector3)(Vector2)puzzle.m_pieces[1].transform.position);
 		Assert.Equal("0 1", state.Value);
 		AssertDone(done);
-
-		// Skip places and locks every piece.
 		Scene.NewWithInput();
 		state.Value = "";
 		used.Value = 0;
@@ -243,7 +224,6 @@ public class PuzzleTests2
 	public void LeverBalance_SwappedMassesBalanceTheFilledLever_HelpFollowsTheVessels()
 	{
 		Scene.NewWithInput();
-		// The masses start first: LeverBalanceHook does not find its mass itself.
 		LeverBalanceMass light = Mass(-30, -1, 1), heavy = Mass(30, 1, 3);
 		GameObject obj = new GameObject("Lever");
 		light.transform.parent.parent = heavy.transform.parent.parent = obj.transform;
@@ -251,7 +231,7 @@ public class PuzzleTests2
 		Animation anim = obj.AddComponent<Animation>();
 		anim.clip = Scene.Clip("unready", 1);
 		LeverBalancePuzzle puzzle = obj.AddComponent<LeverBalancePuzzle>();
-		StateBool left = Var<StateBool>("left"), right = Var<StateBool>("right");
+		StateBool left = Var<StateBool>(), right = Var<StateBool>();
 		left.Value = true;
 		PopupMessage unready = ScriptableObject.CreateInstance<PopupMessage>();
 		puzzle.m_helpPopup = ScriptableObject.CreateInstance<PopupMessage>();
@@ -263,8 +243,7 @@ public class PuzzleTests2
 		DoneAction done = Finale(puzzle);
 		Put<PuzzleHelp>(0, 100);
 		Scene.Step();
-
-		// Help asks for the vessels while one is empty; the lever's time stands for the balance (3 in -4..4).
+		// Help by the vessels; the lever's time is the balance (3 in -4..4); swap; complete; masses stay put.
 		Scene.Click(V(0, 100));
 		Scene.Step();
 		Assert.Contains("Label:LeverUnready", Engine.Controls);
@@ -273,16 +252,12 @@ public class PuzzleTests2
 		Scene.Click(V(0, 100));
 		Scene.Step();
 		Assert.Contains("Label:LeverHelp", Engine.Controls);
-
-		// A mass dropped by another hook swaps with its mass; zero balance with both vessels filled completes.
 		Drag(V(-30, -5), V(25, -5));
 		Assert.Equal(light, light.Hook.Mass);
 		Assert.Equal(V(30, -5), light.transform.position);
 		Scene.Step(10);
 		Assert.Equal(0.5f, Scene.Get<float>(puzzle, "m_displayedBalance"), 3);
 		AssertDone(done);
-
-		// Once complete, a dragged mass goes back to its hook.
 		Drag(V(30, -5), V(-25, -5));
 		Assert.Equal(V(30, -5), light.transform.position);
 		Assert.Equal(heavy, heavy.Hook.Mass);
@@ -297,7 +272,7 @@ public class PuzzleTests2
 		dial.m_goalSymbol = 1;
 		LinearComboPuzzle puzzle = new GameObject("Lock").AddComponent<LinearComboPuzzle>();
 		puzzle.m_dials = new LinearComboDial[] { dial };
-		puzzle.m_activationBool = Var<StateBool>("lock");
+		puzzle.m_activationBool = Var<StateBool>();
 		puzzle.m_activationBool.Value = true;
 		DoneAction done = Finale(puzzle);
 		LinearComboDialButton up = Put<LinearComboDialButton>(0, 0);
@@ -306,13 +281,10 @@ public class PuzzleTests2
 		Put<LinearComboActivator>(40, 0).m_puzzle = puzzle;
 		Scene.Step();
 		Assert.True(puzzle.Active);
-
-		// Off its goal, the activator spins the dial for a while to a random symbol, snapped in place.
+		// Off its goal the activator spins the dial to a snapped random symbol; buttons step it to the goal.
 		Scene.Click(V(40, 0));
 		Scene.Step(20);
 		Assert.Equal(dial.m_symbol * 0.25f, dial.GetComponent<UVScroller>().BgOffset.y, 3);
-
-		// Each press moves the dial one symbol on; at its goal the activator completes.
 		for (int i = 0; dial.m_symbol != 1 && i < 4; i++)
 		{
 			int before = dial.m_symbol;
@@ -340,7 +312,7 @@ public class PuzzleTests2
 	public void SafeRings_TurnedRingsLetLightsThroughOpenLensesToCompletion()
 	{
 		Scene.NewWithInput();
-		StateInt pos0 = Var<StateInt>("ring0"), pos1 = Var<StateInt>("ring1");
+		StateInt pos0 = Var<StateInt>(), pos1 = Var<StateInt>();
 		pos1.Value = 2;
 		SafeRing r0 = Ring(0, pos0, false, true, true, false), r1 = Ring(40, pos1, true, false, false, true);
 		SafeRingPuzzle puzzle = new GameObject("Safe").AddComponent<SafeRingPuzzle>();
@@ -349,16 +321,13 @@ public class PuzzleTests2
 		puzzle.Rings = new SafeRing[] { r0, r1 };
 		DoneAction done = Finale(puzzle);
 		Scene.Step();
-
-		// The outer ring turns one lens on; light 1 then shines through both rings, light 0 stops at ring 0.
+		// A turned ring shuts lights from it outward; then each light shines through the open lenses.
 		Scene.Click(V(40, 0));
 		Scene.Step(5);
 		Assert.Equal(3, pos1.Value);
 		Assert.NotNull(r1.LightOn[1].GetSpriteUV());
 		Assert.Null(r0.LightOn[0].GetSpriteUV());
 		Assert.Equal(0, done.m_runs);
-
-		// Turning the inner ring shuts the lights from it outward; once turned every light is through.
 		Scene.Press(V(0, 0));
 		Assert.Null(r1.LightOn[1].GetSpriteUV());
 		Scene.Release(V(0, 0));

@@ -1,5 +1,6 @@
 // Shared helpers for the tests: a fresh scene built through the engine stand-in, frames, and the pointer.
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static class Scene
@@ -14,8 +15,7 @@ public static class Scene
 		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
 		GameObject camera = new GameObject("Camera", typeof(Camera));
 		camera.transform.position = new Vector3(0, 0, -10);
-		// The game's statics outlive a scene, as in Unity: a test that stopped mid-run must not leave
-		// a lockout, a lock, an interloper or an open menu behind.
+		// The game's statics outlive a scene, as in Unity: none is left held by a test that stopped.
 		Static(typeof(SkippableLockout), "s_count", 0);
 		Static(typeof(ProfileLock), "s_held", 0);
 		Static(typeof(HybridInput), "s_interloper", null);
@@ -38,13 +38,8 @@ public static class Scene
 			Engine.Step(deltaTime);
 	}
 
+	/// Presses there, or drags there while pressed.
 	public static void Press(Vector3 world)
-	{
-		Engine.Pointer(world.x + 512, world.y + 384, true);
-		Step();
-	}
-
-	public static void Move(Vector3 world)
 	{
 		Engine.Pointer(world.x + 512, world.y + 384, true);
 		Step();
@@ -95,15 +90,14 @@ public static class Scene
 		Field(type, field).SetValue(null, value);
 	}
 
-	/// Finds a field of the target's type, or of the type itself when the target is a System.Type.
-	static System.Reflection.FieldInfo Field(object target, string field)
+	/// A field of the target's type, or of the target when it is a System.Type.
+	static FieldInfo Field(object target, string field)
 	{
-		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static
-			| System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 		System.Type start = target as System.Type;
 		for (System.Type type = start ?? target.GetType(); type != null; type = type.BaseType)
 		{
-			System.Reflection.FieldInfo info = type.GetField(field, flags);
+			FieldInfo info = type.GetField(field, flags);
 			if (info != null)
 				return info;
 		}

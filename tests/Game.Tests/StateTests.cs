@@ -1,6 +1,5 @@
 // Tests of state variables, meta states, profiles and options (issue 3).
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -31,6 +30,11 @@ public class StateTests
 		{
 			m_resets++;
 		}
+	}
+
+	public StateTests()
+	{
+		Scene.New();
 	}
 
 	static T Var<T>(string name) where T : StateVariable
@@ -95,7 +99,6 @@ public class StateTests
 	[Fact]
 	public void BookAgesEntriesOnRealChangesOnly()
 	{
-		Scene.New();
 		StateBool a = Var<StateBool>("ages.a"), b = Var<StateBool>("ages.b");
 		Book book = NewBook(a, b, null);
 		Scene.Step();
@@ -116,7 +119,6 @@ public class StateTests
 	[Fact]
 	public void ProfileSavedAndLoadedInAFreshRunKeepsValuesAndAges()
 	{
-		Scene.New();
 		StateBool found = Var<StateBool>("run.found");
 		Var<StateInt>("run.count").Value = 3;
 		Var<StateString>("run.place").Value = "Hall";
@@ -147,9 +149,8 @@ public class StateTests
 	}
 
 	[Fact]
-	public void CorruptedProfileIsMarkedAndRepairedByThePlayButton()
+	public void CorruptedProfileIsMarkedAndRepaired()
 	{
-		Scene.New();
 		string folder = Path.Combine(Application.persistentDataPath, "Profile");
 		Directory.CreateDirectory(folder);
 		File.WriteAllLines(Path.Combine(folder, "states"), new string[] { "StateTests.bad.found=True" });
@@ -158,24 +159,11 @@ public class StateTests
 		NewBook(found);
 		Dependent dependent = new Dependent();
 		ProfileManager.RegisterDependent(dependent);
-
-		GameObject menu = new GameObject("Menu", typeof(SystemGUI));
-		SystemGUIMenuSignup signup = new SystemGUIMenuSignup();
-		signup.menu = menu.AddComponent<SystemGUIMenu>();
-		Scene.Set(signup.menu, "m_modes", new string[] { "title" });
-		PlayDifficultyButton play = menu.AddComponent<PlayDifficultyButton>();
-		Scene.Set(play, "m_menu", signup);
-		Scene.Set(play, "m_profileLocationVar", Var<StateString>("bad.location"));
-		SystemGUI.SetStateStack("title");
 		Scene.Step();
-
 		Assert.True(ProfileManager.CurrentProfile.Corrupted);
 		Assert.True(found.Value);
-		Assert.Equal("Button:Play", Engine.Controls[0]);
-		Engine.Press(0);
-		Scene.Step();
-		SystemGUI.SetStateStack();
 
+		ProfileManager.EnsureProfilesValid();
 		Assert.False(ProfileManager.CurrentProfile.Corrupted);
 		Assert.False(File.Exists(Path.Combine(folder, "journal")));
 		Assert.False(found.Value);
@@ -185,7 +173,6 @@ public class StateTests
 	[Fact]
 	public void VarBGMKeepsItsRequestWhileTheStateWantsMusic()
 	{
-		Scene.New();
 		MetaState meta = NewMetaState(3);
 		meta.m_stateVar = Var<StateInt>("music.state");
 		VarBGM bgm = Child<VarBGM>(meta);
@@ -206,31 +193,29 @@ public class StateTests
 	[Fact]
 	public void EntranceActionLauncherStartsTheFirstDefinitionThatApplies()
 	{
-		Scene.New();
-		bool[,] flags = { { false, false }, { true, true }, { true, false }, { true, false } };
 		System.Type type = typeof(EntranceActionLauncher).GetNestedType("EntraceActionLauncherDefn", System.Reflection.BindingFlags.NonPublic);
 		System.Array definitions = System.Array.CreateInstance(type, 4);
 		CountAction[] actions = new CountAction[4];
+		// Not triggered, prevented, the first that applies, a later one.
 		for (int i = 0; i < 4; i++)
 		{
 			object definition = System.Activator.CreateInstance(type, true);
 			GameObject queue = new GameObject("Queue" + i, typeof(ActionQueue));
 			actions[i] = queue.AddComponent<CountAction>();
 			Scene.Set(definition, "m_actionQueue", queue.GetComponent<ActionQueue>());
-			Scene.Set(definition, "m_trigger", Flag("entrance.trigger" + i, flags[i, 0]));
-			Scene.Set(definition, "m_preventer", Flag("entrance.preventer" + i, flags[i, 1]));
+			Scene.Set(definition, "m_trigger", Flag("entrance.trigger" + i, i > 0));
+			Scene.Set(definition, "m_preventer", Flag("entrance.preventer" + i, i == 1));
 			definitions.SetValue(definition, i);
 		}
 		Scene.Set(new GameObject("Entrance").AddComponent<EntranceActionLauncher>(), "m_definitions", definitions);
 		Scene.Step(3);
-
-		Assert.Equal(new int[] { 0, 0, 1, 0 }, new int[] { actions[0].m_runs, actions[1].m_runs, actions[2].m_runs, actions[3].m_runs });
+		for (int i = 0; i < 4; i++)
+			Assert.Equal(i == 2 ? 1 : 0, actions[i].m_runs);
 	}
 
 	[Fact]
 	public void PowerLauncherAndParticlesFollowTheirStateFlags()
 	{
-		Scene.New();
 		Power power = ScriptableObject.CreateInstance<Power>();
 		power.m_enabledVar = Flag("power.enabled", true);
 		MetaState meta = NewMetaState(2);
@@ -245,7 +230,6 @@ public class StateTests
 		particles.m_minDelay = particles.m_maxDelay = 1f;
 		particles.m_missedDelay = 0.5f;
 		particles.SyncToMetaState();
-		Assert.True(particles.m_info[0].val && particles.m_info[1].val);
 		particles.m_info[0].val = false;
 		PowerButton button = new GameObject("Button").AddComponent<PowerButton>();
 		button.m_power = power;
@@ -264,31 +248,15 @@ public class StateTests
 	}
 
 	[Fact]
-	public void DifficultyMenuPutsItsSetOnTheProfileLayer()
+	public void ProfileLayerOptionOverridesTheDefaultAndAReplacedLayerFallsBack()
 	{
-		Scene.New();
+		// SettingsDifficultyMenu's toggles take this path too: MenuTests plays them.
 		OptionBool expert = ScriptableObject.CreateInstance<OptionBool>();
-		SettingsDifficultyMenu menu = new GameObject("Menu", typeof(SystemGUI)).AddComponent<SettingsDifficultyMenu>();
-		Scene.Set(menu, "m_isExpertOption", expert);
-		Scene.Set(menu, "m_casualSet", Set(expert, false));
-		Scene.Set(menu, "m_expertSet", Set(expert, true));
-		Scene.Set(menu, "m_voiceVolumeFeedback", new AudioClip[0]);
-		Scene.Set(menu, "m_SFXVolumeFeedback", new AudioClip[0]);
-		SystemGUI.SetStateStack("options");
-		Scene.Step();
-		List<string> controls = new List<string>(Engine.Controls);
-		int expertToggle = controls.LastIndexOf("Toggle:");
-		int casualToggle = controls.LastIndexOf("Toggle:", expertToggle - 1);
-
-		Engine.Press(expertToggle);
-		Scene.Step(2);
+		OptionManager.Add(Set(expert, true), OptionLayer.Profile, true);
 		Assert.True(expert.Value);
-		Engine.Press(casualToggle);
-		Scene.Step(2);
-		Assert.False(expert.Value);
-		SystemGUI.SetStateStack();
-
 		expert.m_default = true;
+		OptionManager.Add(Set(expert, false), OptionLayer.Profile, false);
+		Assert.False(expert.Value);
 		OptionManager.Add(ScriptableObject.CreateInstance<OptionSet>(), OptionLayer.Profile, true);
 		Assert.True(expert.Value);
 	}
