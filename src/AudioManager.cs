@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Plays the game's sounds on AudioSources of one GameObject that it makes and keeps across scene
-/// loads. Effects get a free source each; music and ambience are channels that play the clip of
+/// loads. Effects get a source each, for as long as they play; music and ambience are channels that play the clip of
 /// their highest-priority outstanding request. Volumes are kept in PlayerPrefs.
 /// </summary>
 public static class AudioManager {
@@ -70,34 +70,30 @@ public static class AudioManager {
 	}
 
 	/// <summary>
-	/// Plays the clip at the effects volume on a free source and returns it. A unique clip that
-	/// is still playing is not started again; its source is returned.
+	/// Plays the clip at the effects volume on a source of its own, which goes when the clip has
+	/// played (a caller holding it sees it gone), and returns it. A unique clip that is still
+	/// playing is not started again; its source is returned.
 	/// </summary>
 	public static AudioSource PlaySFX(AudioClip clip, bool unique) {
 		if (clip == null) {
 			return null;
 		}
 		MakeObject();
-		AudioSource free = null;
-		foreach (AudioSource source in s_sfxSources) {
-			if (source.isPlaying) {
-				if (unique && source.clip == clip) {
+		s_sfxSources.RemoveAll(delegate(AudioSource source) { return !source; });
+		if (unique) {
+			foreach (AudioSource source in s_sfxSources) {
+				if (source.clip == clip && source.isPlaying) {
 					return source;
 				}
-			} else if (free == null) {
-				free = source;
 			}
 		}
-		if (free == null) {
-			free = s_object.AddComponent<AudioSource>();
-			s_sfxSources.Add(free);
-		}
-		free.clip = clip;
-		free.volume = SFXVolume;
-		free.pitch = 1f;
-		free.loop = false;
-		free.Play();
-		return free;
+		AudioSource played = s_object.AddComponent<AudioSource>();
+		s_sfxSources.Add(played);
+		played.clip = clip;
+		played.volume = SFXVolume;
+		played.Play();
+		Object.Destroy(played, clip.length);
+		return played;
 	}
 
 	public static AudioRequest PlayBGM(AudioClip clip, int priority) {

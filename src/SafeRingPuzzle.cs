@@ -48,7 +48,7 @@ public class SafeRingPuzzle : Puzzle
 			return;
 		}
 
-		if (!s_CInstance.Active)
+		if (!s_CInstance.CanBeActive)
 			return;
 
 		bool l_bComplete = true;

@@ -56,7 +56,7 @@ public class TaskDisplay : GameGUIItem
 
         for (float t = 0; t < m_fadeTime; t += Time.deltaTime)
         {
-            if (m_text.text != m_newText)
+            if (text != m_newText)
             {
                 yield break;
             }
