@@ -403,10 +403,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
                 yield break;
             }
 
-            // Cerp01(1, 0, u) runs from 1 down to 0, so open-time u = 0 shows the full endScale
-            // and endPos. Judged from the code alone this looks inverted; the final state is set
-            // after the loop.
-            float cerpU = Mathfx.Cerp01(1f, 0f, u);
+            float cerpU = Mathfx.Cerp01(0f, 1f, u);
 
             transform.localScale = Vector3.Lerp(startScale, endScale, cerpU);
             transform.position = Vector3.Lerp(startPos, endPos, cerpU);

@@ -13,12 +13,12 @@ public class ConcentricMeddle : MonoBehaviour {
 	public int State { get; set; }
 	public int GoalState { get { return m_goalState; } }
 	/// <summary>
-	/// Can be negative. The puzzle compares these offsets between rings, so all rings only need to
-	/// be the same number of steps from goal, not at goal.
+	/// Wrapped to 0..m_numStates-1. The puzzle compares these offsets between rings, so all rings
+	/// only need to be the same number of steps from goal, not at goal.
 	/// </summary>
 	public int GoalOffset
 	{
-					get { return State - GoalState; }
+					get { return Mathfx.Repeat(State - GoalState, m_numStates); }
 	}
 
 	public Coroutine SmoothStepToGoal()

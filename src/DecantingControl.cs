@@ -94,7 +94,7 @@ public class DecantingControl : MonoBehaviour
 				if (m_endSfx) {
 					AudioManager.PlaySFX(m_endSfx);
 				}
-				if (m_spriteAnim && m_startSequence) {
+				if (m_spriteAnim && m_endSequence) {
 												m_spriteAnim.m_sequence = m_endSequence;
 												m_spriteAnim.Play();
 												yield return new WaitForSeconds(m_spriteAnim.Duration);

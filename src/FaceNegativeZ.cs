@@ -4,7 +4,7 @@ public class FaceNegativeZ : MonoBehaviour {
 
 
 	void Update () {
-		// Each frame, points the object toward world point (0,0,-1).
-		transform.LookAt( -Vector3.forward, Vector3.up );
+		// Each frame, turns the object to face along -Z.
+		transform.LookAt( transform.position - Vector3.forward, Vector3.up );
 	}
 }

@@ -196,7 +196,7 @@ public class EffectTests
 		Vector3[] w = f.mesh.vertices;
 		Assert.True(Mathf.Abs((w[1] - s[1]).magnitude - 10) < 1e-3f && (w[1] - v[1]).magnitude > 0.1f);
 		Assert.InRange(f.transform.localEulerAngles.z, 89, 91);
-		Assert.True((t.rotation * Vector3.forward - new Vector3(-3, 0, -6).normalized).magnitude < 1e-4f);
+		Assert.True((t.rotation * Vector3.forward - new Vector3(0, 0, -1)).magnitude < 1e-4f);
 		f.renderer.enabled = false;
 		Scene.Step(3);
 		Assert.Equal(w[1], f.mesh.vertices[1]);
