@@ -87,12 +87,6 @@ namespace UnityEngine
 			return s_cached.Contains(Key(url, version));
 		}
 
-		// Forgets every cached load.
-		public static bool CleanCache() {
-			s_cached.Clear();
-			return true;
-		}
-
 		internal static void EngineAdd(string url, int version) {
 			s_cached.Add(Key(url, version));
 		}
