@@ -47,8 +47,10 @@ public class DecantingVessel : MonoBehaviour
 												m_quantity = value;
 												// Only one animation coroutine runs at a time, and
 												// it always reads the latest Quantity, so new
-												// changes during a run are picked up.
-												if (m_coroutine == null) {
+												// changes during a run are picked up. None starts
+												// when the level already shows the quantity, since
+												// it would end before StartCoroutine returned.
+												if (m_coroutine == null && m_quantity != m_displayedQuantity) {
 																m_coroutine = StartCoroutine(AnimateQuantity());
 												}
 								}

@@ -117,6 +117,7 @@ public class ItemParade : MonoBehaviour {
 				// The scaling goes on a temporary parent so the item's own scale is left for its
 				// animation.
 				spriteScaler = new GameObject(itemSprite.name + " Holder");
+				spriteScaler.transform.position = itemSprite.transform.position;
 				itemSprite.transform.parent = spriteScaler.transform;
 				spriteScaler.transform.localScale = new Vector3(1/oversizeRatio, 1/oversizeRatio, 1);
 			}

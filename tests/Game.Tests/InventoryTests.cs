@@ -272,7 +272,11 @@ public class InventoryTests
 		Assert.True(parade.m_children[0].active);
 		Assert.True(parade.animation.isPlaying);
 		Assert.True(SkippableLockout.Active);
-		Scene.Step(27);
+		Scene.Step(16);
+		Engine.Pointer(412, 344, false);
+		Scene.Step();
+		Assert.Equal(new Vector3(-100, -40, -2200), HybridInput.LastHovered.transform.position);
+		Scene.Step(10);
 		Assert.True(keyVar.Value);
 		Assert.False(pageVar.Value);
 		Assert.Single(Shown());

@@ -91,7 +91,7 @@ public class PuzzleTests2
 	public void Decanting_PoursWhatFitsThroughTurnedAndArrowedControlsToTheGoal()
 	{
 		Scene.NewWithInput();
-		DecantingVessel a = Vessel(4, 5, 2), b = Vessel(1, 3, 9);
+		DecantingVessel a = Vessel(4, 5, 2), b = Vessel(0, 3, 9);
 		DecantingPuzzle puzzle = new GameObject("Decanting").AddComponent<DecantingPuzzle>();
 		Set(puzzle, "m_vessels", new DecantingVessel[] { a, b });
 		DoneAction done = Finale(puzzle);
@@ -126,6 +126,8 @@ public class PuzzleTests2
 		Scene.Click(V(20, 0));
 		Assert.Equal(2, a.Quantity);
 		Assert.Equal(3, b.Quantity);
+		Scene.Step(5);
+		Assert.Equal(3f, Scene.Get<float>(b, "m_displayedQuantity"));
 		AssertDone(done);
 	}
 
