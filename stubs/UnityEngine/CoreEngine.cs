@@ -121,6 +121,11 @@ namespace UnityEngine
 			GUI.EngineSlide(index, value);
 		}
 
+		// The game called Application.Quit since the last Reset.
+		public static bool QuitRequested {
+			get { return Application.s_quitRequested; }
+		}
+
 		// Destroys every object at once (those kept across loads too) and starts time again, for a
 		// fresh scene. Exceptions thrown by OnDisable/OnDestroy on the way are only logged.
 		public static void Reset() {
@@ -152,6 +157,7 @@ namespace UnityEngine
 			Input.EngineReset();
 			GUI.EngineReset();
 			Application.s_loadedLevelName = "";
+			Application.s_quitRequested = false;
 			Screen.s_fullScreen = false;
 			PlayerPrefs.EngineReset();
 			Random.seed = 0;

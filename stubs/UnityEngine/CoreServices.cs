@@ -50,6 +50,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		internal static string s_loadedLevelName = "";
+		internal static bool s_quitRequested;
 
 		public static bool isEditor {
 			get { return false; }
@@ -79,6 +80,11 @@ namespace UnityEngine
 		public static void LoadLevel(string name) {
 			s_loadedLevelName = name;
 			Engine.EngineLoadLevel();
+		}
+
+		// Ends nothing: records that the game asked to quit, for the host to read on Engine.
+		public static void Quit() {
+			s_quitRequested = true;
 		}
 	}
 

@@ -70,7 +70,7 @@ public class MenuTests
 			{ return source.clip == clip && source.isPlaying; }).Count;
 	}
 
-	// The title scene in the "main" state: Exit, Play, Bonus Content signed up out of order, teaser, difficulty.
+	// The title scene in the "main" state: Exit, Play, Bonus Content signed up out of order, quit, teaser, difficulty.
 	void MainMenu()
 	{
 		Scene.New();
@@ -83,6 +83,7 @@ public class MenuTests
 		m_unlocked = Option(false);
 		m_expert = Option(false);
 		Make<QuitWithConfirmButton>("m_menu", Signup(menu, 2), "m_confirmQuitState", "quit");
+		Make<ConfirmQuitScreen>("m_mode", "quit");
 		Make<PlayDifficultyButton>("m_menu", Signup(menu, 0), "m_profileLocationVar", m_location, "m_startScene", "Intro");
 		ExtraContentButton bonus = Make<ExtraContentButton>("m_menu", Signup(menu, 1), "m_hijackScene", "Gallery",
 			"m_collectorsVisibleOption", Option(true), "m_collectorsUnlockedOption", m_unlocked, "m_profileLocationVar", m_location,
@@ -105,11 +106,13 @@ public class MenuTests
 		Assert.Equal(new string[] { "Button:Play", "Button:Bonus Content", "Button:Exit" }, Engine.Controls);
 
 		Click("Button:Exit");
-		Assert.True(SystemGUI.IsOpen);
-		Assert.Empty(Engine.Controls);
-		SystemGUI.PopState();
-		Scene.Step();
+		Assert.Equal(new string[] { "Label:" + ConfirmQuitScreen.kConfirmQuitKey, "Button:Quit", "Button:Cancel" }, Engine.Controls);
+		Click("Button:Cancel");
 		Assert.Equal("Button:Exit", Engine.Controls[2]);
+		Assert.False(Engine.QuitRequested);
+		Click("Button:Exit");
+		Click("Button:Quit");
+		Assert.True(Engine.QuitRequested);
 
 		SystemGUI.SetStateStack("difficulty", "main", "ce_tease");
 		Scene.Step();
