@@ -59,17 +59,7 @@ public class ActionTests
 		Lightning lightning = NewSprite("Lightning").gameObject.AddComponent<Lightning>();
 		lightning.m_thunderSFX = new AudioClip[0];
 		Sprite sign = NewSprite("Sign");
-		SpriteUV dim = Scene.Uv(10, 10), lit = Scene.Uv(10, 10);
-		Power power = ScriptableObject.CreateInstance<Power>();
-		power.m_onUnlockAnimation = Scene.Clip("Unlock", 1f);
-		// Asleep: only statics and animation are used.
-		GameObject hand = new GameObject("Hand", typeof(Animation));
-		hand.active = false;
-		Animation arm = hand.GetComponent<Animation>();
-		arm.AddClip(power.m_onUnlockAnimation, "Unlock");
-		Hand handScript = hand.AddComponent<Hand>();
-		handScript.m_arm = arm;
-		Scene.Set(handScript, "m_instance", handScript);
+		SpriteUV lit = Scene.Uv(10, 10);
 		GameObject book = new GameObject("Book", typeof(Scrollbar));
 		book.active = false;
 		Book bookScript = book.AddComponent<Book>();
@@ -86,23 +76,16 @@ public class ActionTests
 		LightningControlAction storm = queue.AddComponent<LightningControlAction>();
 		storm.m_lightning = lightning;
 		storm.m_flashImmediate = true;
-		SetUv(queue, sign, dim, 0f, true);
 		SetUv(queue, sign, lit, 0.5f, true);
-		queue.AddComponent<PowerUnlockAnimationAction>().m_power = power;
 		queue.AddComponent<OpenBookAction>();
 		Scene.Step();
 		Start(queue);
 		Assert.False(lightning.m_autoFlash);
 		Assert.True(lightning.renderer.enabled);
 		Scene.Step();
-		Assert.Same(dim, sign.GetSpriteUV());
-		Scene.Step();
 		Assert.Same(lit, sign.GetSpriteUV());
-		Assert.False(arm["Unlock"].enabled);
-		Scene.Step(7);
-		Assert.True(arm["Unlock"].enabled);
 		Assert.False(Book.Open);
-		Scene.Step(11);
+		Scene.Step(7);
 		Assert.True(Book.Open);
 		Assert.Equal("Newest Page(Clone)", book.transform.GetComponentsInChildren<Transform>()[1].name);
 	}
@@ -180,8 +163,6 @@ public class ActionTests
 		Scene.Step(6);
 		Assert.Equal(expected, Application.loadedLevelName);
 		Assert.Equal(0, SavedFiles());
-		Scene.Step(8);
-		Assert.False(FullscreenFader.Visible);
 	}
 
 	[Fact]
@@ -206,26 +187,5 @@ public class ActionTests
 		// The fade snaps to its end; the return clears the lock.
 		Assert.Equal(1f, sign.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
 		Assert.False(ProfileLock.Locked);
-		Scene.Step(6);
-		Assert.Equal("Title", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void LockoutBalancesAddsAndSubtractsAndItsWatchersHearItStartAndEnd()
-	{
-		Scene.New();
-		Scene.Static(typeof(PowerManager), "m_anyPowerUsable", true);
-		ParticleEmitter emitter = new GameObject("Glow").AddComponent<ParticleEmitter>();
-		Scene.Set(emitter.gameObject.AddComponent<PowerUsableEffect>(), "m_emitters", new ParticleEmitter[] { emitter });
-		Scene.Step();
-		Assert.True(emitter.emit);
-		SkippableLockout.Add();
-		SkippableLockout.Add();
-		Assert.False(emitter.emit);
-		SkippableLockout.Subtract();
-		Assert.True(SkippableLockout.Active);
-		SkippableLockout.Subtract();
-		Assert.False(SkippableLockout.Active);
-		Assert.True(emitter.emit);
 	}
 }

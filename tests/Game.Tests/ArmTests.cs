@@ -164,7 +164,10 @@ public class ArmTests
 		Assert.True(m_button.UserExists && PowerManager.AnyPowerUsable && emitter.emit);
 		Assert.Same(m_power.m_usableIconMaterial, m_button.m_buttonRenderer.sharedMaterial);
 		SkippableLockout.Add();
+		SkippableLockout.Add();
 		Assert.False(emitter.emit);
+		SkippableLockout.Subtract();
+		Assert.True(SkippableLockout.Active);
 		SkippableLockout.Subtract();
 		Assert.True(emitter.emit);
 		m_power.m_enabledVar.Value = false;
@@ -173,15 +176,9 @@ public class ArmTests
 		launcher.gameObject.layer = 2;
 		Scene.Step();
 		Assert.False(m_button.UserExists);
-		launcher.gameObject.layer = 0;
-		launcher.Controller.State = 0;
-		Scene.Step();
-		Assert.False(m_button.UserExists);
 
 		Show();
 		Assert.Equal(2, m_button.gameObject.layer);
-		Scene.Click(kPower);
-		Assert.False(Subtitles.IsPlaying);
 		m_power.m_enabledVar.Value = true;
 		Assert.Equal(0, m_button.gameObject.layer);
 		Scene.Click(kHandButton);

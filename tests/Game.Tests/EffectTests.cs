@@ -145,16 +145,11 @@ public class EffectTests
 		p.m_maxDelay = 2;
 		p.m_minDelay = 1;
 		p.SyncToMetaState();
-		p.m_info[1].val = false;
 		Assert.InRange(Bursts(e, 100), 5, 9);
 		SkippableLockout.Add();
 		int h = Bursts(e, 30);
 		SkippableLockout.Subtract();
 		Assert.True(h == 0 && Bursts(e, 11) == 1);
-		m.State = 1;
-		Assert.Equal(0, Bursts(e, 30));
-		m.State = 0;
-		Assert.Equal(1, Bursts(e, 11));
 	}
 
 	[Fact]

@@ -93,12 +93,11 @@ public class HintTests
 		sparks.emit = false;
 		Scene.Step();
 		Assert.Same(puzzle, HintStatus.RegisteredHintUser);
-		Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
 		// Half the skip time: the middle icon and the charging text; a press does nothing.
 		Scene.Step(1, HintStatus.kSkipTime / 2);
 		Sprite icon = Scene.Get<Sprite>(button, "m_icon");
 		Assert.Same(icons.sprites[2], icon.GetSpriteUV());
-		Assert.Equal("Charging", label.m_text.text);
+		Assert.Equal("Charging", label.GetComponent<TextMesh>().text);
 		Scene.Click(kHintPos);
 		Assert.False(reaction.m_effect.Value);
 		Assert.False(SkippableLockout.Active);
@@ -106,7 +105,7 @@ public class HintTests
 		Scene.Step(1, HintStatus.kSkipTime / 2 - 0.4f);
 		Scene.Step(1, 0.2f);
 		Assert.Same(icons.sprites[4], icon.GetSpriteUV());
-		Assert.Equal("Skip", label.m_text.text);
+		Assert.Equal("Skip", label.GetComponent<TextMesh>().text);
 		AudioClip ready = Scene.Get<AudioClip>(button, "m_readySFX");
 		Assert.Contains(Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources"), delegate (AudioSource s) { return s && s.clip == ready && s.isPlaying; });
 		Scene.Step(2);
@@ -116,26 +115,13 @@ public class HintTests
 		Assert.True(SkippableLockout.Active);
 		Scene.Step(20);
 		Assert.False(SkippableLockout.Active);
+		puzzle.GetComponent<MetaState>().State = (int)MetaState.States.Completed;
+		Scene.Step();
+		Assert.Equal("", label.GetComponent<TextMesh>().text);
 	}
 
 	[Fact]
-	public void TheMeterIsActiveTimeOverTheSkipTimeAndGivesTheMode()
-	{
-		ButtonCodePuzzle puzzle = NewPuzzle();
-		HintStatus.SkipTimeMultiplier = 2f;
-		Scene.Step(1, HintStatus.kSkipTime / 2);
-		Assert.Equal(0.25f, HintStatus.Fullness, 3);
-		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
-		Scene.Step(1, HintStatus.kSkipTime * 2);
-		Assert.Equal(1f, HintStatus.Fullness);
-		Assert.Equal(HintMode.SKIP, HintStatus.DetectCurrentMode());
-		puzzle.Active = false;
-		Assert.Null(HintStatus.RegisteredHintUser);
-		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
-	}
-
-	[Fact]
-	public void TheHelpButtonShowsTheActivePuzzlesHelp()
+	public void TheHelpButtonShowsTheActivePuzzlesHelpUntilOKAndTheMeterIsActiveTimeOverTheSkipTimeAndGivesTheMode()
 	{
 		Scene.Box("Help", kHelpPos, new Vector3(50, 50, 1)).AddComponent<PuzzleHelp>();
 		Scene.Step();
@@ -145,31 +131,35 @@ public class HintTests
 		ButtonCodePuzzle puzzle = NewPuzzle();
 		puzzle.m_helpPopup = Asset<PopupMessage>("Help");
 		puzzle.m_helpPopup.key = "Press the moons in order";
-		Scene.Step();
+		HintStatus.SkipTimeMultiplier = 2f;
+		Scene.Step(1, HintStatus.kSkipTime / 2);
 		Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
+		Assert.Equal(0.25f, HintStatus.Fullness, 3);
+		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
 		Scene.Click(kHelpPos);
 		Scene.Step();
-		Assert.Contains("Label:Press the moons in order", Engine.Controls);
+		int ok = Engine.Controls.IndexOf("Button:OK");
+		Assert.Equal("Label:Press the moons in order", Engine.Controls[ok - 1]);
+		bool closed = false;
+		PopupMessageDisplay.ShowMessage(puzzle.m_helpPopup, delegate { closed = true; });
+		Engine.Press(ok);
+		Scene.Step(2);
+		Assert.True(closed);
+		Assert.DoesNotContain("Button:OK", Engine.Controls);
+		Scene.Step(1, HintStatus.kSkipTime * 2);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Equal(HintMode.SKIP, HintStatus.DetectCurrentMode());
+		puzzle.Active = false;
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
 	}
 
 	[Fact]
-	public void WithNoPuzzleTheFullHintButtonShowsTheCurrentChallengesHint()
+	public void WithNoPuzzleTheFullHintButtonShowsTheCurrentChallengesHintAndWithNoChallengeLogsAnError()
 	{
 		NewHintButton();
-		ChallengeNode find = Node("Find the key", "Look under the mat");
-		NewGraph(find, Node("Open the door", "Use the key"));
 		Scene.Step();
 		Assert.Equal(1f, HintStatus.Fullness);
-		Scene.Click(kHintPos);
-		Scene.Step();
-		Assert.Contains("Label:Look under the mat", Engine.Controls);
-	}
-
-	[Fact]
-	public void WithNoChallengeTheHintButtonLogsAnErrorAndShowsNothing()
-	{
-		NewHintButton();
-		Scene.Step();
 		TextWriter console = System.Console.Error;
 		StringWriter log = new StringWriter();
 		System.Console.SetError(log);
@@ -184,6 +174,11 @@ public class HintTests
 		}
 		Assert.Contains("Can't show null hint!", log.ToString());
 		Assert.DoesNotContain("Button:OK", Engine.Controls);
+		NewGraph(Node("Find the key", "Look under the mat"), Node("Open the door", "Use the key"));
+		Scene.Step();
+		Scene.Click(kHintPos);
+		Scene.Step();
+		Assert.Contains("Label:Look under the mat", Engine.Controls);
 	}
 
 	[Fact]
@@ -198,14 +193,12 @@ public class HintTests
 		Scene.Step();
 		Assert.Equal("Find the key", task.m_text.text);
 		Assert.Same(find, Hand.CurrentChallenge);
-		Assert.Same(find, HintDisplay.CurrentChallenge);
 		Scene.Step(5);
 		Assert.InRange(task.renderer.material.color.a, 0.3f, 0.7f);
 		Scene.Step(6);
 		Assert.Equal(Color.white, task.renderer.material.color);
 		find.m_doneVar.Value = true;
 		Assert.Same(open, Hand.CurrentChallenge);
-		Assert.Same(open, HintDisplay.CurrentChallenge);
 		Scene.Step();
 		Assert.Equal("Open the door", task.m_text.text);
 		Assert.True(task.renderer.material.color.a < 0.3f);

@@ -128,7 +128,9 @@ public class InputTests
 		SystemGUI.SetStateStack();
 		SubtitledAudio line = ScriptableObject.CreateInstance<SubtitledAudio>();
 		line.clip = Scene.Audio("Line", 1f);
+		AudioManager.VoiceVolume = 0.6f;
 		Subtitles.PlaySubtitle(line);
+		Assert.Equal(0.6f, Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources")[0].volume);
 		Scene.Step();
 		Assert.False(hud.enabled);
 		Scene.Step(10);

@@ -1,5 +1,6 @@
 // Tests of the first half of the puzzles (issue 8), each played through the pointer to its completion.
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,7 @@ public class PuzzleTests {
 		Scene.Box("Help", kHelp, kSize).AddComponent<PuzzleHelp>();
 		CompletionFanfare fanfare = new GameObject("Fanfare").AddComponent<CompletionFanfare>();
 		fanfare.m_duration = 0.2f;
+		fanfare.m_sound = Scene.Audio("Fanfare", 1f);
 		s_fanfare = fanfare.m_effect = fanfare.gameObject.AddComponent<ParticleEmitter>();
 		s_fanfare.emit = false;
 	}
@@ -70,6 +72,7 @@ public class PuzzleTests {
 		for (int i = 0; i < 50 && done.m_runs == 0; i++) { Scene.Step(); }
 		Assert.Equal(1, done.m_runs);
 		Assert.True(s_fanfare.particleCount > 0);
+		Assert.True(Scene.Get<List<AudioSource>>(typeof(AudioManager), "s_sfxSources").Exists(delegate(AudioSource s) { return s.clip.name == "Fanfare" && s.isPlaying; }));
 		Assert.False(puzzle.Active);
 	}
 
@@ -245,18 +248,12 @@ public class PuzzleTests {
 		puzzle.m_requiredItem = ScriptableObject.CreateInstance<InventoryItem>();
 		puzzle.m_itemPlacedActionQueue = placed.GetComponent<ActionQueue>();
 		puzzle.m_itemCatcher = Scene.Box("Catcher", new Vector3(0, 100, 0), kSize).AddComponent<ItemCatcher>();
-		InventoryDisplay display = new GameObject("Inventory").AddComponent<InventoryDisplay>();
-		display.m_itemSlots = new GameObject[0];
-		display.m_inventoryScrollLeft = display.m_inventoryScrollRight = new GameObject("Scroll").AddComponent<InventoryScrollButton>();
-		display.m_inventoryScrollLeft.gameObject.active = false;
-		display.m_inventoryItemCursorFollower = new GameObject("Cursor").AddComponent<CursorFollower>();
 		Scene.Step();
 		Assert.True(puzzle.Active);
-		// Another item is refused, the required one taken; a ring turns the rings it meddles with, wrapping.
+		// Another item is refused, the required one taken (InventoryTests drops it on the catcher); a ring turns the rings it meddles with, wrapping.
 		Assert.False(puzzle.ItemUsed(ScriptableObject.CreateInstance<InventoryItem>()));
 		Assert.Equal(0, placed.m_runs);
-		InventoryDisplay.CurrentlySelectedItem = puzzle.m_requiredItem;
-		Click(puzzle.m_itemCatcher);
+		Assert.True(puzzle.ItemUsed(puzzle.m_requiredItem));
 		Assert.Equal(1, placed.m_runs);
 		Click(inner);
 		Click(outer);

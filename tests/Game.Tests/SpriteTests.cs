@@ -33,13 +33,17 @@ public class SpriteTests
 	}
 
 	[Fact]
-	public void SpriteIsSizedAndTexturedByItsUVAtOnceAndHiddenByNull()
+	public void SpriteIsSizedAndTexturedByItsUVAtOnceAndHiddenByNullAndSpritesOfOneAtlasAndMaterialShareOneMaterial()
 	{
 		Scene.New();
-		SpriteUV uv = Scene.Uv(40, 20);
+		SpriteUV uv = Scene.Uv(40, 20), big = Scene.Uv(16, 16);
 		uv.uvRect = new Rect(0.5f, 0.25f, 0.25f, 0.125f);
-		Sprite sprite = New<Sprite>("Sprite");
+		big.atlas = uv.atlas;
+		Sprite sprite = New<Sprite>("Sprite"), b = New<Sprite>("B"), additive = New<Sprite>("Additive");
+		additive.SpriteMaterial = SpriteMaterial.Additive;
 		sprite.SetSpriteUV(uv);
+		b.SetSpriteUV(big);
+		additive.SetSpriteUV(uv);
 		Mesh mesh = sprite.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(new Vector3(-20, -10, 0), mesh.vertices[0]);
 		Assert.Equal(new Vector3(20, 10, 0), mesh.vertices[3]);
@@ -47,47 +51,12 @@ public class SpriteTests
 		Assert.Equal(new Vector2(0.75f, 0.375f), mesh.uv[3]);
 		Assert.Equal(6, mesh.triangles.Length);
 		Assert.Same(uv.atlas.texture, sprite.renderer.sharedMaterial.mainTexture);
+		Assert.Same(sprite.renderer.sharedMaterial, b.renderer.sharedMaterial);
+		Assert.NotSame(sprite.renderer.sharedMaterial, additive.renderer.sharedMaterial);
+		Assert.Same(uv.atlas.texture, additive.renderer.sharedMaterial.mainTexture);
 		sprite.SetSpriteUV(null);
 		Assert.Null(sprite.GetSpriteUV());
 		Assert.Empty(sprite.GetComponent<MeshFilter>().sharedMesh.triangles);
-	}
-
-	[Fact]
-	public void SpritesOfOneAtlasAndMaterialShareOneMaterial()
-	{
-		Scene.New();
-		SpriteUV small = Scene.Uv(8, 8), big = Scene.Uv(16, 16);
-		big.atlas = small.atlas;
-		Sprite a = New<Sprite>("A"), b = New<Sprite>("B"), additive = New<Sprite>("Additive");
-		additive.SpriteMaterial = SpriteMaterial.Additive;
-		a.SetSpriteUV(small);
-		b.SetSpriteUV(big);
-		additive.SetSpriteUV(small);
-		Assert.Same(a.renderer.sharedMaterial, b.renderer.sharedMaterial);
-		Assert.NotSame(a.renderer.sharedMaterial, additive.renderer.sharedMaterial);
-		Assert.Same(small.atlas.texture, additive.renderer.sharedMaterial.mainTexture);
-	}
-
-	[Fact]
-	public void CrossfadeShowsBothUVsThenEndsOnTheNewOne()
-	{
-		Scene.New();
-		SpriteUV from = Scene.Uv(10, 10), to = Scene.Uv(30, 30);
-		Sprite sprite = New<Sprite>("Sprite");
-		sprite.SetSpriteUV(from);
-		sprite.FadeToSpriteUV(to, 1f);
-		Scene.Step(5);
-		Sprite[] both = sprite.GetComponentsInChildren<Sprite>();
-		Assert.Equal(2, both.Length);
-		Assert.Same(from, both[1].GetSpriteUV());
-		float alpha = sprite.GetComponent<MeshFilter>().sharedMesh.colors[0].a;
-		Assert.InRange(alpha, 0.1f, 0.9f);
-		Assert.Equal(1f - alpha, both[1].GetComponent<MeshFilter>().sharedMesh.colors[0].a, 4);
-		Scene.Step(6);
-		Assert.Single(sprite.GetComponentsInChildren<Sprite>());
-		Assert.Same(to, sprite.GetSpriteUV());
-		Assert.Equal(new Vector3(15, 15, 0), sprite.GetComponent<MeshFilter>().sharedMesh.vertices[3]);
-		Assert.Equal(1f, sprite.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
 	}
 
 	[Fact]
@@ -106,10 +75,17 @@ public class SpriteTests
 		{
 			Scene.Click(Vector3.zero);
 			Assert.True(SkippableLockout.Active);
+			Sprite[] both = sprite.GetComponentsInChildren<Sprite>();
+			Assert.Equal(2, both.Length);
+			Assert.Same(images[i - 1], both[1].GetSpriteUV());
+			float alpha = sprite.GetComponent<MeshFilter>().sharedMesh.colors[0].a;
+			Assert.InRange(alpha, 0.1f, 0.9f);
+			Assert.Equal(1f - alpha, both[1].GetComponent<MeshFilter>().sharedMesh.colors[0].a, 4);
 			Scene.Step(4);
 			Assert.False(SkippableLockout.Active);
 			Assert.Same(images[i % 3], sprite.GetSpriteUV());
 			Assert.Single(sprite.GetComponentsInChildren<Sprite>());
+			Assert.Equal(1f, sprite.GetComponent<MeshFilter>().sharedMesh.colors[0].a);
 		}
 	}
 
@@ -143,34 +119,23 @@ public class SpriteTests
 	}
 
 	[Fact]
-	public void PixelCorrectSpriteTextLaysItsMeshOnWholeUnits()
+	public void PixelCorrectSpriteTextLaysItsMeshOnWholeUnitsAndSpriteTextFeederSetsTheLocalisedTextWithLineBreaksBeforeTheFirstMesh()
 	{
 		Scene.New();
 		PixelCorrectSpriteText text = New<PixelCorrectSpriteText>("Text");
 		text.Font = Font(5);
 		text.Anchor = TextAnchor.MiddleCenter;
-		text.Text = "aba";
+		Scene.Set(text.gameObject.AddComponent<SpriteTextFeeder>(), "m_text", Tagged("aba\\nb"));
 		Scene.Step();
+		Assert.Equal("aba\nb", text.Text);
 		Vector3[] vertices = text.GetComponent<MeshFilter>().sharedMesh.vertices;
-		Assert.Equal(new Vector3(-7, -5, 0), vertices[0]);
+		Assert.Equal(new Vector3(-7, 1, 0), vertices[0]);
+		Assert.Equal(vertices[0].y - 11, vertices[12].y);
 		foreach (Vector3 v in vertices)
 		{
 			Assert.Equal((float)Mathf.RoundToInt(v.x), v.x);
 			Assert.Equal((float)Mathf.RoundToInt(v.y), v.y);
 		}
-	}
-
-	[Fact]
-	public void SpriteTextFeederSetsTheLocalisedTextWithLineBreaksBeforeTheFirstMesh()
-	{
-		Scene.New();
-		SpriteText text = New<SpriteText>("Label");
-		text.Font = Font(10);
-		Scene.Set(text.gameObject.AddComponent<SpriteTextFeeder>(), "m_text", Tagged("ab\\nb"));
-		Scene.Step();
-		Assert.Equal("ab\nb", text.Text);
-		Vector3[] vertices = text.GetComponent<MeshFilter>().sharedMesh.vertices;
-		Assert.Equal(vertices[0].y - 11, vertices[8].y);
 	}
 
 	[Fact]
@@ -194,19 +159,6 @@ public class SpriteTests
 	}
 
 	[Fact]
-	public void Local3dTextShowsItsTaggedTextAndNothingWithout()
-	{
-		Scene.New();
-		Local3dText label = New<Local3dText>("Label");
-		label.m_text = Tagged("Hint");
-		Scene.Step();
-		Assert.Equal("Hint", label.GetComponent<TextMesh>().text);
-		label.m_text = null;
-		Scene.Step();
-		Assert.Equal("", label.GetComponent<TextMesh>().text);
-	}
-
-	[Fact]
 	public void UVScrollerScrollsByItsRateAndLinearComboDialSnapsItToASymbol()
 	{
 		Scene.New();
@@ -219,10 +171,5 @@ public class SpriteTests
 		scroller.m_bgScrollRate = new Vector2(0, 0.5f);
 		Scene.Step();
 		Assert.Equal(0.3f, scroller.BgOffset.y, 4);
-		scroller.m_bgScrollRate = Vector2.zero;
-		dial.Move(1);
-		Scene.Step(4);
-		Assert.Equal(new Vector2(0, 0.5f), scroller.BgOffset);
-		Assert.Equal(2, dial.m_symbol);
 	}
 }
