@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt here): asset bundles, their download (WWW) and the
-// cache. A "download" reads a local file over a few frames.
+// cache. A "download" reads a local file over a few frames and keeps a copy in the cache folder
+// under Application.persistentDataPath; a cached URL and version loads that copy instead.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,7 +28,7 @@ namespace UnityEngine
 			m_version = version;
 		}
 
-		// Loads the bundle in the file that a file:// URL or a plain path names.
+		// Loads the bundle in the file that a file:// URL or a plain path names, or its cached copy.
 		public static WWW LoadFromCacheOrDownload(string url, int version) {
 			WWW www = new WWW(url, version);
 			s_pending.Add(www);
@@ -66,11 +67,16 @@ namespace UnityEngine
 
 		private void Finish() {
 			string path = m_url.StartsWith("file://") ? m_url.Substring("file://".Length) : m_url;
-			if (System.IO.File.Exists(path)) {
-				System.IO.File.ReadAllBytes(path);
+			string cached = Caching.EnginePath(m_url, m_version);
+			if (System.IO.File.Exists(cached)) {
+				System.IO.File.ReadAllBytes(cached);
+			} else if (System.IO.File.Exists(path)) {
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(cached));
+				System.IO.File.WriteAllBytes(cached, System.IO.File.ReadAllBytes(path));
+			}
+			if (System.IO.File.Exists(cached)) {
 				m_assetBundle = new AssetBundle();
 				m_assetBundle.name = System.IO.Path.GetFileName(path);
-				Caching.EngineAdd(m_url, m_version);
 			} else {
 				m_error = "Couldn't open file " + path;
 			}
@@ -78,21 +84,15 @@ namespace UnityEngine
 		}
 	}
 
+	// The cache is a folder of the bundles' copies, one file for each URL and version.
 	public static class Caching
 	{
-		// The URL and version of every successful load, kept across Engine.Reset.
-		private static HashSet<string> s_cached = new HashSet<string>();
-
 		public static bool IsVersionCached(string url, int version) {
-			return s_cached.Contains(Key(url, version));
+			return System.IO.File.Exists(EnginePath(url, version));
 		}
 
-		internal static void EngineAdd(string url, int version) {
-			s_cached.Add(Key(url, version));
-		}
-
-		private static string Key(string url, int version) {
-			return version + " " + url;
+		internal static string EnginePath(string url, int version) {
+			return System.IO.Path.Combine(System.IO.Path.Combine(Application.persistentDataPath, "Cache"), version + " " + System.Uri.EscapeDataString(url));
 		}
 	}
 }

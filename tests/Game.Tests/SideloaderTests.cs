@@ -68,10 +68,9 @@ public class SideloaderTests
 		Assert.True(Cached("init") && Cached("hall") && Cached("tower"));
 		Assert.Equal("init", Sideloader.GameInitBundle.name);
 
-		string rootURL = SideloadSettings.RootURL;
-		Scene.New();
+		Scene.New(true);
 		SideloaderStatics.Forget();
-		SideloadSettings.RootURL = rootURL;
+		Directory.Delete(m_folder, true);
 		new GameObject("Sideloader", typeof(Sideloader));
 		Scene.Step();
 		Sideloader.SideloadIfNecessary();
