@@ -12,7 +12,8 @@ public static class ProfileManager
 	private static List<IProfileDependent> s_dependents = new List<IProfileDependent>();
 
 	/// <summary>
-	/// The profile in the data folder now in use; it is loaded from its files when first asked for.
+	/// The profile in the data folder now in use; it is loaded from its files when first asked for,
+	/// which the first state variable or profile data to register does as the game starts.
 	/// </summary>
 	public static UserProfile CurrentProfile
 	{
@@ -36,7 +37,8 @@ public static class ProfileManager
 
 	/// <summary>
 	/// A corrupted current profile has its files deleted and starts afresh: every state variable
-	/// goes back to its new-profile value and every dependent is reset.
+	/// goes back to its new-profile value, the profile layer's options go and every dependent is
+	/// reset.
 	/// </summary>
 	public static void EnsureProfilesValid()
 	{
@@ -46,6 +48,7 @@ public static class ProfileManager
 		s_currentProfile.Delete();
 		s_currentProfile = new UserProfile(s_currentProfile.Folder);
 		StateManager.ResetAll();
+		OptionManager.SetProfileValues(new Dictionary<string, bool>());
 
 		foreach (IProfileDependent dependent in s_dependents.ToArray())
 		{

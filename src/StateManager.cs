@@ -44,10 +44,17 @@ public static class StateManager
 			listeners.Remove(listener);
 	}
 
+	/// <summary>
+	/// The first variable to register reads the profile, as the game starts; each one takes its
+	/// saved value as it registers.
+	/// </summary>
 	internal static void Register(StateVariable variable)
 	{
-		if (!s_variables.Contains(variable))
-			s_variables.Add(variable);
+		if (s_variables.Contains(variable))
+			return;
+		UserProfile profile = ProfileManager.CurrentProfile;
+		s_variables.Add(variable);
+		profile.LoadVariable(variable);
 	}
 
 	/// <summary>

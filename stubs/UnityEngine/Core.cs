@@ -89,9 +89,12 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
+		// OnEnable comes at once during a frame; an asset made outside one (by the host, before the
+		// host names it) is enabled at the start of the next Step, before any Awake, as Unity loads a
+		// scene's assets before its objects wake.
 		public static ScriptableObject CreateInstance(System.Type type) {
 			ScriptableObject instance = (ScriptableObject)System.Activator.CreateInstance(type, true);
-			Engine.EngineCall(instance, "OnEnable", null, typeof(ScriptableObject));
+			Engine.EngineEnableAsset(instance);
 			return instance;
 		}
 

@@ -21,6 +21,7 @@ namespace UnityEngine
 		}
 
 		private static List<Coroutine> s_coroutines = new List<Coroutine>();
+		private static List<ScriptableObject> s_assetsToEnable = new List<ScriptableObject>();
 		private static List<PendingDestroy> s_destroys = new List<PendingDestroy>();
 		private static Dictionary<System.Type, Dictionary<string, MethodInfo>> s_methods = new Dictionary<System.Type, Dictionary<string, MethodInfo>>();
 		// True while Step runs game code: then new and newly active scripts wake at once, as in Unity,
@@ -37,6 +38,12 @@ namespace UnityEngine
 			try {
 				Input.EngineBeginFrame();
 				++s_frame;
+
+				ScriptableObject[] assets = s_assetsToEnable.ToArray();
+				s_assetsToEnable.Clear();
+				for (int i = 0; i < assets.Length; i++) {
+					EngineCall(assets[i], "OnEnable", null, typeof(ScriptableObject));
+				}
 
 				// Awake and OnEnable for everything not yet awake, all before any Start.
 				GameObject[] objects = EngineObjects.ToArray();
@@ -161,6 +168,14 @@ namespace UnityEngine
 			Screen.s_fullScreen = false;
 			PlayerPrefs.EngineReset();
 			Random.seed = 0;
+		}
+
+		internal static void EngineEnableAsset(ScriptableObject asset) {
+			if (s_inStep) {
+				EngineCall(asset, "OnEnable", null, typeof(ScriptableObject));
+			} else {
+				s_assetsToEnable.Add(asset);
+			}
 		}
 
 		// Awake then OnEnable, per script, for the scripts of an active object not yet awake.

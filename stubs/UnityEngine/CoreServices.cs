@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not rebuilt here): Time, Debug, Application, Screen, PlayerPrefs (kept in
-// memory), LayerMask and Random. Engine.Step advances the time; Engine.Reset starts these again.
+// Stand-in for the Unity engine (not rebuilt here): Time, Debug, Application, Screen, PlayerPrefs (saved to
+// a file), LayerMask and Random. Engine.Step advances the time; Engine.Reset starts these again.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -106,25 +106,53 @@ namespace UnityEngine
 		}
 	}
 
-	// Kept in memory; a value stored as another type reads as the default.
+	// Save writes the values to one file under Application.persistentDataPath, a "key=value" line each;
+	// the first use after a start (or an Engine.Reset) reads that file back. A value stored as another
+	// type reads as the default.
 	public static class PlayerPrefs
 	{
-		private static Dictionary<string, object> s_values = new Dictionary<string, object>();
+		private static Dictionary<string, object> s_values;
 
 		public static float GetFloat(string key, float defaultValue) {
 			object value;
-			return (s_values.TryGetValue(key, out value) && value is float) ? (float)value : defaultValue;
+			return (Values().TryGetValue(key, out value) && value is float) ? (float)value : defaultValue;
 		}
 
 		public static void SetFloat(string key, float value) {
-			s_values[key] = value;
+			Values()[key] = value;
 		}
 
 		public static void Save() {
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, object> pair in Values()) {
+				lines.Add(pair.Key + "=" + ((float)pair.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+			}
+			System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+			System.IO.File.WriteAllLines(FilePath(), lines.ToArray());
 		}
 
 		internal static void EngineReset() {
-			s_values.Clear();
+			s_values = null;
+		}
+
+		private static string FilePath() {
+			return System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs");
+		}
+
+		private static Dictionary<string, object> Values() {
+			if (s_values == null) {
+				s_values = new Dictionary<string, object>();
+				if (System.IO.File.Exists(FilePath())) {
+					foreach (string line in System.IO.File.ReadAllLines(FilePath())) {
+						int split = line.LastIndexOf('=');
+						float value;
+						if (split > 0 && float.TryParse(line.Substring(split + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
+							s_values[line.Substring(0, split)] = value;
+						}
+					}
+				}
+			}
+			return s_values;
 		}
 	}
 

@@ -131,6 +131,7 @@ public class MenuTests
 		string states = Path.Combine(Path.Combine(Application.persistentDataPath, "Profile"), "states");
 		Directory.CreateDirectory(Path.GetDirectoryName(states));
 		File.WriteAllLines(states, new string[] { "no value here" });
+		Scene.Static(typeof(ProfileManager), "s_currentProfile", null);
 		Assert.True(ProfileManager.CurrentProfile.Corrupted);
 		Click("Button:Play");
 		Scene.Step(5);

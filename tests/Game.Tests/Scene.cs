@@ -5,12 +5,12 @@ using UnityEngine;
 
 public static class Scene
 {
-	/// Destroys the last scene, points the profiles at a fresh folder and adds an orthographic camera at
-	/// (0, 0, -10): world (x, y) is screen (x + 512, y + 384).
-	public static void New()
+	/// Destroys the last scene, points the profiles at a fresh folder (a restart of the game keeps it) and adds
+	/// an orthographic camera at (0, 0, -10): world (x, y) is screen (x + 512, y + 384).
+	public static void New(bool restart = false)
 	{
 		Engine.Reset();
-		string path = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+		string path = restart ? Application.persistentDataPath : Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(path);
 		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
 		GameObject camera = new GameObject("Camera", typeof(Camera));
@@ -23,6 +23,8 @@ public static class Scene
 		Static(typeof(PowerManager), "m_anyPowerUsable", false);
 		Static(typeof(Book), "m_bookVisibility", false);
 		Get<System.Collections.Generic.List<string>>(typeof(SystemGUI), "s_stateStack").Clear();
+		Get<System.Collections.Generic.List<StateVariable>>(typeof(StateManager), "s_variables").Clear();
+		Static(typeof(ProfileManager), "s_currentProfile", null);
 	}
 
 	/// A fresh scene whose first object runs HybridInput, as the game's scenes do.

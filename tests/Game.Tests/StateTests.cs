@@ -51,6 +51,13 @@ public class StateTests
 		return flag;
 	}
 
+	static OptionBool Option(string name)
+	{
+		OptionBool option = ScriptableObject.CreateInstance<OptionBool>();
+		option.name = "StateTests." + name;
+		return option;
+	}
+
 	static OptionSet Set(OptionBool option, bool value)
 	{
 		OptionSet set = ScriptableObject.CreateInstance<OptionSet>();
@@ -122,30 +129,35 @@ public class StateTests
 		StateBool found = Var<StateBool>("run.found");
 		Var<StateInt>("run.count").Value = 3;
 		Var<StateString>("run.place").Value = "Hall";
+		OptionBool expert = Option("expert");
+		OptionManager.Add(Set(expert, true), OptionLayer.Profile, false);
+		AudioManager.SFXVolume = 0.25f;
+		GameSettings.SaveSettings();
 		Book book = NewBook(found, null);
 		Scene.Step();
 		found.Value = true;
 		int[] ages = Ages(book);
 		ProfileManager.CurrentProfile.Save();
-		string saved = ProfileManager.CurrentProfile.Folder;
 
-		Scene.New();
-		string folder = Path.Combine(Application.persistentDataPath, "Profile");
-		Directory.CreateDirectory(folder);
-		foreach (string file in Directory.GetFiles(saved))
-			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+		// A fresh run: the title's first frame has the place; a save there keeps the lines of the rest.
+		Scene.New(true);
+		StateString place = Var<StateString>("run.place");
+		Scene.Step();
+		Assert.Equal("Hall", place.Value);
+		ProfileManager.CurrentProfile.Save();
+		Assert.Contains("StateTests.run.count=3", File.ReadAllLines(Path.Combine(ProfileManager.CurrentProfile.Folder, "states")));
+
+		// A later scene: its variables and journal get their saved values as they register.
 		found = Var<StateBool>("run.found");
 		StateInt count = Var<StateInt>("run.count");
-		StateString place = Var<StateString>("run.place");
 		book = NewBook(found, null);
 		Scene.Step();
-		Assert.Equal(new int[] { -1, 1 }, Ages(book));
-
 		Assert.False(ProfileManager.CurrentProfile.Corrupted);
 		Assert.True(found.Value);
 		Assert.Equal(3, count.Value);
-		Assert.Equal("Hall", place.Value);
 		Assert.Equal(ages, Ages(book));
+		Assert.True(Option("expert").Value);
+		Assert.Equal(0.25f, AudioManager.SFXVolume);
 	}
 
 	[Fact]
@@ -155,6 +167,8 @@ public class StateTests
 		Directory.CreateDirectory(folder);
 		File.WriteAllLines(Path.Combine(folder, "states"), new string[] { "StateTests.bad.found=True" });
 		File.WriteAllLines(Path.Combine(folder, "journal"), new string[] { "not a number" });
+		File.WriteAllLines(Path.Combine(folder, "options"), new string[] { "StateTests.bad.expert=True" });
+		OptionBool expert = Option("bad.expert");
 		StateBool found = Var<StateBool>("bad.found");
 		NewBook(found);
 		Dependent dependent = new Dependent();
@@ -162,8 +176,10 @@ public class StateTests
 		Scene.Step();
 		Assert.True(ProfileManager.CurrentProfile.Corrupted);
 		Assert.True(found.Value);
+		Assert.True(expert.Value);
 
 		ProfileManager.EnsureProfilesValid();
+		Assert.False(expert.Value);
 		Assert.False(ProfileManager.CurrentProfile.Corrupted);
 		Assert.False(File.Exists(Path.Combine(folder, "journal")));
 		Assert.False(found.Value);
@@ -251,7 +267,7 @@ public class StateTests
 	public void ProfileLayerOptionOverridesTheDefaultAndAReplacedLayerFallsBack()
 	{
 		// SettingsDifficultyMenu's toggles take this path too: MenuTests plays them.
-		OptionBool expert = ScriptableObject.CreateInstance<OptionBool>();
+		OptionBool expert = Option("layer.expert");
 		OptionManager.Add(Set(expert, true), OptionLayer.Profile, true);
 		Assert.True(expert.Value);
 		expert.m_default = true;
