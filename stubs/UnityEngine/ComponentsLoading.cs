@@ -68,11 +68,9 @@ namespace UnityEngine
 		private void Finish() {
 			string path = m_url.StartsWith("file://") ? m_url.Substring("file://".Length) : m_url;
 			string cached = Caching.EnginePath(m_url, m_version);
-			if (System.IO.File.Exists(cached)) {
-				System.IO.File.ReadAllBytes(cached);
-			} else if (System.IO.File.Exists(path)) {
+			if (!System.IO.File.Exists(cached) && System.IO.File.Exists(path)) {
 				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(cached));
-				System.IO.File.WriteAllBytes(cached, System.IO.File.ReadAllBytes(path));
+				System.IO.File.Copy(path, cached);
 			}
 			if (System.IO.File.Exists(cached)) {
 				m_assetBundle = new AssetBundle();
