@@ -16,6 +16,7 @@ public class AssemblyPart : MonoBehaviour, IStateListener {
 	public AssemblyPuzzle ParentPuzzle { get; set; }
 	
 	protected Vector3 m_restPosition;
+	protected bool m_started;
 	
 	public void OnStateChange() { //when triggered by state subscriptions
 		// Scans from the last state down, so the most important state that is met wins.
@@ -42,6 +43,19 @@ public class AssemblyPart : MonoBehaviour, IStateListener {
 	
 	protected void Start() {
 		m_restPosition = transform.position;
+		foreach (PartState state in m_states) {
+			foreach (StateBool requirement in state.m_requirements) {
+				StateManager.Subscribe(requirement, this);
+			}
+		}
+		OnStateChange();
+		m_started = true;
+	}
+	
+	protected void OnEnable() {
+		// Start makes the first subscriptions; a part enabled again after OnDisable subscribes
+		// anew and takes up the states it missed.
+		if (!m_started) { return; }
 		foreach (PartState state in m_states) {
 			foreach (StateBool requirement in state.m_requirements) {
 				StateManager.Subscribe(requirement, this);

@@ -63,6 +63,7 @@ public class Butterfly : MonoBehaviour {
 		m_sizeT = UnityEngine.Random.value;
 		m_hasOldPath = false;
 		GeneratePath ();
+		m_pathProgress = 0f;
 	}
 	
 	protected void Update() {

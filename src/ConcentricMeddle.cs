@@ -60,7 +60,7 @@ public class ConcentricMeddle : MonoBehaviour {
 					}
 		
 					foreach (ConcentricMeddle piece in m_meddlesWith) {
-									piece.State = Mathfx.Repeat(piece.State + 1, m_numStates);
+									piece.State = Mathfx.Repeat(piece.State + 1, piece.m_numStates);
 					}
 
 					Owner.CheckCompleted();

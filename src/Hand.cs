@@ -144,7 +144,8 @@ public class Hand : MonoBehaviour, IProfileDependent, IStateListener
     protected void Start()
     {
         foreach (PowerButton button in m_powerButtons)
-            StateManager.Subscribe(button.m_power.m_enabledVar, this);
+            if (button.m_power.m_enabledVar != null)
+                StateManager.Subscribe(button.m_power.m_enabledVar, this);
     }
 
     protected IEnumerator SelectPowerCoroutine(Power power)

@@ -20,11 +20,10 @@ public class HintDisplay : MonoBehaviour
             Debug.LogError("Can't show null hint!");
             return;
         }
-        // This is most definitely leaking like a goddamned sieve
-        Debug.LogWarning("This is leaking your memory");
         PopupMessage message = (PopupMessage) ScriptableObject.CreateInstance(typeof(PopupMessage));
         message.key = CurrentChallenge.Hint;
-        PopupMessageDisplay.ShowMessage(message, null);
+        // The message is destroyed once the popup closes.
+        PopupMessageDisplay.ShowMessage(message, () => { Destroy(message); });
     }
 
     protected void Awake()

@@ -441,7 +441,8 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 		}
 		// Scale that makes the flying sprite match the icon; e.g. icon 32x32 from a 64x48 sprite
 		// gives min(0.5, 0.67) = 0.5.
-		float scale = Mathf.Min(item.m_icon.size.x / spriteUV.size.x, item.m_icon.size.y / spriteUV.size.y);
+		// With no icon the flying sprite keeps its own size.
+		float scale = item.m_icon == null ? 1f : Mathf.Min(item.m_icon.size.x / spriteUV.size.x, item.m_icon.size.y / spriteUV.size.y);
 		Vector3 endScale = new Vector3(scale, scale, 1f);
 
 		// Must run before reading m_animatingItemTarget, since RebuildDisplay is what first stores

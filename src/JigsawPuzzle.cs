@@ -42,7 +42,7 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser {
 
 	static Comparison<JigsawPiece> s_pieceSortOrder = delegate (JigsawPiece x, JigsawPiece y) {
 		if (x.ClusterRoot != x)
-			return 1;
+			return y.ClusterRoot != y ? 0 : 1;
 		if (y.ClusterRoot != y)
 			return -1;
 		if (x.Timestamp > y.Timestamp)
@@ -228,7 +228,8 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser {
 			yield return m_pieces[0].ClusterRoot.FlyToGoalPoint();
 			foreach (JigsawPiece jp in m_pieces) {
 				jp.LockTo(jp);
-				jp.transform.parent = m_finalPieceParent.transform;
+				if (m_finalPieceParent != null)
+					jp.transform.parent = m_finalPieceParent.transform;
 			}
 		}
 

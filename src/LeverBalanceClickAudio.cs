@@ -21,7 +21,8 @@ public class LeverBalanceClickAudio : MonoBehaviour
     void Update()
     {
         float rotation = transform.eulerAngles.z;
-        float deltaRotation = rotation - m_prevRotation;
+        // Wrapped to -180..180, so crossing 0 degrees gives a small step rather than about 358.
+        float deltaRotation = Mathf.Repeat(rotation - m_prevRotation + 180f, 360f) - 180f;
 
         audio.pitch = m_pitchCurve.Evaluate(deltaRotation);
         m_rgsfxVol.m_volumeMultiplier = m_volumeCurve.Evaluate(deltaRotation);

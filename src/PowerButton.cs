@@ -19,7 +19,7 @@ public class PowerButton : MonoBehaviour {
 				m_buttonRenderer.material = m_power.m_usableIconMaterial;
 				// Particles are emitted only when a user exists and the power has also been
 				// unlocked.
-				if (m_power.m_enabledVar.Value) {
+				if (HasPower) {
 					for (int i=0; i<m_usableParticleSystem.Length; i++) { m_usableParticleSystem[i].emit = true; }
 				}
 			} else {
@@ -30,7 +30,8 @@ public class PowerButton : MonoBehaviour {
 	}
 	public bool HasPower {
 		get {
-			return m_power.m_enabledVar.Value;
+			// A null enabled variable counts as enabled, as in UpdateLayer.
+			return m_power.m_enabledVar == null || m_power.m_enabledVar.Value;
 		}
 	}
 	

@@ -36,9 +36,9 @@ public class PowerManager : MonoBehaviour {
 	}
 
 	public static void UsePower(Power power) {
-		// Only the first launcher that matches is launched.
+		// Only the first launcher that matches and is on an input layer is launched, as in Update.
 		foreach (PowerLauncher usagePoint in m_registeredUsers) {
-			if (usagePoint.m_power == power) {
+			if (usagePoint.m_power == power && Layer.IsInputLayer(usagePoint.gameObject)) {
 				usagePoint.Launch();
 				break;
 			}

@@ -187,6 +187,7 @@ public class Sideloader : MonoBehaviour {
 	    }
 
 		resultHandler(www.assetBundle, www.error);
+		www.Dispose();
 	}
 
 	protected static void EstimateTimeRemaining() {

@@ -52,6 +52,12 @@ namespace UnityEngine
 			get { return m_assetBundle; }
 		}
 
+		// Ends a pending load and lets go of what the request holds.
+		public void Dispose() {
+			s_pending.Remove(this);
+			m_assetBundle = null;
+		}
+
 		// Called at the start of each frame: each pending load moves on a frame, and one that has
 		// had its frames reads its file.
 		internal static void EngineAdvanceAll() {

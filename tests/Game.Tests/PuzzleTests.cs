@@ -145,6 +145,8 @@ public class PuzzleTests {
 		Assert.Equal(1, unlocking.m_runs);
 		Assert.Equal(rest, key.transform.position);
 		Assert.Equal(0, done.m_runs);
+		door.gameObject.active = false;
+		door.gameObject.active = true;
 		Click(door);
 		AssertCompletes(puzzle, done);
 		Assert.Equal(open, door.GetComponent<Sprite>().GetSpriteUV());

@@ -199,6 +199,7 @@ public class PuzzleTests2
 		state.Value = "";
 		used.Value = 0;
 		puzzle = Jigsaw(state, item, used, false);
+		puzzle.m_moveToAbsoluteOnComplete = true;
 		done = Finale(puzzle);
 		Scene.Step();
 		puzzle.Skip();

@@ -261,6 +261,10 @@ public class StateTests
 		meta.State = 0;
 		Scene.Step();
 		Assert.False(button.UserExists);
+		power.m_enabledVar = null;
+		meta.State = 1;
+		Scene.Step();
+		Assert.True(PowerManager.AnyPowerUsable);
 	}
 
 	[Fact]
