@@ -1,4 +1,4 @@
-// Tests for issue 4: action queues and child runs, the profile lock, skipping and the skippable lockout.
+// Tests of action queues and child runs, the profile lock, skipping and the skippable lockout.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

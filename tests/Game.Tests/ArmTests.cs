@@ -1,4 +1,4 @@
-// Tests for issue 13: the helper arm, its button, the power buttons and launchers, the usable effect and the arm tutorial.
+// Tests of the helper arm, its button, the power buttons and launchers, the usable effect and the arm tutorial.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Tests for issue 7: sound channels and volumes; voice lines, popups and the fanfare play in InputTests, HintTests and PuzzleTests.
+// Tests of sound channels and volumes; voice lines, popups and the fanfare play in InputTests, HintTests and the puzzle tests.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Tests for issue 15: scene effects.
+// Tests of scene effects.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;

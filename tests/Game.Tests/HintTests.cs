@@ -1,4 +1,4 @@
-// Tests for issue 10: the hint/skip meter and button, help button, hint popup, challenges and task line.
+// Tests of the hint/skip meter and button, help button, hint popup, challenges and task line.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

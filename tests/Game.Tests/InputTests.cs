@@ -1,4 +1,4 @@
-// Tests for issue 5: the pointer's messages, the interloper and listeners, dragging, and the HUD's visibility.
+// Tests of the pointer's messages, the interloper and listeners, dragging, and the HUD's visibility.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Tests for issue 11: the inventory bar (counts, scrolling, using items, pickups) and the item parade.
+// Tests of the inventory bar (counts, scrolling, using items, pickups) and the item parade.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

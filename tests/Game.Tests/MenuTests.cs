@@ -1,4 +1,4 @@
-// Tests of the system GUI, its menus, the journal book screen and scene loading (issue 12).
+// Tests of the system GUI, its menus, the journal book screen and scene loading.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

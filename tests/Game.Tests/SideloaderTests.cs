@@ -1,4 +1,4 @@
-// Tests of the Sideloader downloading the game's bundles from SideloadSettings.RootURL (issue 14).
+// Tests of the Sideloader downloading the game's bundles from SideloadSettings.RootURL.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Tests for issue 6: sprites, crossfades, sprite animation, sprite text, localised text and UV scrolling.
+// Tests of sprites, crossfades, sprite animation, sprite text, localised text and UV scrolling.
 using UnityEngine;
 using Xunit;
 

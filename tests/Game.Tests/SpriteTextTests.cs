@@ -1,4 +1,4 @@
-// Issue 2's first test: the frame loop reaches the game's code, and a SpriteText shows its text.
+// The frame loop reaches the game's code, and a SpriteText shows its text.
 using UnityEngine;
 using Xunit;
 

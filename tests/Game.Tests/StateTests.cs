@@ -1,4 +1,4 @@
-// Tests of state variables, meta states, profiles and options (issue 3).
+// Tests of state variables, meta states, profiles and options.
 using System.Collections;
 using System.IO;
 using UnityEngine;

@@ -1,9 +1,9 @@
-// Tests of the second half of the puzzles (issue 9), each played through the pointer to its completion.
+// Tests of the puzzles from decanting to safe rings, each played through the pointer to its completion.
 using System.Collections;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests2
+public class DecantingToSafeRingPuzzleTests
 {
 	// The completion queue's action: notes whether the fanfare sparked and the puzzle is inactive.
 	public class DoneAction : Action

@@ -1,10 +1,10 @@
-// Tests of the first half of the puzzles (issue 8), each played through the pointer to its completion.
+// Tests of the puzzles from assembly to connect-the-dots, each played through the pointer to its completion.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests {
+public class AssemblyToConnectDotsPuzzleTests {
 	// A test queue's action: counts its runs.
 	public class Ran : Action {
 		public int m_runs;
