@@ -54,11 +54,11 @@ public class ArmText : MonoBehaviour
         // every character.
         for (int i = 0; i < m_text.Length; i++)
         {
-            Vector3 o = (m_originalVertices[i * 4 + 0] + m_originalVertices[i * 4 + 1] + m_originalVertices[i * 4 + 2] + m_originalVertices[i * 4 + 3]) / 4.0f;
+            Vector3 centre = (m_originalVertices[i * 4 + 0] + m_originalVertices[i * 4 + 1] + m_originalVertices[i * 4 + 2] + m_originalVertices[i * 4 + 3]) / 4.0f;
 
             for (int j = 0; j < 4; j++)
             {
-                vertices[i * 4 + j] = Vector3.Lerp(o, m_originalVertices[i * 4 + j], m_fadeParam + m_charParams[i]);
+                vertices[i * 4 + j] = Vector3.Lerp(centre, m_originalVertices[i * 4 + j], m_fadeParam + m_charParams[i]);
                 colors[i * 4 + j] = m_textColor;
                 colors[i * 4 + j].a *= m_fadeParam + m_charParams[i];
             }

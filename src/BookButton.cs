@@ -65,17 +65,17 @@ public class BookButton : MonoBehaviour
         }
 
         // Create a bit of UI to animate
-        GameObject o = new GameObject("Journal Pickup Actor", new System.Type[] { typeof(Sprite) });
-        Sprite s = o.GetComponent<Sprite>();
-        s.SpriteMaterial = material;
-        s.SetSpriteUV(spriteUV);
+        GameObject actor = new GameObject("Journal Pickup Actor", new System.Type[] { typeof(Sprite) });
+        Sprite sprite = actor.GetComponent<Sprite>();
+        sprite.SpriteMaterial = material;
+        sprite.SetSpriteUV(spriteUV);
 
-        s.transform.position = trans.position;
-        s.transform.localScale = trans.localScale;
-        s.transform.eulerAngles = trans.eulerAngles;
-        Vector3 startScale = o.transform.localScale;
+        sprite.transform.position = trans.position;
+        sprite.transform.localScale = trans.localScale;
+        sprite.transform.eulerAngles = trans.eulerAngles;
+        Vector3 startScale = actor.transform.localScale;
         Vector3 endScale = startScale * 0.25f;
-        Vector3 start = o.transform.position;
+        Vector3 start = actor.transform.position;
         // The actor is placed 20 units closer on z than the button so that it draws in front.
         start.z = transform.position.z - 20.0f;
         float distance = (start - transform.position).magnitude;
@@ -86,21 +86,21 @@ public class BookButton : MonoBehaviour
         for (float time = 0.0f; time < duration; time += Time.deltaTime)
         {
             // Stops early if the actor is destroyed elsewhere, such as by a scene change.
-            if (!o)
+            if (!actor)
             {
                 break;
             }
 
             float u = time / duration;
-            o.transform.position = Vector3.Lerp(start, transform.position, Mathf.SmoothStep(0.0f, 1.0f, u));
-            o.transform.localScale = Vector3.Lerp(startScale, endScale, Mathf.SmoothStep(0.0f, 1.0f, u));
+            actor.transform.position = Vector3.Lerp(start, transform.position, Mathf.SmoothStep(0.0f, 1.0f, u));
+            actor.transform.localScale = Vector3.Lerp(startScale, endScale, Mathf.SmoothStep(0.0f, 1.0f, u));
 
             yield return 1;
         }
 
-        if (o)
+        if (actor)
         {
-            Destroy(o);
+            Destroy(actor);
         }
 
         animation.Play();

@@ -77,11 +77,11 @@ public class Butterfly : MonoBehaviour {
 		m_sizeT += UnityEngine.Random.Range (-0.05f, 0.05f) * Time.deltaTime;
 		if (m_sizeT > 1) m_sizeT = 1;
 		if (m_sizeT < 0) m_sizeT = 0;
-		var initialScale = Mathf.Lerp (m_minScale, m_maxScale, m_sizeT);
-		transform.localScale = new Vector3 (initialScale, initialScale, 1);
+		var scale = Mathf.Lerp (m_minScale, m_maxScale, m_sizeT);
+		transform.localScale = new Vector3 (scale, scale, 1);
 		// Smaller butterflies move proportionally slower: at m_minScale 0.16 and m_maxScale 0.5,
 		// speed is 0.32 of m_baseSpeed.
-		m_pathProgress += m_baseSpeed * initialScale / m_maxScale * Time.deltaTime;
+		m_pathProgress += m_baseSpeed * scale / m_maxScale * Time.deltaTime;
 
 		if (m_pathProgress >= 1) {
 			GeneratePath ();

@@ -41,14 +41,14 @@ public class ConcentricMeddle : MonoBehaviour {
 						Quaternion.Euler(0f, 0f, State * 360f / m_numStates),
 						Time.deltaTime * m_rotationSpeed);
 		
-					if (GetComponent<MetaState>().State == 2) {
+					if (GetComponent<MetaState>().State == (int)MetaState.States.Completed) {
 									Layer.SetLayerRecursive(gameObject, 2);
 					}
 	}
 
 	protected void OnInputDown()
 	{
-					if (GetComponent<MetaState>().State != 1) {
+					if (GetComponent<MetaState>().State != (int)MetaState.States.InProgress) {
 									return;
 					}
 		

@@ -11,7 +11,7 @@ public class ConcentricMeddlePuzzle : Puzzle, ICaughtItemUser {
 	public override bool CanBeActive
 	{
 					get { 
-					return base.CanBeActive && GetComponent<MetaState>().State == 1;
+					return base.CanBeActive && GetComponent<MetaState>().State == (int)MetaState.States.InProgress;
 					}
 	}
 
@@ -59,7 +59,7 @@ public class ConcentricMeddlePuzzle : Puzzle, ICaughtItemUser {
 
 	protected override void Update()
 	{
-					if (GetComponent<MetaState>().State == 1) {
+					if (GetComponent<MetaState>().State == (int)MetaState.States.InProgress) {
 									Active = true;
 					} else {
 									Active = false;

@@ -24,7 +24,7 @@ public class ConnectDotsPuzzle : Puzzle, IMetaStateControlled
 
 				public override bool CanBeActive
 				{
-								get { return Layer.IsInputLayer(gameObject) && Controller.State == 1; }
+								get { return Layer.IsInputLayer(gameObject) && Controller.State == (int)MetaState.States.InProgress; }
 				}
 
 				public MetaState Controller

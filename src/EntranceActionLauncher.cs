@@ -4,7 +4,7 @@ using UnityEngine;
 public class EntranceActionLauncher : MonoBehaviour {
 
 	[SerializeField]
-	EntraceActionLauncherDefn[] m_definitions;
+	EntranceActionLauncherDefn[] m_definitions;
 	
 	/// <summary>
 	/// Starts only the first definition whose trigger is set and preventer is not; later matches
@@ -25,7 +25,7 @@ public class EntranceActionLauncher : MonoBehaviour {
 	}
 	
 	[Serializable]
-	class EntraceActionLauncherDefn {
+	class EntranceActionLauncherDefn {
 		
 		[SerializeField]
 		public string m_name;

@@ -180,9 +180,9 @@ public class ExtraContentButton : MonoBehaviour
 
 		Color color = GUI.color;
 		// Pulses brightness between 0.5 and 1.0 at four radians per second, keeping the original
-		// alpha. For example, sin = 1 gives 1.0 and sin = -1 gives 0.5.
-		float sin = 0.75f + Mathf.Sin(Time.time * 4) * 0.25f;
-		GUI.color = new Color(sin, sin, sin, color.a);
+		// alpha. For example, a sine of 1 gives 1.0 and -1 gives 0.5.
+		float brightness = 0.75f + Mathf.Sin(Time.time * 4) * 0.25f;
+		GUI.color = new Color(brightness, brightness, brightness, color.a);
 		// The style flips to unlocked only after the animation has saved the played flag, not as
 		// soon as the upgrade is enabled.
 		if (GUILayout.Button(LocalText.Get(kExtraContentButtonKey), m_havePlayedUnlockAnimVar.Value ? m_unlockedButtonStyle : m_lockedButtonStyle))

@@ -163,7 +163,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 
 	public static void PleaseRebuildDisplay()
 	{
-		if ((bool)s_instance)
+		if (s_instance)
 		{
 			s_instance.RebuildDisplay();
 		}
@@ -249,11 +249,11 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 		{
 			if (!m_displayList.Exists(idi => item == idi.Item))
 			{
-				InventoryDisplayItem g = Instantiate(m_itemDisplayPrefab, Vector3.zero, Quaternion.identity) as InventoryDisplayItem;
-				g.Item = item;
-				g.SetQuantityDisplayed(item.Quantity, item.Seeking);
-				g.transform.parent = transform;
-				m_displayList.Add(g);
+				InventoryDisplayItem displayItem = Instantiate(m_itemDisplayPrefab, Vector3.zero, Quaternion.identity) as InventoryDisplayItem;
+				displayItem.Item = item;
+				displayItem.SetQuantityDisplayed(item.Quantity, item.Seeking);
+				displayItem.transform.parent = transform;
+				m_displayList.Add(displayItem);
 			}
 		}
 		
@@ -372,14 +372,14 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 			// This button doesn't correspond to anything.
 			return;
 		}
-		InventoryItem i = m_displayList[slotNumber + Mathf.FloorToInt(m_scrollOffset)].Item;
-		if (CurrentlySelectedItem == i)
+		InventoryItem item = m_displayList[slotNumber + Mathf.FloorToInt(m_scrollOffset)].Item;
+		if (CurrentlySelectedItem == item)
 		{
 			CurrentlySelectedItem = null;
 		}
-		else if (i.Quantity > 0)
+		else if (item.Quantity > 0)
 		{
-			CurrentlySelectedItem = i;
+			CurrentlySelectedItem = item;
 		}
 		RebuildDisplay();
 	}
@@ -462,8 +462,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 		// This is done intentionally to make the transition seem smoother.
 		Vector3 start = actor.transform.position;
 		start.z = m_animatingItemTarget[item].z;
-		Vector3 offset = start - m_animatingItemTarget[item];
-		float distance = offset.magnitude;
+		float distance = (start - m_animatingItemTarget[item]).magnitude;
 		// Flight time follows distance at a fixed speed; 250 units at 500 per second take half a
 		// second.
 		float duration = distance / m_attractRate;

@@ -99,10 +99,10 @@ public class ItemParade : MonoBehaviour {
 			//uv and scaling stuff
 			itemSprite.SetSpriteUV(m_items[i].largeSprite);
 			itemSprite.AlignToScreen();
-			ItemParadeItem script = itemSprite.GetComponent<ItemParadeItem>();
-			script.m_item = m_items[i].item;
-			script.m_sprite = itemSprite;
-			script.m_stateVariable = m_items[i].m_stateVariable;
+			ItemParadeItem paradeItem = itemSprite.GetComponent<ItemParadeItem>();
+			paradeItem.m_item = m_items[i].item;
+			paradeItem.m_sprite = itemSprite;
+			paradeItem.m_stateVariable = m_items[i].m_stateVariable;
 
 			// The item ignores clicks during its appear animation and returns to Default once the
 			// animation ends.
@@ -139,13 +139,13 @@ public class ItemParade : MonoBehaviour {
 		if (m_subtitle) {
        		// Stretches the wait so that the collection and exit delay end around when the
        		// subtitle does, but never waits less than the initial delay.
-       		yield return new WaitForSeconds(Mathf.Max(m_initialAutoCollectDelay, m_subtitle.Duration() - (introEndTime - introStartTime) - m_initialAutoCollectDelay - 0.5f * m_items.Length - m_exitNodeDelay));
+       		yield return new WaitForSeconds(Mathf.Max(m_initialAutoCollectDelay, m_subtitle.Duration() - (introEndTime - introStartTime) - m_initialAutoCollectDelay - m_perItemAutoCollectDelay * m_items.Length - m_exitNodeDelay));
 		} else {
        		yield return new WaitForSeconds(m_initialAutoCollectDelay);
 		}
         for (int i=0; i<collectables.Length; i++) { 
         	collectables[i].GetComponent<ItemParadeItem>().Collect();
-        	yield return new WaitForSeconds(0.5f);
+        	yield return new WaitForSeconds(m_perItemAutoCollectDelay);
         }
 
         StartCoroutine(LeaveSceneWhenReady());

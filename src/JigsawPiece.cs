@@ -144,9 +144,9 @@ public class JigsawPiece : MonoBehaviour
 																				// Compares the actual offset between the two pieces
 																				// with the offset between their goals. A gap under
 																				// 24 units snaps them together.
-																				Vector2 localVector = GoalPoint - m_joinsWith[i].GoalPoint; // Ideal position
-																				Vector2 vector = (Vector2)(transform.position - m_joinsWith[i].transform.position); // Actual position
-																				if ((localVector - vector).magnitude < m_threshold) {
+																				Vector2 goalOffset = GoalPoint - m_joinsWith[i].GoalPoint; // Ideal position
+																				Vector2 actualOffset = transform.position - m_joinsWith[i].transform.position; // Actual position
+																				if ((goalOffset - actualOffset).magnitude < m_threshold) {
 																								JigsawPiece root = m_joinsWith[i].ClusterRoot;
 																								JigsawPiece myRoot = ClusterRoot;
 																								// Pieces already in the same cluster are skipped,

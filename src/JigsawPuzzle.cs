@@ -115,8 +115,8 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser {
 
 	public List<InventoryItem> DesiredItems() {
 		List<InventoryItem> ret = new List<InventoryItem>();
-		foreach (JigsawPiece k in m_pieces) {
-			ret.Add(k.m_item);
+		foreach (JigsawPiece piece in m_pieces) {
+			ret.Add(piece.m_item);
 		}
 		return ret;
 	}

@@ -8,13 +8,13 @@ public class LeverBalanceClickAudio : MonoBehaviour
     [SerializeField] AnimationCurve m_volumeCurve;
 
     float m_prevRotation;
-    RespectGameSFXVolume m_rgsfxVol;
+    RespectGameSFXVolume m_sfxVolume;
 
     // Use this for initialization
     void Start()
     {
         m_prevRotation = transform.eulerAngles.z;
-        m_rgsfxVol = GetComponent<RespectGameSFXVolume>();
+        m_sfxVolume = GetComponent<RespectGameSFXVolume>();
     }
 
     // Update is called once per frame
@@ -25,7 +25,7 @@ public class LeverBalanceClickAudio : MonoBehaviour
         float deltaRotation = Mathf.Repeat(rotation - m_prevRotation + 180f, 360f) - 180f;
 
         audio.pitch = m_pitchCurve.Evaluate(deltaRotation);
-        m_rgsfxVol.m_volumeMultiplier = m_volumeCurve.Evaluate(deltaRotation);
+        m_sfxVolume.m_volumeMultiplier = m_volumeCurve.Evaluate(deltaRotation);
 
         m_prevRotation = rotation;
     }

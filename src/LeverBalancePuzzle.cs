@@ -38,7 +38,7 @@ public class LeverBalancePuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && GetComponent<MetaState>().State == 1;
+			return base.CanBeActive && GetComponent<MetaState>().State == (int)MetaState.States.InProgress;
 		}
 	}
 
@@ -133,8 +133,7 @@ public class LeverBalancePuzzle : Puzzle
 	float GetAnimationTimeFromBalance(float balance)
 	{
 		float proportion = Mathfx.ClamplessInverseLerp(m_leverRangeMin, m_leverRangeMax, balance);
-		float result = Mathfx.ClamplessLerp(0f, m_animation.clip.length, proportion);
-		return result;
+		return Mathfx.ClamplessLerp(0f, m_animation.clip.length, proportion);
 	}
 
 	protected override void Start()

@@ -16,7 +16,7 @@ public class PeriodicParticles : MonoBehaviour, IMetaStateControlled {
 	/// <summary>
 	/// Marks each new state entry as enabled by default when syncing.
 	/// </summary>
-	private static MetaState.StandardSyncMod<LinkedBool> hc = (info) => { info.val = true; };
+	private static MetaState.StandardSyncMod<LinkedBool> s_enableByDefault = (info) => { info.val = true; };
 	
 	protected ParticleEmitter m_emitter;
 	protected MetaState m_controller;
@@ -34,7 +34,7 @@ public class PeriodicParticles : MonoBehaviour, IMetaStateControlled {
 	
 	public void SyncToMetaState() {
 		if(Controller != null)
-			Controller.StandardSync(this, ref m_info, hc);
+			Controller.StandardSync(this, ref m_info, s_enableByDefault);
 	}
 	
 	public void OnMetaStateChange() {

@@ -37,9 +37,9 @@ public class PowerManager : MonoBehaviour {
 
 	public static void UsePower(Power power) {
 		// Only the first launcher that matches and is on an input layer is launched, as in Update.
-		foreach (PowerLauncher usagePoint in m_registeredUsers) {
-			if (usagePoint.m_power == power && Layer.IsInputLayer(usagePoint.gameObject)) {
-				usagePoint.Launch();
+		foreach (PowerLauncher launcher in m_registeredUsers) {
+			if (launcher.m_power == power && Layer.IsInputLayer(launcher.gameObject)) {
+				launcher.Launch();
 				break;
 			}
 		}
@@ -58,7 +58,7 @@ public class PowerManager : MonoBehaviour {
 		// Reads buttons from m_instance, so a second manager drives the first one's buttons.
 		foreach (PowerButton pb in m_instance.m_powerButtons) {
 			// A launcher counts only while its object is on an input layer.
-			pb.UserExists = m_registeredUsers.Exists(pcl => pcl.m_power == pb.m_power && Layer.IsInputLayer(pcl.gameObject));
+			pb.UserExists = m_registeredUsers.Exists(launcher => launcher.m_power == pb.m_power && Layer.IsInputLayer(launcher.gameObject));
 			if (pb.UserExists && pb.HasPower) { anyPowerUsable = true; }
 		}
 		AnyPowerUsable = anyPowerUsable;

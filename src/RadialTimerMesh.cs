@@ -42,13 +42,13 @@ public class RadialTimerMesh : MonoBehaviour {
 		
 		float tau = Mathf.PI * 2;
 		
-		float t = tau * m_progress;
+		float angle = tau * m_progress;
 		float gradientX, gradientY;
 		
 		// Each eighth-turn octant puts the sweep point on a different square edge; at progress
-		// 0.25, t is pi/2 and the point is (1,0) scaled to the right edge.
+		// 0.25, angle is pi/2 and the point is (1,0) scaled to the right edge.
 		if( m_progress < 0.125f ) {
-			gradientX = Mathf.Tan(t);
+			gradientX = Mathf.Tan(angle);
 			gradientY = 1;
 			
 			cornersRemoved = 0;
@@ -62,7 +62,7 @@ public class RadialTimerMesh : MonoBehaviour {
 			};
 		} else if( m_progress < 0.375f ) {
 			gradientX = 1;
-			gradientY = Mathf.Tan(Mathf.PI / 2 - t);
+			gradientY = Mathf.Tan(Mathf.PI / 2 - angle);
 			
 			cornersRemoved = 1;
 			triangles = new int[] {
@@ -74,7 +74,7 @@ public class RadialTimerMesh : MonoBehaviour {
 				1, 9,  3
 			};
 		} else if( m_progress < 0.625f ) {
-			gradientX = Mathf.Tan(Mathf.PI - t);
+			gradientX = Mathf.Tan(Mathf.PI - angle);
 			gradientY = -1;
 			
 			cornersRemoved = 2;
@@ -88,7 +88,7 @@ public class RadialTimerMesh : MonoBehaviour {
 			};
 		} else if( m_progress < 0.875f ) {
 			gradientX = -1;
-			gradientY = Mathf.Tan(t - Mathf.PI * 1.5f);
+			gradientY = Mathf.Tan(angle - Mathf.PI * 1.5f);
 			
 			cornersRemoved = 3;
 			triangles = new int[] {
@@ -100,7 +100,7 @@ public class RadialTimerMesh : MonoBehaviour {
 				1, 9,  3
 			};
 		} else {
-			gradientX = Mathf.Tan(t);
+			gradientX = Mathf.Tan(angle);
 			gradientY = 1;
 			
 			cornersRemoved = 4;

@@ -86,9 +86,9 @@ public class SafeRing : MonoBehaviour
 
 	public void ShutOff()
 	{
-		foreach (Sprite uv in LightOn)
+		foreach (Sprite light in LightOn)
 		{
-			uv.SetSpriteUV(null);
+			light.SetSpriteUV(null);
 		}
 	}
 

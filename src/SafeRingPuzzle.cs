@@ -13,7 +13,7 @@ public class SafeRingPuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && GetComponent<MetaState>().State == 1;
+			return base.CanBeActive && GetComponent<MetaState>().State == (int)MetaState.States.InProgress;
 		}
 	}
 

@@ -45,11 +45,11 @@ public class SettingsDifficultyMenu : SettingsMenu
 		AudioManager.BGMVolume = GUILayout.HorizontalSlider( AudioManager.BGMVolume, 0f, 1f );
 		
 		GUILayout.Label(LocalText.Get( kVoiceVolumeKey ) );
-		float v = AudioManager.VoiceVolume;
+		float oldVoiceVolume = AudioManager.VoiceVolume;
 		AudioManager.VoiceVolume = GUILayout.HorizontalSlider( AudioManager.VoiceVolume, 0f, 1f );
 		// Plays a feedback clip only when the slider has moved this frame. One source is reused
 		// while it exists, and its volume follows the slider.
-		if(m_voiceVolumeFeedback.Length > 0 && AudioManager.VoiceVolume != v)
+		if(m_voiceVolumeFeedback.Length > 0 && AudioManager.VoiceVolume != oldVoiceVolume)
 		{
 			if (m_voiceFeedbackSource == null)
 			{
@@ -60,10 +60,10 @@ public class SettingsDifficultyMenu : SettingsMenu
 		}
 		
 		GUILayout.Label(LocalText.Get( kEffectsVolumeKey ) );
-		float s = AudioManager.SFXVolume;
+		float oldSfxVolume = AudioManager.SFXVolume;
 		// One slider drives both effects and ambient volume, so they always stay equal.
 		AudioManager.SFXVolume = AudioManager.AmbVolume = GUILayout.HorizontalSlider( AudioManager.SFXVolume, 0f, 1f );
-		if(m_SFXVolumeFeedback.Length > 0 && AudioManager.SFXVolume != s)
+		if(m_SFXVolumeFeedback.Length > 0 && AudioManager.SFXVolume != oldSfxVolume)
 		{
 			if (m_sfxFeedbackSource == null)
 			{

@@ -145,7 +145,7 @@ public class Sideloader : MonoBehaviour {
 
 		// On a retry, bundles that already loaded are skipped, and loadError keeps its null value.
 		if (m_gameInitBundle == null) {
-			yield return m_instance.StartCoroutine(GetBundle(SideloadSettings.GameInitBundleName, (x, y) => {m_gameInitBundle = x; loadError = y;}));
+			yield return m_instance.StartCoroutine(GetBundle(SideloadSettings.GameInitBundleName, (bundle, error) => {m_gameInitBundle = bundle; loadError = error;}));
 		}
 		if (loadError != null) {
 			m_state = LoadingState.Error;
@@ -158,7 +158,7 @@ public class Sideloader : MonoBehaviour {
 			if (m_bundles[m_currentIndex] == null) {
 				// The handler reads m_currentIndex when it runs, which happens before the
 				// increment below, so the bundle lands in the right slot.
-				yield return m_instance.StartCoroutine(GetBundle(SideloadSettings.SceneBundleNames[m_currentIndex], (x, y) => {m_bundles[m_currentIndex] = x; loadError = y;}));
+				yield return m_instance.StartCoroutine(GetBundle(SideloadSettings.SceneBundleNames[m_currentIndex], (bundle, error) => {m_bundles[m_currentIndex] = bundle; loadError = error;}));
 
 				if (loadError != null) {
 					m_state = LoadingState.Error;
@@ -219,8 +219,7 @@ public class Sideloader : MonoBehaviour {
 				
 				// Example: at 0.4 done with an average rate of 0.01 per second, (1 - 0.4) / 0.01 =
 				// 60 seconds.
-				var timeRemaining = (1 - m_currentNormalizedProgress) / averageRate;
-				m_estimatedTime = timeRemaining;
+				m_estimatedTime = (1 - m_currentNormalizedProgress) / averageRate;
 			}
 		}
 	}

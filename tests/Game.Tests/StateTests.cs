@@ -209,7 +209,7 @@ public class StateTests
 	[Fact]
 	public void EntranceActionLauncherStartsTheFirstDefinitionThatApplies()
 	{
-		System.Type type = typeof(EntranceActionLauncher).GetNestedType("EntraceActionLauncherDefn", System.Reflection.BindingFlags.NonPublic);
+		System.Type type = typeof(EntranceActionLauncher).GetNestedType("EntranceActionLauncherDefn", System.Reflection.BindingFlags.NonPublic);
 		System.Array definitions = System.Array.CreateInstance(type, 4);
 		CountAction[] actions = new CountAction[4];
 		// Not triggered, prevented, the first that applies, a later one.
